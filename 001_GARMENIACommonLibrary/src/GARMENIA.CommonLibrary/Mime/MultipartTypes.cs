@@ -1,0 +1,8 @@
+namespace GARMENIA.CommonLibrary.Mime
+{
+    public enum MultipartTypes:byte
+    {
+        None,
+        Related
+    }
+}

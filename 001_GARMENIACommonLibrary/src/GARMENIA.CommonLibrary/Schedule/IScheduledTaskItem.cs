@@ -1,0 +1,8 @@
+namespace GARMENIA.CommonLibrary.Schedule
+{
+    public interface IScheduledTaskItem
+    {
+        void Do();
+        int Save();
+    }
+}

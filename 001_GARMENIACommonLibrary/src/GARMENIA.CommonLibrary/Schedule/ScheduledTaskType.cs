@@ -1,0 +1,9 @@
+namespace GARMENIA.CommonLibrary.Schedule
+{
+    public enum ScheduledTaskType:byte
+    {
+        Anniversary,
+        Daily,
+        Monthly
+    }
+}

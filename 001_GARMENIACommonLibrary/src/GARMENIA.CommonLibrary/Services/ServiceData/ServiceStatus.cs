@@ -1,0 +1,9 @@
+namespace GARMENIA.CommonLibrary.Services
+{
+    public enum ServiceStatus:byte
+    {
+        Passive,
+        Running,
+        Stopped
+    }
+}

@@ -1,0 +1,4 @@
+namespace GARMENIA.CommonLibrary.Services
+{
+    public delegate void ServiceStatusChange(object sender, ServiceStatusEventArgs e);
+}

@@ -1,0 +1,10 @@
+using ZenneNia.API;
+using SMSCenter.MainSystem;
+
+namespace ZenneNia.WebService
+{
+    public class API: APIBase
+    {
+        public override string APIName { get {return "/services/soap";}}
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Collections.Generic;
+using ZenneNia.API;
+
+namespace ZenneNia.WebService
+{
+    public class WebService : IWebService
+	{
+	    protected static API m_Api;
+
+        public static API Api
+        {
+            get { return m_Api ?? (m_Api = new API()); }
+        }
+
+        public string ClientIp
+        {
+            get { return ((RemoteEndpointMessageProperty)OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name]).Address; }
+        }
+
+		public Guid OpenSession(string username, string password)
+		{
+            return Api.ValidateAuthorization(username, password, true, ClientIp).SessionId;
+		}
+
+        public AccountInfoCollection GetAccountInfo(Guid sessionId)
+		{
+		    var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetAccountInfo(a.UserId);
+		}
+
+        public ServerInfoCollection GetServerInfo(Guid sessionId)
+        {
+            Api.ValidateAuthorization(sessionId);
+           return Api.GetServerInfo();
+        }
+
+        public IEnumerable<SendMessageResult> SendMessages(Guid sessionId, IEnumerable<Message> messages)
+		{
+		    var a = Api.ValidateAuthorization(sessionId);
+            return Api.SendMessages(messages, true, a.UserId, ClientIp);
+		}
+
+        public int SendLargeMessageBody(Guid webServiceSessionId, Message message)
+        {
+            Api.ValidateAuthorization(webServiceSessionId);
+
+            return Api.SendLargeMessageBody(message);
+        }
+
+        public List<string> SendLargeMessageRecipients(Guid webServiceSessionId, Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart)
+        {
+            Api.ValidateAuthorization(webServiceSessionId);
+
+            return Api.SendLargeMessageRecipients(message, messageId, totalRecepientCount, totalPart, currentPart);
+        }
+
+        public void ConcatLargeMessageAndSave(Guid webServiceSessionId, int messageId)
+        {
+            var a = Api.ValidateAuthorization(webServiceSessionId);
+
+            Api.ConcatLargeMessageAndSave(messageId, a.UserId, ClientIp);
+        }
+
+        public int[] ReadLargeMessageCompleteStatus(Guid webServiceSessionId, int messageId)
+        {
+            Api.ValidateAuthorization(webServiceSessionId);
+
+            return Api.ReadLargeMessageCompleteStatus(messageId);
+        }
+
+        public IEnumerable<SendMessageResult> SendMessagesCompressed(Guid sessionId, byte[] compressedMessages)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            IEnumerable<Message> messages = null;
+            using (new MemoryStream(compressedMessages, false))
+            {
+            }
+            if (messages == null) return null;
+            return Api.SendMessages(messages, true, a.UserId, ClientIp);
+        }
+
+        public IEnumerable<MessageStatus> GetMessageStatuses(Guid sessionId, IEnumerable<Recipient> recipients)
+		{
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(recipients, a.UserId);
+		}
+
+        public IEnumerable<MessageStatus> GetMessageStatusesById(Guid sessionId, IEnumerable<int> messageIds)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(messageIds, a.UserId);
+        }
+
+        public IEnumerable<MessageStatus> GetMessageStatusesBetweenDates(Guid sessionId, DateTime from, DateTime to)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(from, to, a.UserId);
+        }
+
+        public IEnumerable<MessageStatus> GetMessageStatusesFromDate(Guid sessionId, DateTime from)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(from, null, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetMessages(Guid sessionId, int count)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(count, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetMessagesBetweenDates(Guid sessionId, DateTime from, DateTime to)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(from, to, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetMessagesFromDate(Guid sessionId, DateTime from)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(from, null, a.UserId);
+        }
+
+        public int MarkMessagesAsRead(Guid sessionId, int count)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(count, a.UserId);
+        }
+
+        public int MarkMessagesAsReadBetweenDates(Guid sessionId, DateTime from, DateTime to)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(from, to, a.UserId);
+        }
+
+        public int MarkMessagesAsReadFromDate(Guid sessionId, DateTime from)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(from, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetOptOutMessages(Guid sessionId, int count)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(count, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetOptOutMessagesBetweenDates(Guid sessionId, DateTime from, DateTime to)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(from, to, a.UserId);
+        }
+
+        public IEnumerable<IncomingMessage> GetOptOutMessagesFromDate(Guid sessionId, DateTime from)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(from, null, a.UserId);
+        }
+
+        public int MarkOptOutMessagesAsRead(Guid sessionId, int count)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(count, a.UserId);
+        }
+
+        public int MarkOptOutMessagesAsReadBetweenDates(Guid sessionId, DateTime from, DateTime to)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(from, to, a.UserId);
+        }
+
+        public int MarkOptOutMessagesAsReadFromDate(Guid sessionId, DateTime from)
+        {
+            var a = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(from, a.UserId);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace ZenneNia.API
+{
+    #region AccountInfo
+    [Serializable]
+    [CollectionDataContract(Name = "AccountInfoCollection", ItemName = "item", KeyName = "key", ValueName = "value")]
+    public class AccountInfoCollection: Dictionary<string, string>
+    {
+    }
+    #endregion
+}

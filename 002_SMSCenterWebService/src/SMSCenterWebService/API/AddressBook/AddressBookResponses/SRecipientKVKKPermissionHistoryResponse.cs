@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Web;
+using System.Runtime.Serialization;
+
+namespace SMSCenterWebService.API.AddressBook.AddressBookResponses
+{
+    [DataContract]
+    public class SRecipientKVKKPermissionHistoryResponse
+    {
+        [DataMember]
+        public List<SRecipientKVKKPermissionHistory> KVKKPermissionHistoryArr;
+
+        [DataMember]
+        public int ErrorCode;
+
+        [DataMember]
+        public string ErrorDescription;
+    }
+}

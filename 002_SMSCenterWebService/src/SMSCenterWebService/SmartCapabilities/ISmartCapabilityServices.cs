@@ -1,0 +1,17 @@
+using System;
+using System.ServiceModel;
+
+using SMSCenter;
+
+namespace SMSCenterWebService.SmartCapabilities
+{
+    [ServiceContract]
+    public interface ISmartCapabilityServices
+    {
+        [OperationContract]
+        Guid openSession(String username, String password);
+
+        [OperationContract]
+        DeviceBrandModelResponse GetDeviceBrandModel(Guid sessionId, Int64 msisdn);
+    }
+}
