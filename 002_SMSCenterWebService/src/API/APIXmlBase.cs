@@ -4,7 +4,7 @@ using System.Xml;
 using SMSCenter.Gateway;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Gateway.Messages;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.MMS;
 using SMSCenter.DbJobCommander;
 using ZenneNia.API;

@@ -16,7 +16,7 @@ using SMSCenter.Authorizes;
 using GARMENIA.App.Client.MMS.Web.UI;
 using ZenneNia.API;
 using GARMENIA.CommonLibrary.Mime;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Messages;
 using GARMENIA.RalrovanLibrary.HttpClient;
 using SMSCenterWebService.API;

@@ -1,6 +1,6 @@
 using SMSCenter.Authorizes;
 using SMSCenter.Gateway.Messages;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using System;
 using System.Text;
 using System.Web;

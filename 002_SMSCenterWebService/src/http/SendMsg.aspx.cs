@@ -1,7 +1,7 @@
 using SMSCenter.Authorizes;
 using SMSCenter.DbJobCommander;
 using SMSCenter.Gateway.Messages;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.SystemClasses.Address;
 using SMSCenter.Users;
 using System;

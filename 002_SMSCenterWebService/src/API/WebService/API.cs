@@ -1,5 +1,5 @@
 using ZenneNia.API;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 
 namespace ZenneNia.WebService
 {

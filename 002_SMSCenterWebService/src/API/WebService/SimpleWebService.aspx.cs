@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 namespace ZenneNia.SimpleWebService
 {
     public class SimpleWebService : System.Web.UI.Page

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using ZenneNia.API;
 using SMSCenter.Authorizes;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenterWebService.API.AddressBook;
 using SMSCenterWebService.API.AddressBook.AddressBookResponses;
 using System.ServiceModel;

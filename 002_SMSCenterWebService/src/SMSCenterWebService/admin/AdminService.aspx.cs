@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Authorizes;
 using SMSCenter.Users;
 

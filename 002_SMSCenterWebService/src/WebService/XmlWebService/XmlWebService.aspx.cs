@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 namespace ZenneNia.XmlWebService
 {
     public class XmlWebService : System.Web.UI.Page

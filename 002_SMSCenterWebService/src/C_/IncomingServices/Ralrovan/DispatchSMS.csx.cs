@@ -2,7 +2,7 @@ using System;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Users;
 using SMSCenter.Users.Configs;

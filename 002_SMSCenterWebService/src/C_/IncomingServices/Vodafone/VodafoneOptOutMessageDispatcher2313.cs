@@ -4,7 +4,7 @@ using System.Xml;
 using System.Net;
 using System.Linq;
 using System.Collections.Specialized;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Incoming;
 using SMSCenterWebService.IncomingServices;
 using System.Globalization;

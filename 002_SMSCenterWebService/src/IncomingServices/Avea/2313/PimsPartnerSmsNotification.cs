@@ -1,7 +1,7 @@
 using System;
 using System.Web.Services;
 using SMSCenter.Gateway.Incoming;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Users;
 using System.Net;
 using SMSCenterWebService.IncomingServices.Ralrovan;

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.DBJob.InteractiveMessage;
 using System.Xml;
 using SMSCenter;

@@ -1,4 +1,4 @@
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using SMSCenter.Users;
 using SMSCenter.Users.PermissionDb;
 using SMSCenter.Gateway.Messages;

@@ -5,7 +5,7 @@ using System.Text;
 using System.Timers;
 using System.Xml;
 using SMSCenter.Gateway.Incoming;
-using SMSCenter.MainSystem;
+using static SMSCenter.MainSystem;
 using System.Configuration;
 using SMSCenter.Users;
 using RestSharp;

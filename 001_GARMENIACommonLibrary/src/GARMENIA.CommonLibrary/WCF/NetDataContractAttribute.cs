@@ -1,0 +1,9 @@
+using System;
+
+namespace GARMENIA.CommonLibrary.WCF
+{
+  [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = false)]
+  public class NetDataContractAttribute : Attribute
+  {
+  }
+}
