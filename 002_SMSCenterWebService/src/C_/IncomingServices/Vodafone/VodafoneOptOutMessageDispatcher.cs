@@ -14,6 +14,7 @@ using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
+using RestSharp.Authenticators;
 
 namespace SMSCenterWebService.IncomingServices.Vodafone
 {

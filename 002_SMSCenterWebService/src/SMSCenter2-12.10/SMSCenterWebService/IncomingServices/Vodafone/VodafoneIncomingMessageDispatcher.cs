@@ -183,7 +183,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
 
                             RestClient client = new RestClient(serviceUrl);
-                            client.Authenticator = new RestSharp.HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
                             var request = new RestRequest("/newincomingmessage,", Method.POST);
                             request.RequestFormat = DataFormat.Json;
 
