@@ -8,15 +8,14 @@ using System.Xml.XPath;
 
 using SMSCenter;
 using SMSCenter.SystemClasses;
-using SMSCenter.Gateway.Outgoing;
 using System.Net;
 using System.Net.Security;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Security.Authentication;
 using SMSCenter.Gateway.Incoming;
-using SMSCenter.Gateway.OutgoingAPI.HLRResults;
 using System.Drawing.Imaging;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan._2313

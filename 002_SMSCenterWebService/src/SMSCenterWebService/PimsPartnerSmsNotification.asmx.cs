@@ -6,6 +6,7 @@ using System;
 using System.Net;
 using System.Web.Services;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -6,7 +6,6 @@ using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Users;
 using SMSCenter.Users.Configs;
-using GARMENIA.MMS;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan
 {

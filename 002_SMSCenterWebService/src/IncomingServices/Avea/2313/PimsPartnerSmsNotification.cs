@@ -8,6 +8,7 @@ using SMSCenterWebService.IncomingServices.Ralrovan;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 
 namespace SMSCenterWebService.IncomingServices.Avea._2313

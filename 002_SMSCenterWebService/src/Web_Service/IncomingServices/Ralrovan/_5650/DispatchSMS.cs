@@ -1,4 +1,5 @@
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 using MainSystem = SMSCenter.MainSystem;
 using System;
@@ -85,7 +86,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
                 if (userPermissionSettings.ShortNumberKeyword != "*" && userPermissionSettings.IsPermissionManagementSystemActive && incoming.IYSType == SMSCenter.Gateway.Incoming.IncomingMessageIYSType.Out) {
                     //Reddetme cevabini gonder
                     MainSystem.Context.LogWebServiceInfoFormat("RALROVAN_INCOMING 5650 : SendOptOutReplyMessage Start messageId ver1 : {0}", messageId);
-                    SMSCenterWebService.IncomingServiceHelper.SendOptOutReplyMessage(userId, incoming.SenderAddress);
+                    SMSCenterWebService.IncomingServices.IncomingServiceHelper.SendOptOutReplyMessage(userId, incoming.SenderAddress);
                     MainSystem.Context.LogWebServiceInfoFormat("RALROVAN_INCOMING 5650 : SendOptOutReplyMessage End messageId ver1 : {0}", messageId);
 
                     MainSystem.Context.LogWebServiceInfoFormat("RALROVAN_INCOMING 5650 : AddressListRecipient_OptOutByMobileNumber_LinkedServer Start messageId : {0} no: {1}", messageId, incoming.SenderAddress, messageId);
@@ -102,7 +103,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
 
                     if ((userPermissionSettings.IsPermissionManagementSystemActive) || (userPermissionSettings.PermissionTariffId == 7)) {
                         SMSCenter.Users.User user = MainSystem.Context.Users.GetUser(userId);
-                        SMSCenter.Users.Configs.UserSettings userSettings = user.Settings;
+                        SMSCenter.Users.UserSettings userSettings = user.Settings;
 
                         //Mail Bildirimi
                         if (!string.IsNullOrEmpty(userSettings.IncomingInfoMail)) {
