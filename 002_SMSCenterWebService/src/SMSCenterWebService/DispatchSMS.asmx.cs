@@ -138,7 +138,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
                             var client = new RestClient(url);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
                             IRestResponse response = client.Execute(request);

@@ -145,7 +145,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + json);
                             var client = new RestClient(url);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
                             IRestResponse response = client.Execute(request);

@@ -133,7 +133,7 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
 
     private void RedirectIncomingMessage(SMSCenter.Users.User user, IncomingMessage message)
     {
-        SMSCenterWebService.IncomingServices.ReceiverServiceV2 receiverService = new SMSCenterWebService.IncomingServices.ReceiverServiceV2("http://dprx.sample.example/Receiver.asmx");
+        SMSCenterWebService.IncomingServices.ReceiverServiceV2 receiverService = new SMSCenterWebService.IncomingServices.ReceiverServiceV2(System.Configuration.ConfigurationManager.AppSettings["PimsPartnerSmsNotification3396ReceiverUrl"] ?? "http://dprx.sample.example/Receiver.asmx");
         receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
     }
 

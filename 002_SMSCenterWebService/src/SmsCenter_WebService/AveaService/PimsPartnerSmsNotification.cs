@@ -15,7 +15,7 @@ namespace SMSCenterWebService.AveaService
         {
             try
             {
-                StreamWriter sw = new StreamWriter(@"D:\SMSCenter2\logs\file.txt", true);
+                StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
                 sw.WriteLine("AVEA_INCOMING_ NotifySmsDeliveryReport");
                 sw.Close();
                 string reportLog = GetLogNotifySmsDeliveryReport(NotifySmsDeliveryReportRequest);
@@ -82,7 +82,7 @@ namespace SMSCenterWebService.AveaService
         {
             try
             {
-                StreamWriter sw = new StreamWriter(@"D:\SMSCenter2\logs\file.txt", true);
+                StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
                 sw.WriteLine("AVEA_INCOMING_ NotifySmsReception");
                 sw.Close();
 

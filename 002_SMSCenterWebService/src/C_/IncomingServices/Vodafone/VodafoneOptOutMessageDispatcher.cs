@@ -187,7 +187,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             var client = new RestClient(incomingReceiverServiceUrl);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
 
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
 

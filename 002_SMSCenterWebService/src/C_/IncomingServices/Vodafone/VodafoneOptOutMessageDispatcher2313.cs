@@ -151,7 +151,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             var client = new RestClient(incomingReceiverServiceUrlShell);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
 
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
 

@@ -110,7 +110,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + restJson);
                             var client = new RestClient(redirectUrl);
                             client.Authenticator = new HttpBasicAuthenticator("Vellavik_Branoria", "<BASIC_AUTH_PASSWORD>");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", restJson, ParameterType.RequestBody);
                             var response = client.Execute(request);

@@ -179,7 +179,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
 
                             RestClient client = new RestClient(serviceUrl);
                             client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
 
                             request.AddParameter("application/json", json, ParameterType.RequestBody);

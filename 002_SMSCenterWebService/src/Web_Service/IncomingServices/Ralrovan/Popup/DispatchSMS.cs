@@ -30,7 +30,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan.Popup {
 
                 //DosyayaKaydet
 
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter("D:\\SMSCenter2\\webservice\\IncomingServices\\PopupReports.txt", true)) {
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["PopupReportsFile"] ?? "D:\\SMSCenter2\\webservice\\IncomingServices\\PopupReports.txt"), true)) {
                     sw.WriteLine(DateTime.Now.ToString());
                     sw.WriteLine(String_1);
                 }

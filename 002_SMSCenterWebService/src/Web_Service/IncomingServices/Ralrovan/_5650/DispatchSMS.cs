@@ -160,7 +160,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
 
                             RestClient restClient = new RestClient(IncomingReceiverServiceUrl);
                             restClient.Authenticator = new HttpBasicAuthenticator("Vellavik_Branoria", "<password>");
-                            RestRequest request = new RestRequest("/newincomingmessage,", Method.POST);
+                            RestRequest request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", postdata, ParameterType.RequestBody);
 

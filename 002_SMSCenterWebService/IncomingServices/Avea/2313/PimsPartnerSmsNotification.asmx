@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="SMSCenterWebService.IncomingServices.Avea._2313.PimsPartnerSmsNotification" %>

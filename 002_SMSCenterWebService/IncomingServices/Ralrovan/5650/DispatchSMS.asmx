@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="SMSCenterWebService.IncomingServices.Ralrovan._5650.DispatchSMS" %>
