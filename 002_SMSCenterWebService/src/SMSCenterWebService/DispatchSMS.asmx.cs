@@ -85,7 +85,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                 string _iysCode = "";
                 if (MainSystem.Context.Users.PermissionDb.InsertPermissionDbIncomingMessage2113(incomingMessage, _message, out _messageId, out _userId, out _iysType, out _iysCode) == -1)
                 {
-                    return;
+                    continue;
                 }
                 incomingMessage.MessageId = _messageId;
                 incomingMessage.iysType = _iysType;

@@ -60,7 +60,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
             {
                 MainSystem.Context.LogWebServiceError("AVEA_INCOMING ERROR NotifySmsReception : ", ex);
 
-                return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED };
+                return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
             }
         }
 

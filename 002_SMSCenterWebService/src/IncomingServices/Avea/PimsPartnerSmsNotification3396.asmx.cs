@@ -48,12 +48,12 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
 
             SMSCenter.MainSystem.Context.Gateway.Messages.UpdateIncomingMessageStatus(messageStatus);
 
-            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.OK };
+            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.OK, resultCodeSpecified = true };
         }
         catch (Exception e)
         {
             SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING NotifySmsDeliveryReport : ", e);
-            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.FAILED };
+            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
         }
     }
 
@@ -101,7 +101,7 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
         catch (Exception e)
         {
             SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING NotifySmsReception : ", e);
-            return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED };
+            return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
         }
     }
 

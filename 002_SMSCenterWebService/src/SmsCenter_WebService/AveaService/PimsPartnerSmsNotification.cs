@@ -47,14 +47,14 @@ namespace SMSCenterWebService.AveaService
                 SMSCenter.MainSystem.Context.Gateway.Messages.UpdateIncomingMessageStatus(status);
                 return new NotifySmsDeliveryReportResponse()
                 {
-                    resultCode = SmsNotificationServiceResultCode.OK
+                    resultCode = SmsNotificationServiceResultCode.OK, resultCodeSpecified = true
                 };
             }
             catch(Exception ex)
             {
                 SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING_NotifySmsDeliveryReport : ", ex);
                 return new NotifySmsDeliveryReportResponse() {
-                    resultCode = SmsNotificationServiceResultCode.FAILED };
+                    resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
             }
         }
 
@@ -104,7 +104,7 @@ namespace SMSCenterWebService.AveaService
 
                 return new NotifySmsReceptionResponse()
                 {
-                    resultCode = SmsNotificationServiceResultCode.FAILED,
+                    resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true,
 
                 };
             }
@@ -145,6 +145,7 @@ namespace SMSCenterWebService.AveaService
             string senderAddress = string.IsNullOrEmpty(address.Asid) ? address.Msisdn : address.Asid;
             message.Channel = "avea";
             message.CreateDate = DateTime.UtcNow;
+            message.ReciveDate = DateTime.UtcNow;
             message.PushDate = DateTime.UtcNow;
             message.ReadDate = DateTime.UtcNow;
             message.RecipientAddress = NotifySmsReceptionRequest.SmsServiceActivationNumber;

@@ -55,7 +55,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
             catch (Exception ex)
             {
                 SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING 2313 ERROR NotifySmsReception : ", ex);
-                return new NotifySmsReceptionResponse { resultCode = SmsNotificationServiceResultCode.FAILED };
+                return new NotifySmsReceptionResponse { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
             }
 
         }

@@ -72,7 +72,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
                 string code = "";
 
                 if (MainSystem.Context.Users.PermissionDb.InsertPermissionDbIncomingMessage(incoming, contentMessage, out messageId, out userId, out iysType, out code) == -1) {
-                    return;
+                    continue;
                 }
 
                 incoming.MessageId = messageId;
