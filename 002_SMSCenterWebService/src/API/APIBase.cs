@@ -1,5 +1,6 @@
 using System;
 using SMSCenter.Authorizes;
+using SMSCenter.Users;
 using static SMSCenter.MainSystem;
 
 namespace ZenneNia.API
@@ -25,6 +26,9 @@ namespace ZenneNia.API
             {
                 case UserAuthorizeStatus.Authenticated:
                 case UserAuthorizeStatus.Done:
+                    User user = Context.Users.GetUser(response.UserId);
+                    if (user != null && !user.Settings.IsApiUsageEnabled)
+                        throw new APIException(APIError.ApiUsageDisabled, "API usage is currently disabled for your account.");
                     return response;
                 case UserAuthorizeStatus.SessionExpired:
                     throw new APIException(APIError.SessionIdExpired, response.Description);

@@ -44,6 +44,8 @@ namespace ZenneNia.API
         UnauthorizedPermissionDb = 21,
 
         ApiUsageDisabled = 22,
+
+        UnexpectedError = 999,
     }
 
     public enum ELargeMessageStatus

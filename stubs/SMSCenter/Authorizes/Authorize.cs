@@ -47,7 +47,7 @@ namespace SMSCenter.Authorizes
         public int UserId { get; set; }
     }
 
-    public class Authorize
+    public partial class Authorize
     {
         private readonly UserManager users;
         private readonly Dictionary<Guid, Session> sessions = new Dictionary<Guid, Session>();

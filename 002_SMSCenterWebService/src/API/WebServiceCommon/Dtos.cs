@@ -11,4 +11,12 @@ namespace ZenneNia.API
     {
     }
     #endregion
+
+    #region ServerInfo
+    [Serializable]
+    [CollectionDataContract(Name = "ServerInfoCollection", ItemName = "item", KeyName = "key", ValueName = "value")]
+    public class ServerInfoCollection : Dictionary<string, string>
+    {
+    }
+    #endregion
 }
