@@ -5,7 +5,6 @@ using SMSCenter.Gateway;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Gateway.Messages;
 using static SMSCenter.MainSystem;
-using SMSCenter.MMS;
 using SMSCenter.DbJobCommander;
 using ZenneNia.API;
 using System.Data.SqlClient;

@@ -49,21 +49,21 @@ namespace SMSCenterWebService.API.ProcessMesage
         [EnumMember]
         SMS = 0,
         [EnumMember]
-        UNICODE_SMS = 1,
+        UnicodeSMS = 1,
         [EnumMember]
-        TURKCE_SMS = 2,
+        TurkishSMS = 2,
         [EnumMember]
-        TCKIMLIK_SMS = 3,
+        TCKimlikSMS = 3,
         [EnumMember]
-        TCKIMLIK_UNICODE_SMS = 4,
+        TCKimlikUnicodeSMS = 4,
         [EnumMember]
-        TCKIMLIK_TURKCE_SMS = 5,
+        TCKimlikTurkeyEncoding = 5,
         [EnumMember]
-        VERGINO_SMS = 6,
+        VergiNoSMS = 6,
         [EnumMember]
-        VERGINO_UNICODE_SMS = 7,
+        VergiNoUnicodeSMS = 7,
         [EnumMember]
-        VERGINO_TURKCE_SMS = 8,
+        VergiNoTurkeyEncoding = 8,
         [EnumMember]
         MMS = 9
 

@@ -5,9 +5,7 @@ using System.ServiceModel;
 using System.Web;
 using ZenneNia.API;
 using System.Xml.Serialization;
-using ZenneNia.DAL;
 using System.ServiceModel.Description;
-using ZenneNia.Config;
 
 namespace ZenneNia.WebService
 {

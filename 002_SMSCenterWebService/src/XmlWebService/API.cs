@@ -8,7 +8,6 @@ using System.Web.Services;
 using System.Collections;
 using GARMENIA.MMS;
 using GARMENIA.MMS.Mime;
-using GARMENIA.MMS.Numbers;
 using GARMENIA.MMS.Enums;
 using System.Data.SqlClient;
 using GARMENIA.MMS.Smil;
@@ -18,7 +17,8 @@ using ZenneNia.API;
 using GARMENIA.CommonLibrary.Mime;
 using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Messages;
-using GARMENIA.RalrovanLibrary.HttpClient;
+using ProcessMesage = SMSCenterWebService.API.ProcessMesage;
+using MessageStatus = ZenneNia.API.MessageStatus;
 using SMSCenterWebService.API;
 using System.Text;
 using System.Collections.Generic;
@@ -2516,6 +2516,7 @@ namespace ZenneNia.XmlWebService
 				if (nodeSessionId != null && nodeSessionId.InnerText != string.Empty)
 				{
 					this.SessionId = new Guid(nodeSessionId.InnerText);
+					this.Username = string.Empty;
 					return;
 				}
 

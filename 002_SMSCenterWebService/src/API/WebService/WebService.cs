@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Collections.Generic;
 using ZenneNia.API;
+using Message = ZenneNia.API.Message;
 
 namespace ZenneNia.WebService
 {
