@@ -94,7 +94,7 @@ namespace ZenneNia.API
                 int messageId = Context.Gateway.Messages.SaveMessage(coreMessage);
                 result.MessageIds.Add(messageId);
                 foreach (var recipient in coreMessage.Recipients)
-                    result.Recipients.Add(new Recipient { MessageId = messageId, RecipientId = recipient.RecipientId, Address = recipient.Address, Name = recipient.Name, PersonalizedMessage = recipient.Text });
+                    result.Recipients.Add(new Recipient { MessageId = messageId, RecipientId = recipient.RecipientId, Address = recipient.Address, Name = recipient.Name, PersonalizedMessage = recipient.Text, Status = ToRecipientStatus(recipient.Status) });
             }
         }
 

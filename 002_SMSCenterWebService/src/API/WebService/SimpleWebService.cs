@@ -123,6 +123,10 @@ namespace ZenneNia.SimpleWebService
                 var error = ErrorCode.UnknowError;
                 if (ex is SimpleException)
                     error = (ex as SimpleException).ErrorCode;
+                else if (ex is APIException && (ex as APIException).ErrorCode == APIError.CreditException)
+                    error = ErrorCode.QuotaError;
+                else if (ex is APIException && (ex as APIException).ErrorCode == APIError.UnknownSenderId)
+                    error = ErrorCode.OrignatorError;
                 else if (ex is APIException && (ex as APIException).ErrorCode == APIError.XmlNodeMissing)
                     error = ErrorCode.XmlTypeError;
                 else if (ex is XmlException)
@@ -223,6 +227,8 @@ namespace ZenneNia.SimpleWebService
             var i = 0;
             foreach (var smsResponse in requestResult)
             {
+                if (smsResponse.Exception != null)
+                    throw smsResponse.Exception;
                 foreach (var recipient in smsResponse.Recipients)
                 {
                     if (i++ > 0)
@@ -245,6 +251,8 @@ namespace ZenneNia.SimpleWebService
                 var result = new StringBuilder();
                 foreach (var item in GetMessageStatuses(ids, userId))
                 {
+                    if (result.Length > 0)
+                        result.Append('\n');
                     result.Append(item.MessageId);
                     result.Append(' ');
                     result.Append(item.RecipientAddress);
@@ -340,6 +348,8 @@ namespace ZenneNia.SimpleWebService
             lastDate = new DateTime(lastDate.Year, lastDate.Month, lastDate.Day, 23, 59, 59);
             foreach (var item in GetMessageStatuses(fromDate, lastDate, userId))
             {
+                if (result.Length > 0)
+                    result.Append('\n');
                 if (IsMobildevCompatible | detailed)
                 {
                     result.Append(item.MessageId);

@@ -77,8 +77,9 @@ namespace ZenneNia.WebService
         {
             var a = Api.ValidateAuthorization(sessionId);
             IEnumerable<Message> messages = null;
-            using (new MemoryStream(compressedMessages, false))
+            using (var stream = new System.IO.Compression.GZipStream(new MemoryStream(compressedMessages, false), System.IO.Compression.CompressionMode.Decompress))
             {
+                messages = (IEnumerable<Message>)new System.Runtime.Serialization.DataContractSerializer(typeof(List<Message>)).ReadObject(stream);
             }
             if (messages == null) return null;
             return Api.SendMessages(messages, true, a.UserId, ClientIp);
