@@ -54,7 +54,7 @@ namespace ZenneNia.API
                 }
                 catch (Exception ex)
                 {
-                    results.Add(new ProcessMessageResult { IsSuccessful = false, Exception = ex });
+                    results.Add(new ProcessMessageResult { IsSuccessful = false, MessageId = string.Empty, Exception = ex });
                 }
             }
             return results;
@@ -106,7 +106,7 @@ namespace ZenneNia.API
             }
             catch (Exception ex)
             {
-                return new ProcessMessageResult { IsSuccessful = false, Exception = ex };
+                return new ProcessMessageResult { IsSuccessful = false, MessageId = string.Empty, Exception = ex };
             }
         }
 

@@ -76,9 +76,10 @@ namespace SMSCenter.Users
             lock (users) return users.FirstOrDefault(u => u.UserId == userId);
         }
 
+        /// <summary>The user with that name, also written "<user id>-<name>" (the HTTP api_id form).</summary>
         public User GetUser(string userName)
         {
-            lock (users) return users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            lock (users) return users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase) || string.Equals(u.UserId + "-" + u.UserName, userName, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
