@@ -40,5 +40,15 @@ fi
 
 # Endpoints (one request each).
 
+# API core and process-message jobs.
+SOAP_ENV='<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><OpenSession xmlns="http://tempuri.org/"><username>demo</username><password>demo123</password></OpenSession></s:Body></s:Envelope>'
+check "XmlWebService.aspx sendmessage" "<msgId>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><sendmessage><type>sms</type><from>DEMO</from><to>905321112233</to><content>smoke</content></sendmessage></body></packet>' "$BASE/XmlWebService.aspx"
+check "SimpleWebService.aspx account info" "DEMOSHOP" --data-urlencode 'data=<MainmsgBody><UserName>demo-1001</UserName><PassWord>demo123</PassWord><Action>4</Action></MainmsgBody>' "$BASE/SimpleWebService.aspx"
+check "WebService.svc OpenSession" "<OpenSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/TORVONIXCell/OpenSession"' --data "$SOAP_ENV" "$BASE/WebService.svc"
+check "soap/ProcessMessages.svc OpenSession" "<OpenSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/BranoRia/OpenSession"' --data "$SOAP_ENV" "$BASE/soap/ProcessMessages.svc"
+check "http/SendMsg.aspx" "ID: J" -G --data-urlencode userName=demo --data-urlencode password=demo123 --data-urlencode text=smoke --data-urlencode to=905321112233 "$BASE/http/SendMsg.aspx"
+check "http/QueryMsg.aspx" "TotalRecipientCount :1" -G --data-urlencode userName=demo --data-urlencode password=demo123 --data-urlencode referenceId=J300001 "$BASE/http/QueryMsg.aspx"
+check "admin/AdminService.aspx" "ERR: 002, serviceType is not valid" -G --data-urlencode userName=demo --data-urlencode password=demo123 --data-urlencode serviceType=none "$BASE/admin/AdminService.aspx"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]
