@@ -8,7 +8,6 @@ using SMSCenter.Gateway.Messages;
 using System.Data.SqlClient;
 using System.Data;
 using SMSCenter;
-using SMSCenterCM4Library;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan
 {

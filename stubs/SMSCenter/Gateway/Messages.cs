@@ -38,7 +38,8 @@ namespace SMSCenter.Gateway.Messages
         Cancelled,
         Expired,
         Uncertain,
-        Unknown
+        Unknown,
+        Forwarded, Unsent, Rejected, Received
     }
 
     public partial class MessageRecipient

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MMS.asmx.cs" Class="SMSCenterWebService.IncomingServices.Ralrovan.OldMmsDeliveryReport" %>
