@@ -1041,7 +1041,7 @@ namespace ZenneNia.XmlWebService
 			message.ValidityPeriod = expireSecond;
 			DateTime dtime = DateTime.Now;
 			string MsgId = dtime.Year.ToString() + dtime.Month.ToString() + dtime.Day.ToString() + dtime.Hour.ToString() + dtime.Minute.ToString() + dtime.Second.ToString() + dtime.Millisecond.ToString();
-			var TmpImageRepo = System.IO.Path.Combine(Context.Paths.Tmp, userId + "\\MMSFiles\\" + MsgId + "\\");
+			var TmpImageRepo = System.IO.Path.Combine(Context.Paths.Tmp, userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 			if (!Directory.Exists(TmpImageRepo)) { Directory.CreateDirectory(TmpImageRepo); }
 			int videoDuration = 0;
 			bool is3GpVideo = false;
@@ -1161,9 +1161,9 @@ namespace ZenneNia.XmlWebService
 				mmsPartText.MmsAveaText = filePath;
 
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
-				var destImageRepo = root + "SMSCenter3\\UserPanel\\temp\\" + userId.ToString() + "\\MMSFiles\\" + MsgId + "\\";
+				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(destImageRepo)) { Directory.CreateDirectory(destImageRepo); }
-				System.IO.File.Copy(mmsPartText.MmsFilePathText, root + "SMSCenter3\\UserPanel\\temp\\" + userId.ToString() + "\\MMSFiles\\" + MsgId + "\\" + Path.GetFileName(videofileName));
+				System.IO.File.Copy(mmsPartText.MmsFilePathText, destImageRepo + Path.GetFileName(videofileName));
 
 				message.Headers.Add("MmsFilePath", "../../temp/" + userId.ToString() + "/MMSFiles/" + MsgId + "/" + Path.GetFileName(videofileName));
 			}
@@ -1172,7 +1172,7 @@ namespace ZenneNia.XmlWebService
 		}
 		private int VideoSuresi(string VideoAdi)
 		{
-			var FFMPEG_EXE_SERVER_PATH = "C:\\Program Files\\FFMPEG\\ffmpeg";
+			var FFMPEG_EXE_SERVER_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			DirectoryInfo ffmpegdirectory = new DirectoryInfo(Path.GetDirectoryName(FFMPEG_EXE_SERVER_PATH));
 			System.Diagnostics.ProcessStartInfo setUpProcessInfo = new System.Diagnostics.ProcessStartInfo();
 			setUpProcessInfo.FileName = FFMPEG_EXE_SERVER_PATH;
@@ -1215,7 +1215,7 @@ namespace ZenneNia.XmlWebService
 		}
 		private string CreateVideo(List<ZenneNia.API.MimeAttachment> mmsImageFiles, string FFMPEG_EXE_SERVER_PATH, int userId)
 		{
-			var FFMPEG_EXE_PATH = "C:\\Program Files\\FFMPEG\\ffmpeg";
+			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			string FILE_EXTENSION = "";
 			string dateString = System.DateTime.Now.ToString("dd-MM-yyyy-hh-mm-ss");
 			string FILENAME = "";
@@ -1232,7 +1232,7 @@ namespace ZenneNia.XmlWebService
 					ConvertImageSlideToVideoFile(mimeAttachment.Filename, mimeAttachment.Duration.ToString(), createMMSProcessInfo, FFMPEG_EXE_SERVER_PATH);
 				}
 				var tmpinput = "\"" + localPath + userId.ToString() + dateString + "_tmp.mpg\"";
-				tmpinput = tmpinput.Replace('/', '\\');
+				tmpinput = tmpinput.Replace('/', Path.DirectorySeparatorChar);
 
 				createMMSProcessInfo.RedirectStandardOutput = true;
 				createMMSProcessInfo.RedirectStandardInput = true;
@@ -1249,11 +1249,11 @@ namespace ZenneNia.XmlWebService
 
 						if (i == 0)
 						{
-							command.Append(" \"concat:" + file.Replace('/', '\\'));
+							command.Append(" \"concat:" + file.Replace('/', Path.DirectorySeparatorChar));
 							i++;
 						}
 						else
-							command.Append("|" + file.Replace('/', '\\'));
+							command.Append("|" + file.Replace('/', Path.DirectorySeparatorChar));
 					}
 
 				}
@@ -1278,13 +1278,13 @@ namespace ZenneNia.XmlWebService
 
 
 						FILENAME = "\"" + localPath + userId.ToString() + dateString + ".mpg\"";
-						FILENAME = FILENAME.Replace('/', '\\');
+						FILENAME = FILENAME.Replace('/', Path.DirectorySeparatorChar);
 						createMMSProcessInfo.FileName = FFMPEG_EXE_PATH;
 						command.Remove(0, command.Length);
 						command.Append(" -i " + tmpinput);
 						command.Append(" -vcodec");
 						command.Append(" copy");
-						command.Append(" -y " + FILENAME.Replace('/', '\\'));
+						command.Append(" -y " + FILENAME.Replace('/', Path.DirectorySeparatorChar));
 						createMMSProcessInfo.Arguments = command.ToString();
 						createTempVideos.StartInfo = createMMSProcessInfo;
 						createTempVideos.Start();
@@ -1298,7 +1298,7 @@ namespace ZenneNia.XmlWebService
 						command.Remove(0, command.Length);
 						createMMSProcessInfo.FileName = FFMPEG_EXE_PATH;
 						command.Append(" -y");
-						command.Append(" -i " + FILENAME.Replace('/', '\\'));
+						command.Append(" -i " + FILENAME.Replace('/', Path.DirectorySeparatorChar));
 						command.Append(" -f 3gp");
 						command.Append(" -vcodec h263");
 						command.Append(" -s qcif");
@@ -1308,7 +1308,7 @@ namespace ZenneNia.XmlWebService
 						command.Append(" -ac 20");
 						command.Append(" -ar 8000");
 						command.Append(" -ab 12k");
-						command.Append(" " + FILE_EXTENSION.Replace('/', '\\'));
+						command.Append(" " + FILE_EXTENSION.Replace('/', Path.DirectorySeparatorChar));
 						createMMSProcessInfo.Arguments = command.ToString();
 						createTempVideos.StartInfo = createMMSProcessInfo;
 						createTempVideos.Start();
@@ -1333,7 +1333,7 @@ namespace ZenneNia.XmlWebService
 
 		private string ConvertToMpg(string _3gpFilePath)
 		{
-			var FFMPEG_EXE_PATH = "C:\\Program Files\\FFMPEG\\ffmpeg";
+			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			System.Diagnostics.ProcessStartInfo createMMSProcessInfo = new System.Diagnostics.ProcessStartInfo();
 			System.Text.StringBuilder command = new StringBuilder();
 			createMMSProcessInfo.UseShellExecute = false;
@@ -1880,7 +1880,7 @@ namespace ZenneNia.XmlWebService
 		{
 			DateTime dtime = DateTime.Now;
 			string MsgId = dtime.Year.ToString() + dtime.Month.ToString() + dtime.Day.ToString() + dtime.Hour.ToString() + dtime.Minute.ToString() + dtime.Second.ToString() + dtime.Millisecond.ToString();
-			var TmpImageRepo = System.IO.Path.Combine(Context.Paths.Tmp, userId + "\\MMSFiles\\" + MsgId + "\\");
+			var TmpImageRepo = System.IO.Path.Combine(Context.Paths.Tmp, userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 			if (!Directory.Exists(TmpImageRepo)) { Directory.CreateDirectory(TmpImageRepo); }
 			int videoDuration = 0;
 			bool is3GpVideo = false;
@@ -1996,9 +1996,9 @@ namespace ZenneNia.XmlWebService
 				mmsPartText.MmsFilePathText = Path.Combine(TmpImageRepo, Path.GetFileName(videofileName));
 				mmsPartText.MmsAveaText = filePath;
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
-				var destImageRepo = root + "SMSCenter3\\UserPanel\\temp\\" + userId.ToString() + "\\MMSFiles\\" + MsgId + "\\";
+				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(destImageRepo)) { Directory.CreateDirectory(destImageRepo); }
-				System.IO.File.Copy(mmsPartText.MmsFilePathText, root + "SMSCenter3\\UserPanel\\temp\\" + userId.ToString() + "\\MMSFiles\\" + MsgId + "\\" + Path.GetFileName(videofileName));
+				System.IO.File.Copy(mmsPartText.MmsFilePathText, destImageRepo + Path.GetFileName(videofileName));
 				return MmsTextParts.ToXml(mmsPartText);
 			}
 			
