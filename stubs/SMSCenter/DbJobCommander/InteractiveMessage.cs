@@ -16,7 +16,7 @@ namespace SMSCenter
 
 namespace SMSCenter.DbJobCommander
 {
-    public partial class DbJobCommander
+    public partial class JobCommander
     {
         private InteractiveMessageProvider interactiveMessage;
 
