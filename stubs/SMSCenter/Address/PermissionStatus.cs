@@ -1,0 +1,32 @@
+// Stand-in for the SMS-center core: the IYS (commercial message permission) and KVKK (personal data) permission statuses.
+// The web service converts these to and from its own SEPermissionStatus / SEKVKKPermissionStatus by number
+// (Unknown 0, Permitted 1, NotPermitted 2, BlackList 3), so the first four values keep those numbers. A channel's
+// permission given or taken on a form, and the opt-outs coming from incoming messages, are kept as an opt-in or an
+// opt-out of the number, so those names share the numbers of OptIn and OptOut.
+namespace SMSCenter.SystemClasses.Address
+{
+    public enum EPermissionStatus
+    {
+        Undefined = 0,
+        OptIn = 1,
+        OptOut = 2,
+        Blacklist = 3,
+        FormSent = 4,
+        IYSMesajGonderimizinedir = 5,
+        FormActivation = OptIn,
+        FormDeactivation = OptOut,
+        OptedOut = OptOut,
+        OptOut_WithSms = OptOut,
+        NotPermitted = OptOut
+    }
+
+    public enum EKVKKPermissionStatus
+    {
+        Undefined = 0,
+        OptIn = 1,
+        OptOut = 2,
+        FormSent = 3,
+        IletisimBilgiKVKK = 4,
+        BelirtilmemisKVKKKapsaminda = 5
+    }
+}
