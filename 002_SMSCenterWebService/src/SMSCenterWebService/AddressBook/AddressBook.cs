@@ -9,18 +9,13 @@ using SMSCenterWebService.API.AddressBook;
 using SMSCenterWebService.API.AddressBook.AddressBookResponses;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using GARMENIA.CommonLibrary.Tools;
-using SMSCenter.SystemClasses.TORVONIXProgram;
 using SMSCenter.Users;
 using System.Data.SqlClient;
-using SMSCenter.Source;
 using System.Data;
 using SMSCenter.SystemClasses.Address;
 using SMSCenterWebService.API;
-using SMSCenter.Users.Settings_;
 using SMSCenterWebService.AddressBook.DTO;
 using System.Collections;
-using SMSCenter.AddressListKVKK.KVKKHelper;
 
 namespace SMSCenterWebService.AddressBook
 {

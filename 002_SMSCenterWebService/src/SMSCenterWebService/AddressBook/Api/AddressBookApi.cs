@@ -12,7 +12,7 @@ using SMSCenter.IYSOrg;
 using SMSCenter.SystemClasses.Address;
 using SMSCenter.Users.PermitRequestForms;
 using SMSCenter.Users.Configs;
-using ZenneNia.XmlWebService.API;
+using static ZenneNia.XmlWebService.API;
 using SMSCenter.Users;
 using RestSharp;
 using GARMENIA.CommonLibrary.Misc;
@@ -629,12 +629,12 @@ namespace SMSCenterWebService.AddressBook
                 if (permissionHistory != null)
                 {
                     _ret.PermissionProcessDate = permissionHistory.ProcessDate;
-                    _ret.PermissionSource = permissionHistory.PermissionSource;
+                    _ret.PermissionSource = (API.AddressBook.SEPermissionSource)permissionHistory.PermissionSource;
                 }
                 if (kvkkHistory != null)
                 {
                     _ret.KVKKPermissionProcessDate = kvkkHistory.ProcessDate;
-                    _ret.KVKKPermissionSource = kvkkHistory.KVKKPermissionSource;
+                    _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource)kvkkHistory.KVKKPermissionSource;
                 }
 
                 _ret.AddressListArr = sAddrList;
@@ -684,9 +684,9 @@ namespace SMSCenterWebService.AddressBook
             {
                 _ret = GetSRecipient_FromRecipientV3(recipient);
                 _ret.PermissionProcessDate = permissionHistory.ProcessDate;
-                _ret.PermissionSource = permissionHistory.PermissionSource;
+                _ret.PermissionSource = (API.AddressBook.SEPermissionSource)permissionHistory.PermissionSource;
                 _ret.KVKKPermissionProcessDate = kvkkHistory.ProcessDate;
-                _ret.KVKKPermissionSource = kvkkHistory.KVKKPermissionSource;
+                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource)kvkkHistory.KVKKPermissionSource;
                 _ret.AddressListArr = sAddrList;
 
                 _ret.IysCallCreationDate = recipient_.IysCallCreationDate;
@@ -733,9 +733,9 @@ namespace SMSCenterWebService.AddressBook
             {
                 _ret = GetSRecipient_FromRecipientV3(recipient);
                 _ret.PermissionProcessDate = permissionHistory.ProcessDate;
-                _ret.PermissionSource = permissionHistory.PermissionSource;
+                _ret.PermissionSource = (API.AddressBook.SEPermissionSource)permissionHistory.PermissionSource;
                 _ret.KVKKPermissionProcessDate = kvkkHistory.ProcessDate;
-                _ret.KVKKPermissionSource = kvkkHistory.KVKKPermissionSource;
+                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource)kvkkHistory.KVKKPermissionSource;
                 _ret.AddressListArr = sAddrList;
 
                 _ret.IysCallCreationDate = recipient_.IysCallCreationDate;
@@ -1533,7 +1533,7 @@ namespace SMSCenterWebService.AddressBook
         private string _sendSmsViaOTP(string number, string message, int userId)
         {
             var oUser = MainSystem.Context.Users.GetUser(userId);
-            var mainUser = MainSystem.Context.Users.GetUser(oUser.MainUserId);
+            var mainUser = MainSystem.Context.Users.GetUser(oUser.MainUserId) ?? new SMSCenter.Users.User();
 
             UserSettingsOTP Otp = mainUser.SettingsOTP;
 
