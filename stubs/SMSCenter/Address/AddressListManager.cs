@@ -335,6 +335,7 @@ namespace SMSCenter.SystemClasses.Address
         {
             lock (sync)
             {
+                status = StoredStatus(status);
                 numberPermissions[NumberKey(userId, mobileNumber)] = status;
                 string responseText = messageId == 0 ? sourceTable : sourceTable + ":" + messageId;
                 int count = 0;
@@ -852,6 +853,20 @@ namespace SMSCenter.SystemClasses.Address
         private IEnumerable<AddressListRecipient> RecipientsByEmail(int userId, string email)
         {
             return recipients.Where(r => r.UserId == userId && !string.IsNullOrEmpty(email) && string.Equals(r.Email, email, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The status a recipient keeps: every kind of opt-out is an opt-out.</summary>
+        private static EPermissionStatus StoredStatus(EPermissionStatus status)
+        {
+            switch (status)
+            {
+                case EPermissionStatus.OptedOut:
+                case EPermissionStatus.OptOut_WithSms:
+                case EPermissionStatus.NotPermitted:
+                    return EPermissionStatus.OptOut;
+                default:
+                    return status;
+            }
         }
 
         private static SEActiveStatus Active(bool value)
