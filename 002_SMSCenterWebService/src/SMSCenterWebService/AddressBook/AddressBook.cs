@@ -2078,7 +2078,7 @@ namespace SMSCenterWebService.AddressBook
                 response.RecipientArr = recipientArr;
                 response.ErrorCode = (int) ErrorCode.ErrOk;
                 response.ErrorDescription = "";
-                response.TotalCount = recipientArr.Count;
+                response.TotalCount = totalCount;
                 return response;
             }
             catch (APIException ex)

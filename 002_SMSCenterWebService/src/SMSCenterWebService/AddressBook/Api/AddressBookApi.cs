@@ -1982,11 +1982,11 @@ namespace SMSCenterWebService.AddressBook
             XmlElement pctreccountElement = retDoc.CreateElement("permittedCount");
             pctreccountElement.InnerText = _list.PermittedRecipientCount.ToString();
             getElement.AppendChild(pctreccountElement);
-            XmlElement creDateElement = retDoc.CreateElement("createCate");
-            creDateElement.InnerText = _list.CreateDate.ToString("ddMMyyyy hh:mm");
+            XmlElement creDateElement = retDoc.CreateElement("createDate");
+            creDateElement.InnerText = _list.CreateDate.ToString("ddMMyyyy HH:mm");
             getElement.AppendChild(creDateElement);
             XmlElement updDateElement = retDoc.CreateElement("updateDate");
-            updDateElement.InnerText = (_list.UpdateDate != DateTime.MinValue) ? _list.UpdateDate.ToString("ddMMyyyy hh:mm") : "";
+            updDateElement.InnerText = (_list.UpdateDate != DateTime.MinValue) ? _list.UpdateDate.ToString("ddMMyyyy HH:mm") : "";
             getElement.AppendChild(updDateElement);
             return retDoc;
         }
@@ -2018,10 +2018,10 @@ namespace SMSCenterWebService.AddressBook
             pctreccountElement.InnerText = _list.PermittedRecipientCount.ToString();
             getElement.AppendChild(pctreccountElement);
             XmlElement creDateElement = retDoc.CreateElement("createDate");
-            creDateElement.InnerText = _list.CreateDate.ToString("ddMMyyyy hh:mm");
+            creDateElement.InnerText = _list.CreateDate.ToString("ddMMyyyy HH:mm");
             getElement.AppendChild(creDateElement);
             XmlElement updDateElement = retDoc.CreateElement("updateDate");
-            updDateElement.InnerText = (_list.UpdateDate != DateTime.MinValue) ? _list.UpdateDate.ToString("ddMMyyyy hh:mm") : "";
+            updDateElement.InnerText = (_list.UpdateDate != DateTime.MinValue) ? _list.UpdateDate.ToString("ddMMyyyy HH:mm") : "";
             getElement.AppendChild(updDateElement);
             return retDoc;
         }
@@ -2099,10 +2099,10 @@ namespace SMSCenterWebService.AddressBook
                 pctreccountElement.InnerText = item.PermittedRecipientCount.ToString();
                 addListElement.AppendChild(pctreccountElement);
                 XmlElement creDateElement = retDoc.CreateElement("createDate");
-                creDateElement.InnerText = item.CreateDate.ToString("ddMMyyyy hh:mm");
+                creDateElement.InnerText = item.CreateDate.ToString("ddMMyyyy HH:mm");
                 addListElement.AppendChild(creDateElement);
                 XmlElement updDateElement = retDoc.CreateElement("updateDate");
-                updDateElement.InnerText = (item.UpdateDate != DateTime.MinValue) ? item.UpdateDate.ToString("ddMMyyyy hh:mm") : "";
+                updDateElement.InnerText = (item.UpdateDate != DateTime.MinValue) ? item.UpdateDate.ToString("ddMMyyyy HH:mm") : "";
                 addListElement.AppendChild(updDateElement);
             }
 
@@ -2178,11 +2178,11 @@ namespace SMSCenterWebService.AddressBook
                 atsRecElement.AppendChild(perElement);
 
                 XmlElement creDateElement = retDoc.CreateElement("createDate");
-                creDateElement.InnerText = item.CreateDate.ToString("ddMMyyyy hh:mm");
+                creDateElement.InnerText = item.CreateDate.ToString("ddMMyyyy HH:mm");
                 atsRecElement.AppendChild(creDateElement);
 
                 XmlElement updDateElement = retDoc.CreateElement("updateDate");
-                updDateElement.InnerText = item.UpdateDate.ToString("ddMMyyyy hh:mm");
+                updDateElement.InnerText = item.UpdateDate.ToString("ddMMyyyy HH:mm");
                 atsRecElement.AppendChild(updDateElement);
 
                 XmlElement isActiveSms = retDoc.CreateElement("isActiveSms");
@@ -2350,17 +2350,17 @@ namespace SMSCenterWebService.AddressBook
                     Gender = (API.AddressBook.SEGender)((GetXmlNode(rec, "gender", false) != null) ? (GetXmlNode(rec, "gender", false).InnerText == "M" ? 0 : (GetXmlNode(rec, "gender", false).InnerText == "F" ? 1 : 2)) : 2),
                     Birthdate = (GetXmlNode(rec, "birthdate", false) != null) ? DateTime.ParseExact(GetXmlNode(rec, "birthdate", false).InnerText, "ddMMyyyy", CultureInfo.InvariantCulture) : DateTime.MinValue,
                     PermissionStatus = (API.AddressBook.SEPermissionStatus)((GetXmlNode(rec, "permissionStatus", false) != null) ? (int)((API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(rec, "permissionStatus", false).InnerText)) : (Int32)default(API.AddressBook.SEPermissionStatus)),
-                    IsActiveSms = (GetXmlNode(createNode, "isActiveSms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveSms", false).InnerText) : true,
-                    IsActiveMail = (GetXmlNode(createNode, "isActiveMail", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMail", false).InnerText) : true,
-                    IsActiveMms = (GetXmlNode(createNode, "isActiveMms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMms", false).InnerText) : true,
-                    IsActiveIvr = (GetXmlNode(createNode, "isActiveIvr", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveIvr", false).InnerText) : true,
-                    IsActivePush = (GetXmlNode(createNode, "isActivePush", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActivePush", false).InnerText) : true,
-                    IsActiveWhatsapp = (GetXmlNode(createNode, "isActiveWhatsapp", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveWhatsapp", false).InnerText) : true,
-                    IsActiveCallCenter = (GetXmlNode(createNode, "isActiveCallCenter", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveCallCenter", false).InnerText) : true,
-                    CityId = (GetXmlNode(createNode, "cityId", false) != null) ? int.Parse(GetXmlNode(createNode, "cityId", false).InnerText) : 0,
-                    DistrictId = (GetXmlNode(createNode, "districtId", false) != null) ? int.Parse(GetXmlNode(createNode, "districtId", false).InnerText) : 0,
-                    FullAddress = (GetXmlNode(createNode, "fullAddress", false) != null) ? GetXmlNode(createNode, "fullAddress", false).InnerText : "",
-                    Description = (GetXmlNode(createNode, "description", false) != null) ? GetXmlNode(createNode, "description", false).InnerText : ""
+                    IsActiveSms = (GetXmlNode(rec, "isActiveSms", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveSms", false).InnerText) : true,
+                    IsActiveMail = (GetXmlNode(rec, "isActiveMail", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveMail", false).InnerText) : true,
+                    IsActiveMms = (GetXmlNode(rec, "isActiveMms", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveMms", false).InnerText) : true,
+                    IsActiveIvr = (GetXmlNode(rec, "isActiveIvr", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveIvr", false).InnerText) : true,
+                    IsActivePush = (GetXmlNode(rec, "isActivePush", false) != null) ? bool.Parse(GetXmlNode(rec, "isActivePush", false).InnerText) : true,
+                    IsActiveWhatsapp = (GetXmlNode(rec, "isActiveWhatsapp", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveWhatsapp", false).InnerText) : true,
+                    IsActiveCallCenter = (GetXmlNode(rec, "isActiveCallCenter", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveCallCenter", false).InnerText) : true,
+                    CityId = (GetXmlNode(rec, "cityId", false) != null) ? int.Parse(GetXmlNode(rec, "cityId", false).InnerText) : 0,
+                    DistrictId = (GetXmlNode(rec, "districtId", false) != null) ? int.Parse(GetXmlNode(rec, "districtId", false).InnerText) : 0,
+                    FullAddress = (GetXmlNode(rec, "fullAddress", false) != null) ? GetXmlNode(rec, "fullAddress", false).InnerText : "",
+                    Description = (GetXmlNode(rec, "description", false) != null) ? GetXmlNode(rec, "description", false).InnerText : ""
                 };
 
                 recipient = AddressListRecipient_Create(recipient, userId);
@@ -2442,11 +2442,11 @@ namespace SMSCenterWebService.AddressBook
             atsRecElement.AppendChild(perElement);
 
             XmlElement creDateElement = retDoc.CreateElement("createDate");
-            creDateElement.InnerText = rec.CreateDate.ToString("ddMMyyyy hh:mm");
+            creDateElement.InnerText = rec.CreateDate.ToString("ddMMyyyy HH:mm");
             atsRecElement.AppendChild(creDateElement);
 
             XmlElement updDateElement = retDoc.CreateElement("updateDate");
-            updDateElement.InnerText = rec.UpdateDate.ToString("ddMMyyyy hh:mm");
+            updDateElement.InnerText = rec.UpdateDate.ToString("ddMMyyyy HH:mm");
             atsRecElement.AppendChild(updDateElement);
 
             XmlElement isActiveSms = retDoc.CreateElement("isActiveSms");
@@ -2563,11 +2563,11 @@ namespace SMSCenterWebService.AddressBook
             atsRecElement.AppendChild(perElement);
 
             XmlElement creDateElement = retDoc.CreateElement("createDate");
-            creDateElement.InnerText = rec.CreateDate.ToString("ddMMyyyy hh:mm");
+            creDateElement.InnerText = rec.CreateDate.ToString("ddMMyyyy HH:mm");
             atsRecElement.AppendChild(creDateElement);
 
             XmlElement updDateElement = retDoc.CreateElement("updateDate");
-            updDateElement.InnerText = rec.UpdateDate.ToString("ddMMyyyy hh:mm");
+            updDateElement.InnerText = rec.UpdateDate.ToString("ddMMyyyy HH:mm");
             atsRecElement.AppendChild(updDateElement);
 
             XmlElement isActiveSms = retDoc.CreateElement("isActiveSms");
@@ -2686,7 +2686,7 @@ namespace SMSCenterWebService.AddressBook
             idElement.InnerText = mobileNumber.ToString();
             getElement.AppendChild(idElement);
             XmlElement okElement = retDoc.CreateElement("affectedCount");
-            okElement.InnerText = retRes.ToString();
+            okElement.InnerText = retRes.AffectedCount.ToString();
             getElement.AppendChild(okElement);
             return retDoc;
         }
@@ -2733,7 +2733,7 @@ namespace SMSCenterWebService.AddressBook
                 atsRecElement.AppendChild(resText);
 
                 XmlElement processdate = retDoc.CreateElement("processDate");
-                processdate.InnerText = item.ProcessDate.ToString("ddMMyyyy hh:mm");
+                processdate.InnerText = item.ProcessDate.ToString("ddMMyyyy HH:mm");
                 atsRecElement.AppendChild(processdate);
 
             }
