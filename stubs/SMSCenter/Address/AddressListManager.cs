@@ -467,7 +467,7 @@ namespace SMSCenter.SystemClasses.Address
             {
                 int status = int.Parse(string.IsNullOrEmpty(kvkkStatus) ? "1" : kvkkStatus);
                 var found = recipients.Where(r => r.UserId == userId && (int)r.KVKKPermissionStatus == status)
-                    .Select(r => new { Recipient = r, Last = kvkkPermissionHistory.Where(h => h.IdenticalId == r.ListRecipientId).OrderBy(h => h.ProcessDate).ThenBy(h => h.PermissionId).LastOrDefault() })
+                    .Select(r => new { Recipient = r, Last = kvkkPermissionHistory.Where(h => h.IdenticalId == r.ListRecipientId).OrderBy(h => h.PermissionId).LastOrDefault() })
                     .Where(x => x.Last != null && x.Last.ProcessDate >= startDate && x.Last.ProcessDate <= endDate)
                     .OrderBy(x => x.Last.ProcessDate).ToList();
                 totalCount = calculateTotalCount ? found.Count : 0;
@@ -636,15 +636,15 @@ namespace SMSCenter.SystemClasses.Address
             lock (sync) return kvkkPermissionHistory.Where(h => h.IdenticalId == listRecipientId).OrderBy(h => h.ProcessDate).ThenBy(h => h.PermissionId).Select(h => h.Clone()).ToList();
         }
 
-        /// <summary>The recipient's last permission history row, or null.</summary>
+        /// <summary>The recipient's last recorded permission history row, or null.</summary>
         public RecipientPermissionHistory RecipientPermissionHistory_GetLastPermissionActivity(int listRecipientId)
         {
-            return RecipientPermissionHistory_GetListByIdenticalId(listRecipientId, 0).LastOrDefault();
+            lock (sync) return permissionHistory.Where(h => h.IdenticalId == listRecipientId).OrderBy(h => h.PermissionId).Select(h => h.Clone()).LastOrDefault();
         }
 
         public RecipientKVKKPermissionHistory RecipientKVKKPermissionHistory_GetLastKVKKPermissionActivity(int listRecipientId)
         {
-            return RecipientKVKKPermissionHistory_GetListByIdenticalId(listRecipientId, 0).LastOrDefault();
+            lock (sync) return kvkkPermissionHistory.Where(h => h.IdenticalId == listRecipientId).OrderBy(h => h.PermissionId).Select(h => h.Clone()).LastOrDefault();
         }
 
         #endregion
@@ -653,8 +653,8 @@ namespace SMSCenter.SystemClasses.Address
 
         /// <summary>
         /// Queues the new recipient for IYS: a consent request (ONAY / RET) per channel IYS knows (MESAJ and ARAMA for
-        /// the number, EPOSTA for the e-mail address) when the recipient's IYS status is known. Nothing is sent from
-        /// here: the requests stay Waiting.
+        /// the number, EPOSTA for the e-mail address) when the recipient's IYS status is known, with the source its
+        /// permission was first recorded with. Nothing is sent from here: the requests stay Waiting.
         /// </summary>
         public int AddPushQueue(int userId, int listRecipientId, int listId)
         {
@@ -662,8 +662,8 @@ namespace SMSCenter.SystemClasses.Address
             {
                 AddressListRecipient recipient = recipients.FirstOrDefault(r => r.ListRecipientId == listRecipientId);
                 if (recipient == null) return 0;
-                RecipientPermissionHistory last = permissionHistory.Where(h => h.IdenticalId == listRecipientId).OrderBy(h => h.ProcessDate).ThenBy(h => h.PermissionId).LastOrDefault();
-                return QueueIys(userId, recipient, last == null ? EPermissionSource.API : last.PermissionSource, DateTime.Now, "AddressList:" + listId);
+                RecipientPermissionHistory recorded = permissionHistory.Where(h => h.IdenticalId == listRecipientId).OrderBy(h => h.PermissionId).FirstOrDefault();
+                return QueueIys(userId, recipient, recorded == null ? EPermissionSource.API : recorded.PermissionSource, DateTime.Now, "AddressList:" + listId);
             }
         }
 
