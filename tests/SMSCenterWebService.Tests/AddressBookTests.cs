@@ -5,6 +5,7 @@ using System.Xml;
 using SMSCenterWebService.AddressBook;
 using SMSCenterWebService.AddressBook.DTO;
 using SMSCenterWebService.API.AddressBook;
+using SMSCenterWebService.API.AddressBook.AddressBookResponses;
 using Xunit;
 using APIError = ZenneNia.API.APIError;
 using EPermissionSource = SMSCenter.SystemClasses.Address.EPermissionSource;

@@ -213,6 +213,7 @@ namespace SMSCenter.SystemClasses.Address
                 stored.FixedMobilePhone = FixedNumber(string.IsNullOrEmpty(recipient.FixedMobilePhone) ? recipient.MobilePhone : recipient.FixedMobilePhone);
                 stored.CreateDate = DateTime.Now;
                 stored.UpdateDate = DateTime.MinValue;
+                EmptyTextColumns(stored);
                 recipients.Add(stored);
                 return stored.Clone();
             }
@@ -272,6 +273,7 @@ namespace SMSCenter.SystemClasses.Address
                 stored.KVKKPermissionStatus = recipient.KVKKPermissionStatus;
                 stored.Description = recipient.Description;
                 stored.UpdateDate = DateTime.Now;
+                EmptyTextColumns(stored);
                 return 5;
             }
         }
@@ -699,6 +701,18 @@ namespace SMSCenter.SystemClasses.Address
             list.ActiveRecipientCount = inList.Count;
             list.PermittedRecipientCount = inList.Count(r => r.PermissionStatus == EPermissionStatus.OptIn);
             list.KVKKPermittedRecipientCount = inList.Count(r => r.KVKKPermissionStatus == EKVKKPermissionStatus.OptIn);
+        }
+
+        /// <summary>The core keeps a recipient's missing texts as empty texts (its columns are not nullable).</summary>
+        private static void EmptyTextColumns(AddressListRecipient recipient)
+        {
+            recipient.Name = recipient.Name ?? "";
+            recipient.Surname = recipient.Surname ?? "";
+            recipient.MobilePhone = recipient.MobilePhone ?? "";
+            recipient.Email = recipient.Email ?? "";
+            recipient.TcKimlik = recipient.TcKimlik ?? "";
+            recipient.VergiNo = recipient.VergiNo ?? "";
+            recipient.Description = recipient.Description ?? "";
         }
 
         private int RemoveRecipient(int listRecipientId)
