@@ -40,5 +40,9 @@ fi
 
 # Endpoints (one request each).
 
+# Address book (issue 6).
+check "AddressBook/AddressBook.aspx addresslist_create" "<addresslist_create>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><addresslist_create><name>smoke</name></addresslist_create></body></packet>' "$BASE/AddressBook/AddressBook.aspx"
+check "AddressBook/AddressBook.svc openSession" "<openSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IAddressBook/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>demo</username><password>demo123</password></openSession></s:Body></s:Envelope>' "$BASE/AddressBook/AddressBook.svc"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]
