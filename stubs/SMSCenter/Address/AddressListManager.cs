@@ -858,6 +858,12 @@ namespace SMSCenter.SystemClasses.Address
             public AddressListRecipient Recipient;
         }
 
+        /// <summary>A copy of the user's recipients of all lists (read by the job commander part).</summary>
+        private IEnumerable<AddressListRecipient> ListRecipientsOf(int userId)
+        {
+            lock (sync) return recipients.Where(r => r.UserId == userId).Select(r => r.Clone()).ToList();
+        }
+
         private IEnumerable<AddressListRecipient> RecipientsByNumber(int userId, string mobileNumber)
         {
             string key = Last10Digits(mobileNumber);
