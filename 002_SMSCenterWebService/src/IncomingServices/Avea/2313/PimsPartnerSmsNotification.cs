@@ -8,6 +8,7 @@ using SMSCenterWebService.IncomingServices.Ralrovan;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 
 namespace SMSCenterWebService.IncomingServices.Avea._2313
@@ -109,7 +110,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + restJson);
                             var client = new RestClient(redirectUrl);
                             client.Authenticator = new HttpBasicAuthenticator("Vellavik_Branoria", "<BASIC_AUTH_PASSWORD>");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", restJson, ParameterType.RequestBody);
                             var response = client.Execute(request);
