@@ -17,12 +17,12 @@ namespace SMSCenter.SystemClasses.Address
         public IEnumerable<DBJobRecipient> GetListRecipientsById(int userId, IEnumerable<int> recipientIds)
         {
             var ids = new HashSet<int>(recipientIds);
-            return ListRecipientsOf(userId).Where(r => ids.Contains(r.RecipientId)).Select(ToJobRecipient).ToList();
+            return ListRecipientsOf(userId).Where(r => ids.Contains(r.ListRecipientId)).Select(ToJobRecipient).ToList();
         }
 
         private static DBJobRecipient ToJobRecipient(AddressListRecipient recipient)
         {
-            return new DBJobRecipient { Address = recipient.MobileNumber, FriendlyName = (recipient.Name + " " + recipient.Surname).Trim() };
+            return new DBJobRecipient { Address = recipient.MobilePhone, FriendlyName = (recipient.Name + " " + recipient.Surname).Trim() };
         }
     }
 }

@@ -140,7 +140,7 @@ namespace SMSCenter.DbJobCommander
         public string Text { get; set; }
     }
 
-    public class JobCommander
+    public partial class JobCommander
     {
         public JobCommander(SystemContext context)
         {

@@ -42,7 +42,7 @@ namespace SMSCenter.Users
         public string RedirectUrl { get; set; }
     }
 
-    public class UserSettingsProvider
+    public partial class UserSettingsProvider
     {
         private readonly UserManager users;
 

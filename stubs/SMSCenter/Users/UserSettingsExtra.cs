@@ -6,7 +6,7 @@ namespace SMSCenter.Users
 {
     public partial class User
     {
-        public UserSettingsPermissionDb SettingsPermissionDb { get; set; } = new UserSettingsPermissionDb();
+        public PermissionDb.UserPermissionSettings SettingsPermissionDb { get; set; } = new PermissionDb.UserPermissionSettings();
 
         public UserSettingsCaldetix SettingsCaldetix { get; set; } = new UserSettingsCaldetix();
     }
@@ -14,11 +14,6 @@ namespace SMSCenter.Users
 
 namespace SMSCenter.Users.Configs
 {
-    public partial class UserSettingsPermissionDb
-    {
-        public bool IsPermissionManagementSystemActive { get; set; }
-    }
-
     public partial class UserSettingsCaldetix
     {
         public bool SMS_Turkce_IsActive { get; set; }
