@@ -1093,7 +1093,7 @@ namespace ZenneNia.XmlWebService
 
 					videofileName = CreateVideo(mmsImageFile, TmpImageRepo, userId);
 
-					smildoc.AddVideoSlide(videofileName, videoDuration);
+					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					message.Content = smildoc.BuildSmilText();
 					filePath = smildoc.BuildAveaMMSText();
 				}
@@ -1129,7 +1129,7 @@ namespace ZenneNia.XmlWebService
 						slideIndex++;
 						imageData.FileName += HttpUtility.UrlPathEncode(mimeAttachment.Filename);
 						var doc_slide = new GARMENIA.MMS.Smil.MmsSlide();
-						doc_slide.Duration = TimeSpan.FromMilliseconds(Convert.ToDouble(mimeAttachment.Duration));
+						doc_slide.Duration = TimeSpan.FromSeconds(Convert.ToDouble(mimeAttachment.Duration));
 						doc_slide.Height = 320;
 						doc_slide.Image = imageData;
 						doc_slide.LayoutTemplate = SlideLayoutTeamplate.Image;
@@ -1394,6 +1394,7 @@ namespace ZenneNia.XmlWebService
 				case "jpeg":
 				case "bmp":
 				case "png":
+				case "gif":
 
 					string sourceFile = FFMPEG_EXE_SERVER_PATH + ImageName + "." + ImageType;
 					FIRST_FRAME_NAME = FFMPEG_EXE_SERVER_PATH + ImageName + "_0." + ImageType;
@@ -1403,8 +1404,6 @@ namespace ZenneNia.XmlWebService
 
 					OUTPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + ".mpg\"";
 					INPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + "_%01d." + ImageType + "\"";
-					break;
-				case "gif":
 					break;
 				default:
 					return null;
@@ -1934,7 +1933,7 @@ namespace ZenneNia.XmlWebService
 					mmsImageFile.AddRange(msgAttachments.ToArray());
 					videofileName = CreateVideo(mmsImageFile, TmpImageRepo, userId);
 
-					smildoc.AddVideoSlide(videofileName, videoDuration);
+					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					smilText = smildoc.BuildSmilText();
 					filePath = smildoc.BuildAveaMMSText();
 
@@ -1966,7 +1965,7 @@ namespace ZenneNia.XmlWebService
 						slideIndex++;
 						imageData.FileName += HttpUtility.UrlPathEncode(mimeAttachment.Filename);
 						var doc_slide = new GARMENIA.MMS.Smil.MmsSlide();
-						doc_slide.Duration = TimeSpan.FromMilliseconds(Convert.ToDouble(mimeAttachment.Duration));
+						doc_slide.Duration = TimeSpan.FromSeconds(Convert.ToDouble(mimeAttachment.Duration));
 						doc_slide.Height = 320;
 						doc_slide.Image = imageData;
 						doc_slide.LayoutTemplate = SlideLayoutTeamplate.Image;
