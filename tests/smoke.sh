@@ -54,5 +54,13 @@ check "admin/AdminService.aspx" "ERR: 002, serviceType is not valid" -G --data-u
 check "AddressBook/AddressBook.aspx addresslist_create" "<addresslist_create>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><addresslist_create><name>smoke</name></addresslist_create></body></packet>' "$BASE/AddressBook/AddressBook.aspx"
 check "AddressBook/AddressBook.svc openSession" "<openSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IAddressBook/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>demo</username><password>demo123</password></openSession></s:Body></s:Envelope>' "$BASE/AddressBook/AddressBook.svc"
 
+# Incoming operator services (issue 9): each service's WSDL, one Ralrovan push, the receiver and Vodafone gateway stand-ins.
+for svc in IncomingServices/Ralrovan/DispatchSMS.asmx IncomingServices/Ralrovan/2313/DispatchSMS.asmx IncomingServices/Ralrovan/5650/DispatchSMS.asmx IncomingServices/Ralrovan/Popup/DispatchSMS.asmx IncomingServices/Ralrovan/AsyncRespServer.asmx IncomingServices/Avea/2313/PimsPartnerSmsNotification.asmx IncomingServices/Avea/5650/PimsPartnerSmsNotification.asmx IncomingServices/Avea/PimsPartnerSmsNotification3396.asmx AveaService/PimsPartnerSmsNotification.asmx stubs/Incoming/Receiver.asmx; do
+    check "$svc WSDL" "wsdl:definitions" "$BASE/$svc?wsdl"
+done
+check "Ralrovan DispatchSMS push" ">OK<" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "DispatchSMS"' --data '<soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/"><soap:Body><tns:dispatchSMS xmlns:tns="http://smsgateway2.example/sections/service/ralrovan"><String_1>&lt;PUSHSERVICE&gt;&lt;ROUTE_OBJECT_LIST&gt;&lt;SMS&gt;&lt;MSG_CODE&gt;5133&lt;/MSG_CODE&gt;&lt;MSG_ID&gt;1&lt;/MSG_ID&gt;&lt;MSG_DATE&gt;101226134500&lt;/MSG_DATE&gt;&lt;CONTENT&gt;DEMO smoke&lt;/CONTENT&gt;&lt;SRC_MSISDN&gt;905321112233&lt;/SRC_MSISDN&gt;&lt;DST_MSISDN&gt;5133&lt;/DST_MSISDN&gt;&lt;/SMS&gt;&lt;/ROUTE_OBJECT_LIST&gt;&lt;/PUSHSERVICE&gt;</String_1></tns:dispatchSMS></soap:Body></soap:Envelope>' "$BASE/IncomingServices/Ralrovan/DispatchSMS.asmx"
+check "stubs Vodafone gateway getSms" "<message-context" --data 'action=getSms&username=smoke&password=smoke' "$BASE/stubs/Incoming/VodafoneSms.ashx"
+check "stubs REST receiver" "OK" -u smoke:smoke --data '{"from":"905321112233"}' "$BASE/stubs/Incoming/RestReceiver.ashx/newincomingmessage"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]
