@@ -12,4 +12,14 @@ namespace SMSCenterWebService.CaldetixSimInteraktif
         [OperationContract]
         SimInteraktifOutput callSimInteraktiveService(Guid sessionId, SimInteraktifInput input);
     }
+
+    [System.Runtime.Serialization.DataContract]
+    public class SimInteraktifInput
+    {
+    }
+
+    [System.Runtime.Serialization.DataContract]
+    public class SimInteraktifOutput
+    {
+    }
 }

@@ -14,4 +14,9 @@ namespace SMSCenterWebService.SmartCapabilities
         [OperationContract]
         DeviceBrandModelResponse GetDeviceBrandModel(Guid sessionId, Int64 msisdn);
     }
+
+    [System.Runtime.Serialization.DataContract]
+    public class DeviceBrandModelResponse
+    {
+    }
 }

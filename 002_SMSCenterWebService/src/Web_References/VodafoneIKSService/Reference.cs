@@ -348,4 +348,166 @@ namespace SMSCenterWebService.VodafoneIKSService {
         [System.Runtime.Serialization.EnumMemberAttribute()]
         ALL = 3,
     }
+    
+    public partial class DeviceModelRequest {
+    }
+    
+    public partial class DeviceModelResponse {
+    }
+    
+    public partial class DeviceAttributeRequest {
+    }
+    
+    public partial class DeviceAttributeResponse {
+    }
+    
+    public partial class DeviceChangedRequest {
+    }
+    
+    public partial class DeviceChangedResponse {
+    }
+    
+    public partial class AbroadRequest {
+    }
+    
+    public partial class AbroadResponse {
+    }
+    
+    public partial class CountryApprovalRequest {
+    }
+    
+    public partial class CountryApprovalResponse {
+    }
+    
+    public partial class CurrentCountryRequest {
+    }
+    
+    public partial class CurrentCountryResponse {
+    }
+    
+    public partial class PostPaidSubscriberRequest {
+    }
+    
+    public partial class PostPaidSubscriberResponse {
+    }
+    
+    public partial class PrePaidSubscriberRequest {
+    }
+    
+    public partial class PrePaidSubscriberResponse {
+    }
+    
+    public partial class IMEIStatusRequest {
+    }
+    
+    public partial class IMEIStatusResponse {
+    }
+    
+    public partial class TCKNoMSISDNMatchedRequest {
+    }
+    
+    public partial class TCKNoMSISDNMatchedResponse {
+    }
+    
+    public partial class MSISDNByTCKNoRequest {
+    }
+    
+    public partial class MSISDNByTCKNoResponse {
+    }
+    
+    public partial class EnterpriseRequest {
+    }
+    
+    public partial class EnterpriseResponse {
+    }
+    
+    public partial class IndividualRequest {
+    }
+    
+    public partial class IndividualResponse {
+    }
+    
+    public partial class SimcardChangedRequest {
+    }
+    
+    public partial class SimcardChangedResponse {
+    }
+    
+    public partial class ReportPostPaidSubscriberRequest {
+    }
+    
+    public partial class ReportPostPaidSubscriberResponse {
+    }
+    
+    public partial class ReportPrePaidSubscriberRequest {
+    }
+    
+    public partial class ReportPrePaidSubscriberResponse {
+    }
+    
+    public partial class ReportIMEIStatusRequest {
+    }
+    
+    public partial class ReportIMEIStatusResponse {
+    }
+    
+    public partial class ReportTCKNoMSISDNMatchedRequest {
+    }
+    
+    public partial class ReportTCKNoMSISDNMatchedResponse {
+    }
+    
+    public partial class ReportMSISDNByTCKNoRequest {
+    }
+    
+    public partial class ReportMSISDNByTCKNoResponse {
+    }
+    
+    public partial class ReportEnterpriseRequest {
+    }
+    
+    public partial class ReportEnterpriseResponse {
+    }
+    
+    public partial class ReportIndividualRequest {
+    }
+    
+    public partial class ReportIndividualResponse {
+    }
+    
+    public partial class ReportSimcardChangedRequest {
+    }
+    
+    public partial class ReportSimcardChangedResponse {
+    }
+    
+    public partial class ReportDeviceRequest {
+    }
+    
+    public partial class ReportDeviceResponse {
+    }
+    
+    public partial class ReportDeviceChangedRequest {
+    }
+    
+    public partial class ReportDeviceChangedResponse {
+    }
+    
+    public partial class ReportAbroadRequest {
+    }
+    
+    public partial class ReportAbroadResponse {
+    }
+    
+    public partial class ReportCurrentCountryRequest {
+    }
+    
+    public partial class ReportCurrentCountryResponse {
+    }
+    
+    public partial class ReportCountryApprovalRequest {
+    }
+    
+    public partial class ReportCountryApprovalResponse {
+    }
 }

@@ -1,7 +1,8 @@
 namespace SMSCenterWebService.CaldetixSmart
 {
     using ZenneNia.API;
-    using ZenneNia.XmlWebService.API;
+    using static ZenneNia.XmlWebService.API;
+    using CaldetixSmartDeviceChangeService = SMSCenterWebService.CaldetixSmartUDMQueryService;
     using GARMENIA.RalrovanLibrary.CaldetixSmart;
     using SMSCenter;
     using SMSCenter.Authorizes;

@@ -255,4 +255,53 @@ namespace SMSCenterWebService.VodafoneIKSService {
             }
         }
     }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.SerializableAttribute()]
+    [System.Runtime.Serialization.DataContractAttribute(Name="clsResponse", Namespace="http://tempuri.org/")]
+    public partial class clsResponse : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    public partial class ArrayOfClsDeviceAttribute {
+    }
+    
+    public partial class ArrayOfClsDeviceStatus {
+    }
+    
+    public partial class ArrayOfClsAbroadStatus {
+    }
+    
+    public partial class ArrayOfClsCountryApproval {
+    }
+    
+    public partial class ArrayOfClsCurrentCountry {
+    }
+    
+    public partial class ArrayOfClsMSISDNStatus {
+    }
+    
+    public partial class ArrayOfClsIMEIStatus {
+    }
+    
+    public partial class ArrayOfClsMSISDNMatchStatus {
+    }
+    
+    public partial class ArrayOfClsMatchedMSISDN {
+    }
+    
+    public partial class ArrayOfClsSIMCardStatus {
+    }
+    
+    public partial class ArrayOfClsDeviceModel {
+    }
 }

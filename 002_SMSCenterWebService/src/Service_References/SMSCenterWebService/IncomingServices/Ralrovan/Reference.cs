@@ -10,4 +10,10 @@ namespace SMSCenterWebService.CaldetixSimInteraktifService {
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         SMSCenterWebService.CaldetixSimInteraktifService.ServiceBoosterInboundResponse ServiceBoosterInbound(SMSCenterWebService.CaldetixSimInteraktifService.ServiceBoosterInboundRequest request);
     }
+    
+    public partial class ServiceBoosterInboundRequest {
+    }
+    
+    public partial class ServiceBoosterInboundResponse {
+    }
 }
