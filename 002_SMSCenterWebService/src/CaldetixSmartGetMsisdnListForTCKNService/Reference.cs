@@ -67,7 +67,7 @@ namespace SMSCenterWebService.CaldetixSmartGetMsisdnListForTCKNService {
         
         /// <remarks/>
         [System.Xml.Serialization.XmlElementAttribute("resultCode")]
-        public string[] resultCode;
+        public object[] resultCode;
     }
     
     /// <remarks/>

@@ -13,7 +13,9 @@ namespace StubServices.Caldetix
         {
             CheckOperation(request, "createSession");
             bool known = CaldetixSubscribers.Load().IsAccount(Value(request, "spId"), Value(request, "serviceVariantId"), Value(request, "password"));
-            return new XElement(Namespace + "createSessionResponse", new XElement("sessionId", known ? CaldetixSubscribers.OpenSession() : string.Empty));
+            // The part of the answer is qualified as the parts of the request were (RPC style: unqualified; Mono's client sends them qualified).
+            XName sessionId = request.Element(Namespace + "spId") != null ? Namespace + "sessionId" : "sessionId";
+            return new XElement(Namespace + "createSessionResponse", new XElement(sessionId, known ? CaldetixSubscribers.OpenSession() : string.Empty));
         }
     }
 }

@@ -13,8 +13,8 @@ namespace StubServices.Caldetix
         {
             CheckOperation(request, "confirmTcknMsisdn");
             CaldetixSubscribers data = CheckToken(header);
-            string tckno = Value(request, Namespace + "tckno");
-            string msisdn = Value(request, Namespace + "msisdn");
+            string tckno = Value(request, "tckno");
+            string msisdn = Value(request, "msisdn");
             XElement subscriber = data.WithMsisdn(msisdn);
             XElement result = subscriber == null
                 ? Result("confirmTcknMsisdnResult", 1, string.Format("no subscriber with msisdn {0}", msisdn), new XElement(Namespace + "resultCode", 0))

@@ -12,7 +12,7 @@ namespace StubServices.Caldetix
         {
             CheckOperation(request, "getCoporateType");
             CaldetixSubscribers data = CheckToken(header);
-            string msisdn = Value(request, Namespace + "msisdn");
+            string msisdn = Value(request, "msisdn");
             XElement subscriber = data.WithMsisdn(msisdn);
             XElement result = subscriber == null
                 ? Result("getCoporateTypeResult", 1, string.Format("no subscriber with msisdn {0}", msisdn))

@@ -18,8 +18,8 @@ namespace StubServices.Caldetix
         {
             CheckOperation(request, "paymentOTPGetSimcardChangeDate");
             CaldetixSubscribers data = CheckToken(header);
-            DateTime date = DateTime.ParseExact(Value(request, Namespace + "date"), DateFormat, CultureInfo.InvariantCulture);
-            string msisdn = Value(request, Namespace + "msisdn");
+            DateTime date = DateTime.ParseExact(Value(request, "date"), DateFormat, CultureInfo.InvariantCulture);
+            string msisdn = Value(request, "msisdn");
             XElement subscriber = data.WithMsisdn(msisdn);
             XElement item;
             if (subscriber == null)

@@ -82,7 +82,8 @@ namespace StubServices.Caldetix
         /// <summary>The subscriber data of the session named by the request's token header; refuses an unknown token.</summary>
         protected CaldetixSubscribers CheckToken(XElement header)
         {
-            string sessionId = (string)header?.Element(Namespace + "token")?.Element(Namespace + "sessionId");
+            // Read by local name: Mono's WCF client writes the header's content with its data-contract namespace.
+            string sessionId = (string)header?.Elements().FirstOrDefault(e => e.Name.LocalName == "token")?.Elements().FirstOrDefault(e => e.Name.LocalName == "sessionId");
             if (!CaldetixSubscribers.IsSession(sessionId))
             {
                 throw new CaldetixSoapFault("soap:Client", string.Format("invalid token '{0}'", sessionId));
@@ -96,22 +97,29 @@ namespace StubServices.Caldetix
             return new XElement(Namespace + name, new XElement(Namespace + "errorCode", errorCode), new XElement(Namespace + "errorDescription", errorDescription), content);
         }
 
+        /// <summary>The name of an answer element: in the namespace of the request element (Mono's WCF client leaves
+        /// an unwrapped request element unqualified and reads the answer the same way).</summary>
+        protected static XName Reply(XElement request, string name)
+        {
+            return request.Name.Namespace + name;
+        }
+
         /// <summary>Refuses a request for another operation than the one given.</summary>
         protected void CheckOperation(XElement request, string operation)
         {
-            if (request.Name != Namespace + operation)
+            if (request.Name.LocalName != operation)
             {
                 throw new CaldetixSoapFault("soap:Client", string.Format("unknown operation '{0}'", request.Name.LocalName));
             }
         }
 
-        /// <summary>The text of a child element of the request; a missing element is refused.</summary>
-        protected string Value(XElement request, XName name)
+        /// <summary>The text of a part of the request, qualified (document style) or not (RPC style); a missing part is refused.</summary>
+        protected string Value(XElement request, string name)
         {
-            XElement element = request.Element(name);
+            XElement element = request.Element(Namespace + name) ?? request.Element(name);
             if (element == null)
             {
-                throw new CaldetixSoapFault("soap:Client", string.Format("element '{0}' is missing", name.LocalName));
+                throw new CaldetixSoapFault("soap:Client", string.Format("element '{0}' is missing", name));
             }
             return element.Value.Trim();
         }

@@ -16,21 +16,21 @@ namespace StubServices.Caldetix
 
         protected override XElement Answer(XElement request, XElement header)
         {
-            if (request.Name == Namespace + "UDM_QuerywithMSISDN_DeviceChangebyDateRequest")
+            if (request.Name.LocalName == "UDM_QuerywithMSISDN_DeviceChangebyDateRequest")
             {
                 CaldetixSubscribers data = CheckToken(header);
-                DateTime time = XmlConvert.ToDateTime(Value(request, Namespace + "time"), XmlDateTimeSerializationMode.Unspecified);
-                return new XElement(Namespace + "UDM_QuerywithMSISDN_DeviceChangebyDateResponse",
+                DateTime time = XmlConvert.ToDateTime(Value(request, "time"), XmlDateTimeSerializationMode.Unspecified);
+                return new XElement(Reply(request, "UDM_QuerywithMSISDN_DeviceChangebyDateResponse"),
                     OperationalResult(),
                     request.Elements(Namespace + "msisdn").Select(m => new XElement(Namespace + "deviceChange",
                         new XElement(Namespace + "msisdn", m.Value),
                         new XElement(Namespace + "status", DeviceChangeStatus(data.WithMsisdn(m.Value), time)))));
             }
-            if (request.Name == Namespace + "UDM_QueryByMSISDNRequest")
+            if (request.Name.LocalName == "UDM_QueryByMSISDNRequest")
             {
                 CaldetixSubscribers data = CheckToken(header);
-                bool history = XmlConvert.ToBoolean(Value(request, Namespace + "history"));
-                return new XElement(Namespace + "UDM_QueryByMSISDNResponse",
+                bool history = XmlConvert.ToBoolean(Value(request, "history"));
+                return new XElement(Reply(request, "UDM_QueryByMSISDNResponse"),
                     OperationalResult(),
                     request.Elements(Namespace + "msisdn").Select(m => new { Msisdn = m.Value, Subscriber = data.WithMsisdn(m.Value) }).Where(m => m.Subscriber != null).Select(m => new XElement(Namespace + "deviceQueryResult",
                         new XElement(Namespace + "msisdn", m.Msisdn),

@@ -349,7 +349,7 @@ namespace SMSCenterWebService.CaldetixSmart
             getMsisdnListForTCKN.AppendChild(errorDescription);
             
             XmlElement msisdnList = responseXmlDocument.CreateElement("msisdnList");
-            foreach (var msisdnFromService in getMsisdnListForTckn.resultCode)
+            foreach (var msisdnFromService in getMsisdnListForTckn.resultCode ?? new object[0])
             {
                 XmlElement msisdn = responseXmlDocument.CreateElement("msisdn");
                 msisdn.InnerText = msisdnFromService.ToString();
