@@ -40,5 +40,10 @@ fi
 
 # Endpoints (one request each).
 
+# Caldetix Smart (issue 8): operator stand-ins at /stubs/Caldetix.
+check "CaldetixSmart/CaldetixSmart.aspx getMsisdnListForTCKN" "<msisdn>905321112244</msisdn>" --data-urlencode 'data=<packet><header><auth userName="smart" password="smart123"/></header><body><getMsisdnListForTCKN><tckno>10000000146</tckno></getMsisdnListForTCKN></body></packet>' "$BASE/CaldetixSmart/CaldetixSmart.aspx"
+CALDETIX_SESSION=$(curl -s -m 60 -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>smart</username><password>smart123</password></openSession></s:Body></s:Envelope>' "$BASE/CaldetixSmart/CaldetixSmart.svc" | sed -n 's:.*<openSessionResult>\(.*\)</openSessionResult>.*:\1:p')
+check "CaldetixSmart/CaldetixSmart.svc openSession, getUDMByMSISDN" "<d4p1:deviceModel>iPhone 13</d4p1:deviceModel>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/getUDMByMSISDN"' --data "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><getUDMByMSISDN xmlns=\"http://tempuri.org/\"><sessionId>$CALDETIX_SESSION</sessionId><msisdn xmlns:a=\"http://schemas.microsoft.com/2003/10/Serialization/Arrays\"><a:long>905321112233</a:long></msisdn><history>false</history></getUDMByMSISDN></s:Body></s:Envelope>" "$BASE/CaldetixSmart/CaldetixSmart.svc"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]
