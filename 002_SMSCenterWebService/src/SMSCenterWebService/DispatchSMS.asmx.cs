@@ -8,15 +8,14 @@ using System.Xml.XPath;
 
 using SMSCenter;
 using SMSCenter.SystemClasses;
-using SMSCenter.Gateway.Outgoing;
 using System.Net;
 using System.Net.Security;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Security.Authentication;
 using SMSCenter.Gateway.Incoming;
-using SMSCenter.Gateway.OutgoingAPI.HLRResults;
 using System.Drawing.Imaging;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
@@ -86,7 +85,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                 string _iysCode = "";
                 if (MainSystem.Context.Users.PermissionDb.InsertPermissionDbIncomingMessage2113(incomingMessage, _message, out _messageId, out _userId, out _iysType, out _iysCode) == -1)
                 {
-                    return;
+                    continue;
                 }
                 incomingMessage.MessageId = _messageId;
                 incomingMessage.iysType = _iysType;
@@ -139,7 +138,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
                             var client = new RestClient(url);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
                             IRestResponse response = client.Execute(request);

@@ -48,12 +48,12 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
 
             SMSCenter.MainSystem.Context.Gateway.Messages.UpdateIncomingMessageStatus(messageStatus);
 
-            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.OK };
+            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.OK, resultCodeSpecified = true };
         }
         catch (Exception e)
         {
             SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING NotifySmsDeliveryReport : ", e);
-            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.FAILED };
+            return new NotifySmsDeliveryReportResponse() { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
         }
     }
 
@@ -101,7 +101,7 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
         catch (Exception e)
         {
             SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING NotifySmsReception : ", e);
-            return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED };
+            return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.FAILED, resultCodeSpecified = true };
         }
     }
 
@@ -133,7 +133,7 @@ public class PimsPartnerSmsNotification3396 : System.Web.Services.WebService, IP
 
     private void RedirectIncomingMessage(SMSCenter.Users.User user, IncomingMessage message)
     {
-        SMSCenterWebService.IncomingServices.ReceiverServiceV2 receiverService = new SMSCenterWebService.IncomingServices.ReceiverServiceV2("http://dprx.sample.example/Receiver.asmx");
+        SMSCenterWebService.IncomingServices.ReceiverServiceV2 receiverService = new SMSCenterWebService.IncomingServices.ReceiverServiceV2(System.Configuration.ConfigurationManager.AppSettings["PimsPartnerSmsNotification3396ReceiverUrl"] ?? "http://dprx.sample.example/Receiver.asmx");
         receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
     }
 
