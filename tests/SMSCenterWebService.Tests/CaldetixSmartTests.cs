@@ -23,7 +23,7 @@ namespace SMSCenterWebService.Tests
             // Under Mono the first use of System.Web.Hosting (the core stand-in's paths) puts in ASP.NET's configuration
             // system, which does not read this assembly's config file: the WCF clients would find no endpoint. Put the
             // client configuration system back once System.Web has done so.
-            string webRoot = HostingEnvironment.ApplicationPhysicalPath;
+            _ = HostingEnvironment.ApplicationPhysicalPath;
             Type clientConfiguration = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
             MethodInfo changeConfiguration = typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static);
             if (clientConfiguration != null && changeConfiguration != null)
