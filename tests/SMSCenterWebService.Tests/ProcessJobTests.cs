@@ -134,16 +134,15 @@ namespace SMSCenterWebService.Tests
         [Fact]
         public void RecipientsComeFromAddressListsAndListRecipients()
         {
-            lock (Context.AddressListManager.Recipients)
-            {
-                Context.AddressListManager.Recipients.RemoveAll(r => r.ListId == 9001 || r.ListId == 9002);
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95001, ListId = 9001, UserId = 1001, MobileNumber = "905330000051", Name = "Ayse" });
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95002, ListId = 9001, UserId = 1001, MobileNumber = "905330000052" });
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95003, ListId = 9002, UserId = 1004, MobileNumber = "905330000053" });
-            }
+            AddressListManager lists = Context.AddressListManager;
+            int listId = lists.AddressList_Create(new AddressList { UserId = 1001, ListName = "jobs " + Guid.NewGuid() }).ListId;
+            int otherUsersList = lists.AddressList_Create(new AddressList { UserId = 1004, ListName = "jobs " + Guid.NewGuid() }).ListId;
+            lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1001, MobilePhone = "905330000051", Name = "Ayse" }, listId);
+            int secondId = lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1001, MobilePhone = "905330000052" }, listId).ListRecipientId;
+            int otherId = lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1004, MobilePhone = "905330000053" }, otherUsersList).ListRecipientId;
 
-            XmlDocument answer = Call("<processmessage><message><type>sms</type><senderid>DEMO</senderid><content>liste</content><recipientFromList>9001;9002</recipientFromList></message>"
-                + "<message><type>sms</type><senderid>DEMO</senderid><content>alici</content><recipientFromListRecipient>95002;95003</recipientFromListRecipient></message></processmessage>");
+            XmlDocument answer = Call("<processmessage><message><type>sms</type><senderid>DEMO</senderid><content>liste</content><recipientFromList>" + listId + ";" + otherUsersList + "</recipientFromList></message>"
+                + "<message><type>sms</type><senderid>DEMO</senderid><content>alici</content><recipientFromListRecipient>" + secondId + ";" + otherId + "</recipientFromListRecipient></message></processmessage>");
             string[] jobIds = answer.SelectNodes("//processMessage/message").Cast<XmlNode>().Select(n => n.InnerText).ToArray();
 
             Assert.Equal(new[] { "905330000051", "905330000052" }, Addresses(jobIds[0]));
