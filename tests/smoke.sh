@@ -26,7 +26,7 @@ check() {
 }
 
 for i in $(seq 1 120); do
-    curl -s -m 5 -o /dev/null "$BASE/stubs/Ping.ashx" && break
+    curl -sf -m 5 -o /dev/null "$BASE/stubs/Ping.ashx" && break
     sleep 1
 done
 
