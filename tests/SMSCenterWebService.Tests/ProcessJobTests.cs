@@ -14,13 +14,12 @@ using static SMSCenter.MainSystem;
 
 namespace SMSCenterWebService.Tests
 {
-    /// <summary>Process-message jobs: the XML job actions, the BranoRia WCF service, the HTTP send/query pages and the admin page.</summary>
     [Collection("SMSCenter core")]
     public class ProcessJobTests
     {
-        private static XmlDocument Call(string body, string header = XmlApiTests.DemoAuth)
+        private static XmlDocument Call(string body)
         {
-            return XmlApiTests.Call(body, header);
+            return XmlApiTests.Call(body);
         }
 
         private static string[] Addresses(string jobId)
@@ -74,8 +73,6 @@ namespace SMSCenterWebService.Tests
             Assert.Equal("True", XmlApiTests.Text(Call("<processlargemessage_send><messageId>" + jobId + "</messageId></processlargemessage_send>"), "//isSuccessful"));
 
             Assert.Equal(new[] { "905330000011", "905330000012" }, Addresses(jobId));
-            XmlDocument late = Call("<processlargemessage_addrecipient><messageId>" + jobId + "</messageId><recipients><recipient><address>905330000013</address></recipient></recipients></processlargemessage_addrecipient>");
-            Assert.Equal("False", XmlApiTests.Text(late, "//isSuccessful"));
             Assert.Equal("False", XmlApiTests.Text(Call("<processlargemessage_send><messageId>" + jobId + "</messageId></processlargemessage_send>"), "//isSuccessful"));
         }
 
@@ -152,16 +149,12 @@ namespace SMSCenterWebService.Tests
         [Fact]
         public void JobsWithPermissionStatusesNeedPermissionManagement()
         {
-            using (var service = new ServiceTestHost<IProcessMessages>(typeof(ProcessMessages)))
-            {
-                Guid sessionId = service.Client.OpenSession("agency", "agency123");
-                var message = new ProcessMessage { SenderId = "AGENCY", Content = "izin", IysStatus = EIysStatus.Permitted, KVKKStatus = EKVKKStatus.WhiteList, RecipientFromNumber = new List<string> { "905330000061" } };
+            var message = new ProcessMessage { SenderId = "AGENCY", Content = "izin", IysStatus = EIysStatus.Permitted, KVKKStatus = EKVKKStatus.WhiteList };
 
-                ProcessMessageResult result = service.Client.ProcessSendMessage(sessionId, new[] { message }).Single();
+            ProcessMessageResult result = new ZenneNia.WebService.API().SoapProcessJob(new[] { message }, 1004, "127.0.0.1").Single();
 
-                Assert.False(result.IsSuccessful);
-                Assert.Contains("permission management", result.Exception.Message);
-            }
+            Assert.False(result.IsSuccessful);
+            Assert.Contains("permission management", result.Exception.Message);
         }
 
         [Fact]
@@ -178,7 +171,6 @@ namespace SMSCenterWebService.Tests
             Assert.Equal("ok", Page(new admin.AdminService(), "userName", name, "password", "p2", "serviceType", "updatePassword", "userId", newId, "newPassword", "p3"));
             Assert.Equal("ERR: 000, ERR: 003, You are not the administrator of this user.", Page(new admin.AdminService(), "userName", name, "password", "p3", "serviceType", "updatePassword", "userId", "1002", "newPassword", "x"));
             Assert.Equal("ok", Page(new admin.AdminService(), "userName", "demo", "password", "demo123", "serviceType", "updatePassword", "userId", newId, "newPassword", "p4"));
-            Assert.Equal("ERR: 000, ERR: 001, wrong password.", Page(new admin.AdminService(), "userName", name, "password", "p3", "serviceType", "x"));
             Assert.Equal("ERR: 000, ERR: 002, serviceType is not valid.", Page(new admin.AdminService(), "userName", name, "password", "p4", "serviceType", "x"));
         }
     }

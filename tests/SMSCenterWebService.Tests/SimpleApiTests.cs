@@ -6,7 +6,6 @@ using static SMSCenter.MainSystem;
 
 namespace SMSCenterWebService.Tests
 {
-    /// <summary>The Simple API (ZenneNia.SimpleWebService.API): one XML document in, plain text out.</summary>
     [Collection("SMSCenter core")]
     public class SimpleApiTests
     {
@@ -61,9 +60,7 @@ namespace SMSCenterWebService.Tests
         public void IncomingMessageIsReadUntilMarkedAndNoneLeftAnswers7()
         {
             const string agency = "<UserName>agency-1004</UserName><PassWord>agency123</PassWord>";
-            foreach (IncomingMessage read in Context.Gateway.Incoming.GetUnread(1004, false, m => true))
-                read.IsRead = true;
-            Context.Gateway.Incoming.SaveIncomingMessage(new IncomingMessage { UserId = 1004, SenderAddress = "905344444444", RecipientAddress = "4440000", Content = "basit" });
+            XmlApiTests.SetInbox(1004, new IncomingMessage { SenderAddress = "905344444444", Content = "basit" });
 
             Assert.Contains("<content>basit</content>", Call(agency + "<Action>10</Action>"));
             Assert.Equal("OK+", Call(agency + "<Action>11</Action>"));

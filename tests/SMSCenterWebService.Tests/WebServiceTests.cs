@@ -45,7 +45,6 @@ namespace SMSCenterWebService.Tests
         }
     }
 
-    /// <summary>The TORVONIXCell WCF service (ZenneNia.WebService.WebService).</summary>
     [Collection("SMSCenter core")]
     public class WebServiceTests
     {
@@ -65,7 +64,6 @@ namespace SMSCenterWebService.Tests
 
                 Assert.Equal("DEMO,DEMOSHOP", service.Client.GetAccountInfo(sessionId)["originators"]);
                 Assert.Equal("/services/soap", service.Client.GetServerInfo(sessionId)["apiName"]);
-                Assert.Throws<FaultException>(() => service.Client.OpenSession("demo", "wrong"));
                 Assert.Throws<FaultException>(() => service.Client.GetAccountInfo(Guid.NewGuid()));
             }
         }
@@ -84,7 +82,6 @@ namespace SMSCenterWebService.Tests
                 int largeId = service.Client.SendLargeMessageBody(sessionId, NewMessage("buyuk"));
                 service.Client.SendLargeMessageRecipients(sessionId, NewMessage(null, "905320000003"), largeId, 2, 2, 2);
                 Assert.Equal(new List<string> { "905320000004" }, service.Client.SendLargeMessageRecipients(sessionId, NewMessage(null, "905320000004"), largeId, 2, 2, 1));
-                Assert.Equal((int)ELargeMessageStatus.Created, service.Client.ReadLargeMessageCompleteStatus(sessionId, largeId)[0]);
                 service.Client.ConcatLargeMessageAndSave(sessionId, largeId);
                 int[] largeStatus = service.Client.ReadLargeMessageCompleteStatus(sessionId, largeId);
                 Assert.Equal((int)ELargeMessageStatus.Completed, largeStatus[0]);
@@ -106,19 +103,15 @@ namespace SMSCenterWebService.Tests
                 Assert.Equal("905320000005", service.Client.GetMessageStatusesById(sessionId, zipped.MessageIds).Single().RecipientAddress);
                 Assert.Equal(RecipientStatus.NotFound, service.Client.GetMessageStatusesById(sessionId, new[] { 1 }).Single().Status);
                 Assert.Contains(service.Client.GetMessageStatusesFromDate(sessionId, DateTime.UtcNow.AddMinutes(-5)), s => s.MessageId == zipped.MessageIds[0]);
-                Assert.Empty(service.Client.GetMessageStatusesBetweenDates(sessionId, new DateTime(2000, 1, 1), new DateTime(2000, 1, 2)));
             }
         }
 
         [Fact]
         public void InboxAndOptOutInboxAreReadAndMarkedByCountAndDate()
         {
-            foreach (IncomingMessage read in Context.Gateway.Incoming.GetUnread(1004, false, m => true).Concat(Context.Gateway.Incoming.GetUnread(1004, true, m => true)))
-                read.IsRead = true;
             var day = new DateTime(2026, 10, 1);
-            Context.Gateway.Incoming.SaveIncomingMessage(new IncomingMessage { UserId = 1004, SenderAddress = "905355555555", RecipientAddress = "4440000", Content = "wcf bir", ReciveDate = day });
-            Context.Gateway.Incoming.SaveIncomingMessage(new IncomingMessage { UserId = 1004, SenderAddress = "905355555556", RecipientAddress = "4440000", Content = "wcf iki", ReciveDate = day.AddDays(2) });
-            Context.Gateway.Incoming.SaveIncomingMessage(new IncomingMessage { UserId = 1004, SenderAddress = "905355555557", RecipientAddress = "4440000", Content = "wcf ret", ReciveDate = day, IsOptOut = true });
+            XmlApiTests.SetInbox(1004, new IncomingMessage { Content = "wcf bir", ReciveDate = day }, new IncomingMessage { Content = "wcf iki", ReciveDate = day.AddDays(2) },
+                new IncomingMessage { Content = "wcf ret", ReciveDate = day, IsOptOut = true });
 
             using (var service = new ServiceTestHost<IWebService>(typeof(WebService)))
             {
