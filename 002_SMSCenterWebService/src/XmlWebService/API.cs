@@ -333,7 +333,7 @@ namespace ZenneNia.XmlWebService
 			}
 
 			if (isMustExist)
-				throw new APIException(APIError.XmlNodeMissing, string.Format("node '{0}' not exist.", xpath));
+				throw new APIException(APIError.XmlNodeMissing, string.Format("node '{0}' not exist.", string.Join(", ", xpath)));
 			return null;
 		}
 
@@ -443,7 +443,7 @@ namespace ZenneNia.XmlWebService
 
 			if (nodeRecipientList.Count == 0)
 			{
-				foreach (string addressItem in nodeRecipients.InnerText.Split(";,".ToCharArray()))
+				foreach (string addressItem in nodeRecipients.InnerText.Split(";,".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
 				{
 					message.Recipients.Add(new Recipient { Address = addressItem });
 				}
@@ -2014,7 +2014,7 @@ namespace ZenneNia.XmlWebService
 			foreach (XmlNode nodeMessageId in nodeGetProcessMessageStatus.SelectNodes("message"))
 			{
 				var nodeMessage = GetXmlNode(nodeMessageId, "messageId", true);
-				var nodePage = GetXmlNode(nodeMessageId, "page", true);
+				var nodePage = GetXmlNode(nodeMessageId, "page", false);
 				string messageIdFull = nodeMessage.InnerText;
 				if (messageIdFull.StartsWith("J"))
 				{
@@ -2026,7 +2026,7 @@ namespace ZenneNia.XmlWebService
 					}
 					catch
 					{
-						throw new APIException(APIError.XmlNodeValue, string.Format("/packet/body/getprocessmessagestatus iysStatus value is not valid" + messageIdFull));
+						throw new APIException(APIError.XmlNodeValue, string.Format("/packet/body/getprocessmessagestatus message value is not valid " + messageIdFull));
 					}
 				}
 				else

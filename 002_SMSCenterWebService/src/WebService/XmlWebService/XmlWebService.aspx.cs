@@ -37,8 +37,8 @@ namespace ZenneNia.XmlWebService
 
             var loggedXml = xml == null
                 ? null
-                : Regex.Replace(xml, @"(<(?:\w+:)?password[^>]*>).*?(</(?:\w+:)?password\s*>)", "$1***$2",
-                                RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                : Regex.Replace(Regex.Replace(xml, @"(<(?:\w+:)?password[^>]*>).*?(</(?:\w+:)?password\s*>)", "$1***$2",
+                                RegexOptions.IgnoreCase | RegexOptions.Singleline), @"(\bpassword\s*=\s*[""']).*?([""'])", "$1***$2", RegexOptions.IgnoreCase);
             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService XmlRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'",
                                             s.ElapsedMilliseconds, loggedXml, DateTime.Now, resp.InnerXml);
         }
