@@ -12,14 +12,11 @@ using Calsabex.UploadHelper;
 
 using ZenneNia.API;
 using ZenneNia.XmlWebService;
-using ZenneNia.XmlWebService.API;
-using GARMENIA.CommonLibrary.Validation;
+using static ZenneNia.XmlWebService.API;
 using GARMENIA.RalrovanLibrary.VoiceMessage;
 using GARMENIA.CommonLibrary.Mime;
 using SMSCenter;
 using SMSCenter.Authorizes;
-using SMSCenter.XmlWebService.API;
-using SMSCenter.MMS.FileTokenize;
 
 using RestSharp;
 
@@ -32,7 +29,7 @@ namespace SMSCenterWebService.VoiceMessage
 
         public string GetFileCreatePath(int userId)
         {
-            return "D:\\SMSCenter3\\UserPanel\\temp\\VoiceMessages\\" + userId.ToString();
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["VoiceMessageFilePath"] ?? "D:\\SMSCenter3\\UserPanel\\temp\\VoiceMessages\\", userId.ToString());
         }
 
         public string HostAddress = ConfigurationManager.AppSettings["VoiceMessageHostAddress"];
@@ -98,7 +95,7 @@ namespace SMSCenterWebService.VoiceMessage
             string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
-            VoiceMessage.VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
+            VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
             
             if (voiceMessageResult.Result == 0) {
                 NewProjectToDb(project, voiceMessageResult, userId);
@@ -599,7 +596,7 @@ namespace SMSCenterWebService.VoiceMessage
             col["pass"] = "<IVR_PASSWORD>";
             col["msisdn"] = msisdn;
 
-            Byte[] response = wcl.UploadValues("http://ivr-gateway.example/caldisanirim.php", "POST", col);
+            Byte[] response = wcl.UploadValues(ConfigurationManager.AppSettings["CaldiSanirimAddress"] ?? "http://ivr-gateway.example/caldisanirim.php", "POST", col);
             String _retValue = Encoding.Default.GetString(response);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", "caldisanirim", GetParamString(col), _retValue));
             

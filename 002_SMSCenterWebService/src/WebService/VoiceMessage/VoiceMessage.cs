@@ -1,29 +1,13 @@
 using System;
 using SMSCenter;
-using SMSCenter.Messages;
-using SMSCenter.Services;
-using SMSCenter.Services.Requests;
-using SMSCenter.Cdrs;
-using SMSCenter.MnpRecord;
-using SMSCenter.UserGroups;
-using Provision;
-using SMSCenter.Senders;
 using SMSCenter.Users;
-using SMSCenter.Operators;
-using SMSCenter.Resellers;
 using System.Net.Mail;
 using System.Data.SqlClient;
-using SMSCenter.Services.Pricing;
-using GARMENIA.UnPlanned;
 using System.ServiceModel;
-using SMSCenter.InputJobs;
 using GARMENIA.CommonLibrary;
-using SMSCenter.IP;
 using System.ServiceModel.Channels;
 using SMSCenter.Authorizes;
 using ZenneNia.API;
-using SMSCenter.Countries;
-using GARMENIA.Statistics;
 
 namespace SMSCenterWebService.VoiceMessage
 {

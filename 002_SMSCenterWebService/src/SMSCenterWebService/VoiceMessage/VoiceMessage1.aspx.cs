@@ -1,0 +1,34 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Xml;
+using System.IO;
+
+namespace SMSCenterWebService.VoiceMessage
+{
+    public class VoiceMessage1 : System.Web.UI.Page
+    {
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            string s;
+            if (Request.Form["data"] != null)
+            {
+                s = Request.Form["data"];
+            }
+            else
+            {
+                using (StreamReader reader = new StreamReader(Request.InputStream))
+                {
+                    s = reader.ReadToEnd();
+                }
+            }
+
+            VoiceMessageAPI api = new VoiceMessageAPI();
+            XmlDocument xmlDoc = api.ExecuteXmlRequest(s, Request.UserHostAddress);
+            Response.ContentType = "text/xml";
+            xmlDoc.Save(Response.OutputStream);
+        }
+    }
+}
