@@ -295,10 +295,11 @@ namespace SMSCenterWebService.VoiceMessage
                 Directory.CreateDirectory(lockPath);
             }            
 
-            File.WriteAllBytes(Path.Combine(lockPath, project.VoiceFile.Filename), project.VoiceFile.Data);
+            if (project.VoiceFile != null)
+                File.WriteAllBytes(Path.Combine(lockPath, project.VoiceFile.Filename), project.VoiceFile.Data);
 
-            UploadFile file = new UploadFile(Path.Combine(lockPath, project.VoiceFile.Filename), "file");
-            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
+            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(lockPath, project.VoiceFile.Filename), "file") };
+            string _retValue = HttpUploadHelper.Upload(HostAddress, files, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
@@ -633,7 +634,7 @@ namespace SMSCenterWebService.VoiceMessage
 
                 AuthResponse authorization = null;
 
-                if( RequestPacketAuthHeader.Username != string.Empty)
+                if( !string.IsNullOrEmpty(RequestPacketAuthHeader.Username))
                     authorization = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, action == "opensession", ClientIp);
                 else
                     authorization = ValidateAuthorization(RequestPacketAuthHeader.SessionId);
@@ -810,7 +811,7 @@ namespace SMSCenterWebService.VoiceMessage
             XmlNode contentElement = GetXmlNode(_xmlDocument, "/packet/body/addtone/voicefile/data", true);
 
             tone.VoiceFile = new MimeAttachment {
-                Data = Encoding.UTF8.GetBytes(contentElement.InnerText),
+                Data = Convert.FromBase64String(contentElement.InnerText),
                 Filename = filenameElement.InnerText,
                 EncodingType = MimeEncoding.Base64
             };
@@ -834,7 +835,7 @@ namespace SMSCenterWebService.VoiceMessage
                 XmlNode contentElement = GetXmlNode(_xmlDocument, "/packet/body/updateproject/voicefile/data", true);
 
                 project.VoiceFile = new MimeAttachment {
-                    Data = Encoding.UTF8.GetBytes(contentElement.InnerText),
+                    Data = Convert.FromBase64String(contentElement.InnerText),
                     Filename = filenameElement.InnerText,
                     EncodingType = MimeEncoding.Base64
                 };
