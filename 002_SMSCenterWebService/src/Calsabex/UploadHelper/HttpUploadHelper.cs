@@ -17,12 +17,20 @@ namespace Calsabex.UploadHelper
         /// <summary>Posts the form and the files to the address and gives back the text of the answer.</summary>
         public static string Upload(string url, UploadFile[] files, NameValueCollection form)
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-
-            using (HttpWebResponse resp = Upload(req, files, form))
-            using (StreamReader reader = new StreamReader(resp.GetResponseStream()))
+            try
             {
-                return reader.ReadToEnd();
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+
+                using (HttpWebResponse resp = Upload(req, files, form))
+                using (StreamReader reader = new StreamReader(resp.GetResponseStream()))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+            finally
+            {
+                foreach (UploadFile file in files)
+                    file.Data.Dispose();
             }
         }
 

@@ -45,16 +45,11 @@ namespace SMSCenterWebService.VoiceMessage
 
             Result = GetInt(root, "result");
             ResultDescription = root["description"] == null ? null : root["description"].InnerText;
+            ProjectId = GetInt(root, "projectid");
 
             switch (action)
             {
-                case "newproject":
-                case "updateproject":
-                    ProjectId = GetInt(root, "projectid");
-                    break;
-
                 case "addtone":
-                    ProjectId = GetInt(root, "projectid");
                     ToneId = GetInt(root, "toneid");
                     break;
 
@@ -62,12 +57,10 @@ namespace SMSCenterWebService.VoiceMessage
                 case "cancelproject":
                 case "commitproject":
                 case "starttestrun":
-                    ProjectId = GetInt(root, "projectid");
                     ProjectStatus = GetInt(root, "status");
                     break;
 
                 case "getmsisdnlist":
-                    ProjectId = GetInt(root, "projectid");
                     List<string> msisdnList = new List<string>();
                     if (root["msisdnlist"] != null)
                     {
@@ -78,7 +71,6 @@ namespace SMSCenterWebService.VoiceMessage
                     break;
 
                 case "report":
-                    ProjectId = GetInt(root, "projectid");
                     ReportXml = root["reports"] == null ? null : root["reports"].OuterXml;
                     break;
             }
