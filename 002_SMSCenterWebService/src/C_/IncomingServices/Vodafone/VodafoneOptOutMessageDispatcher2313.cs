@@ -14,6 +14,7 @@ using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
+using RestSharp.Authenticators;
 
 namespace SMSCenterWebService.IncomingServices.Vodafone
 {
@@ -150,7 +151,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             var client = new RestClient(incomingReceiverServiceUrlShell);
                             client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
 
-                            var request = new RestRequest("/newincomingmessage,", Method.POST);
+                            var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
 
