@@ -54,5 +54,9 @@ check "admin/AdminService.aspx" "ERR: 002, serviceType is not valid" -G --data-u
 check "AddressBook/AddressBook.aspx addresslist_create" "<addresslist_create>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><addresslist_create><name>smoke</name></addresslist_create></body></packet>' "$BASE/AddressBook/AddressBook.aspx"
 check "AddressBook/AddressBook.svc openSession" "<openSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IAddressBook/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>demo</username><password>demo123</password></openSession></s:Body></s:Envelope>' "$BASE/AddressBook/AddressBook.svc"
 
+# Voice messages (issue 7).
+check "VoiceMessage/VoiceMessage.aspx newproject" "<result>0</result>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><newproject><name>smoke</name><voicefile><filename>smoke.wav</filename><data>UklGRg==</data></voicefile><method>1</method><startdate>2026-12-11</startdate><endtdate>2026-12-20</endtdate><forbiddendays></forbiddendays><starthour>09:00</starthour><endhour>18:00</endhour><retry>1</retry><retryminutes>30</retryminutes><msisdnlist><msisdn>905321112233</msisdn></msisdnlist></newproject></body></packet>' "$BASE/VoiceMessage/VoiceMessage.aspx"
+check "VoiceMessage/VoiceMessage.svc OpenSession" "<OpenSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IVoiceMessage/OpenSession"' --data "$SOAP_ENV" "$BASE/VoiceMessage/VoiceMessage.svc"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]
