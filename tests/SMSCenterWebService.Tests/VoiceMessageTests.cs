@@ -52,6 +52,13 @@ namespace SMSCenterWebService.Tests
         }
     }
 
+    /// <summary>Runs alone: the missed-call test points the process's default proxy at the provider stand-in.</summary>
+    [CollectionDefinition("Voice provider", DisableParallelization = true)]
+    public class VoiceProviderCollection
+    {
+    }
+
+    [Collection("Voice provider")]
     public class VoiceMessageTests : IClassFixture<VoiceProviderListener>
     {
         private const string DemoAuth = "<auth userName=\"demo\" password=\"demo123\"/>";
