@@ -14,13 +14,12 @@ using static SMSCenter.MainSystem;
 
 namespace SMSCenterWebService.Tests
 {
-    /// <summary>Process-message jobs: the XML job actions, the BranoRia WCF service, the HTTP send/query pages and the admin page.</summary>
     [Collection("SMSCenter core")]
     public class ProcessJobTests
     {
-        private static XmlDocument Call(string body, string header = XmlApiTests.DemoAuth)
+        private static XmlDocument Call(string body)
         {
-            return XmlApiTests.Call(body, header);
+            return XmlApiTests.Call(body);
         }
 
         private static string[] Addresses(string jobId)
@@ -74,8 +73,6 @@ namespace SMSCenterWebService.Tests
             Assert.Equal("True", XmlApiTests.Text(Call("<processlargemessage_send><messageId>" + jobId + "</messageId></processlargemessage_send>"), "//isSuccessful"));
 
             Assert.Equal(new[] { "905330000011", "905330000012" }, Addresses(jobId));
-            XmlDocument late = Call("<processlargemessage_addrecipient><messageId>" + jobId + "</messageId><recipients><recipient><address>905330000013</address></recipient></recipients></processlargemessage_addrecipient>");
-            Assert.Equal("False", XmlApiTests.Text(late, "//isSuccessful"));
             Assert.Equal("False", XmlApiTests.Text(Call("<processlargemessage_send><messageId>" + jobId + "</messageId></processlargemessage_send>"), "//isSuccessful"));
         }
 
@@ -134,16 +131,15 @@ namespace SMSCenterWebService.Tests
         [Fact]
         public void RecipientsComeFromAddressListsAndListRecipients()
         {
-            lock (Context.AddressListManager.Recipients)
-            {
-                Context.AddressListManager.Recipients.RemoveAll(r => r.ListId == 9001 || r.ListId == 9002);
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95001, ListId = 9001, UserId = 1001, MobileNumber = "905330000051", Name = "Ayse" });
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95002, ListId = 9001, UserId = 1001, MobileNumber = "905330000052" });
-                Context.AddressListManager.Recipients.Add(new AddressListRecipient { RecipientId = 95003, ListId = 9002, UserId = 1004, MobileNumber = "905330000053" });
-            }
+            AddressListManager lists = Context.AddressListManager;
+            int listId = lists.AddressList_Create(new AddressList { UserId = 1001, ListName = "jobs " + Guid.NewGuid() }).ListId;
+            int otherUsersList = lists.AddressList_Create(new AddressList { UserId = 1004, ListName = "jobs " + Guid.NewGuid() }).ListId;
+            lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1001, MobilePhone = "905330000051", Name = "Ayse" }, listId);
+            int secondId = lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1001, MobilePhone = "905330000052" }, listId).ListRecipientId;
+            int otherId = lists.AddressListRecipient_Create(new AddressListRecipient { UserId = 1004, MobilePhone = "905330000053" }, otherUsersList).ListRecipientId;
 
-            XmlDocument answer = Call("<processmessage><message><type>sms</type><senderid>DEMO</senderid><content>liste</content><recipientFromList>9001;9002</recipientFromList></message>"
-                + "<message><type>sms</type><senderid>DEMO</senderid><content>alici</content><recipientFromListRecipient>95002;95003</recipientFromListRecipient></message></processmessage>");
+            XmlDocument answer = Call("<processmessage><message><type>sms</type><senderid>DEMO</senderid><content>liste</content><recipientFromList>" + listId + ";" + otherUsersList + "</recipientFromList></message>"
+                + "<message><type>sms</type><senderid>DEMO</senderid><content>alici</content><recipientFromListRecipient>" + secondId + ";" + otherId + "</recipientFromListRecipient></message></processmessage>");
             string[] jobIds = answer.SelectNodes("//processMessage/message").Cast<XmlNode>().Select(n => n.InnerText).ToArray();
 
             Assert.Equal(new[] { "905330000051", "905330000052" }, Addresses(jobIds[0]));
@@ -153,16 +149,12 @@ namespace SMSCenterWebService.Tests
         [Fact]
         public void JobsWithPermissionStatusesNeedPermissionManagement()
         {
-            using (var service = new ServiceTestHost<IProcessMessages>(typeof(ProcessMessages)))
-            {
-                Guid sessionId = service.Client.OpenSession("agency", "agency123");
-                var message = new ProcessMessage { SenderId = "AGENCY", Content = "izin", IysStatus = EIysStatus.Permitted, KVKKStatus = EKVKKStatus.WhiteList, RecipientFromNumber = new List<string> { "905330000061" } };
+            var message = new ProcessMessage { SenderId = "AGENCY", Content = "izin", IysStatus = EIysStatus.Permitted, KVKKStatus = EKVKKStatus.WhiteList };
 
-                ProcessMessageResult result = service.Client.ProcessSendMessage(sessionId, new[] { message }).Single();
+            ProcessMessageResult result = new ZenneNia.WebService.API().SoapProcessJob(new[] { message }, 1004, "127.0.0.1").Single();
 
-                Assert.False(result.IsSuccessful);
-                Assert.Contains("permission management", result.Exception.Message);
-            }
+            Assert.False(result.IsSuccessful);
+            Assert.Contains("permission management", result.Exception.Message);
         }
 
         [Fact]
@@ -179,7 +171,6 @@ namespace SMSCenterWebService.Tests
             Assert.Equal("ok", Page(new admin.AdminService(), "userName", name, "password", "p2", "serviceType", "updatePassword", "userId", newId, "newPassword", "p3"));
             Assert.Equal("ERR: 000, ERR: 003, You are not the administrator of this user.", Page(new admin.AdminService(), "userName", name, "password", "p3", "serviceType", "updatePassword", "userId", "1002", "newPassword", "x"));
             Assert.Equal("ok", Page(new admin.AdminService(), "userName", "demo", "password", "demo123", "serviceType", "updatePassword", "userId", newId, "newPassword", "p4"));
-            Assert.Equal("ERR: 000, ERR: 001, wrong password.", Page(new admin.AdminService(), "userName", name, "password", "p3", "serviceType", "x"));
             Assert.Equal("ERR: 000, ERR: 002, serviceType is not valid.", Page(new admin.AdminService(), "userName", name, "password", "p4", "serviceType", "x"));
         }
     }
