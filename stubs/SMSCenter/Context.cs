@@ -10,9 +10,9 @@ namespace SMSCenter
         private UserManager users;
         private Authorize authorize;
 
-        public UserManager Users => users ?? (users = new UserManager(Data.Users));
+        public UserManager Users => System.Threading.LazyInitializer.EnsureInitialized(ref users, () => new UserManager(Data.Users));
 
-        public Authorize Authorize => authorize ?? (authorize = new Authorize(Users));
+        public Authorize Authorize => System.Threading.LazyInitializer.EnsureInitialized(ref authorize, () => new Authorize(Users));
 
         public GatewayManager Gateway { get; } = new GatewayManager();
     }

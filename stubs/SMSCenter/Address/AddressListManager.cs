@@ -12,7 +12,7 @@ namespace SMSCenter
     {
         private SystemClasses.Address.AddressListManager addressListManager;
 
-        public SystemClasses.Address.AddressListManager AddressListManager => addressListManager ?? (addressListManager = new SystemClasses.Address.AddressListManager());
+        public SystemClasses.Address.AddressListManager AddressListManager => System.Threading.LazyInitializer.EnsureInitialized(ref addressListManager, () => new SystemClasses.Address.AddressListManager());
     }
 }
 

@@ -14,7 +14,7 @@ namespace SMSCenter
     {
         private global::SMSCenter.DbJobCommander.JobCommander dbJobCommander;
 
-        public global::SMSCenter.DbJobCommander.JobCommander DbJobCommander => dbJobCommander ?? (dbJobCommander = new global::SMSCenter.DbJobCommander.JobCommander(this));
+        public global::SMSCenter.DbJobCommander.JobCommander DbJobCommander => System.Threading.LazyInitializer.EnsureInitialized(ref dbJobCommander, () => new global::SMSCenter.DbJobCommander.JobCommander(this));
     }
 }
 

@@ -20,7 +20,7 @@ namespace SMSCenter.DbJobCommander
     {
         private InteractiveMessageProvider interactiveMessage;
 
-        public InteractiveMessageProvider InteractiveMessage => interactiveMessage ?? (interactiveMessage = new InteractiveMessageProvider(MainSystem.Context.Data.InteractiveMessageRecipients));
+        public InteractiveMessageProvider InteractiveMessage => System.Threading.LazyInitializer.EnsureInitialized(ref interactiveMessage, () => new InteractiveMessageProvider(MainSystem.Context.Data.InteractiveMessageRecipients));
     }
 }
 

@@ -19,7 +19,7 @@ namespace SMSCenter.Users
     {
         private PermissionDbManager permissionDb;
 
-        public PermissionDbManager PermissionDb => permissionDb ?? (permissionDb = new PermissionDbManager(this));
+        public PermissionDbManager PermissionDb => System.Threading.LazyInitializer.EnsureInitialized(ref permissionDb, () => new PermissionDbManager(this));
     }
 }
 

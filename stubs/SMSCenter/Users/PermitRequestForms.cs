@@ -22,7 +22,7 @@ namespace SMSCenter.Users
     {
         private PermitRequestFormManager permitRequestForm;
 
-        public PermitRequestFormManager PermitRequestForm => permitRequestForm ?? (permitRequestForm = new PermitRequestFormManager(MainSystem.Context.Data.PermitRequestForms));
+        public PermitRequestFormManager PermitRequestForm => System.Threading.LazyInitializer.EnsureInitialized(ref permitRequestForm, () => new PermitRequestFormManager(MainSystem.Context.Data.PermitRequestForms));
     }
 }
 

@@ -8,7 +8,7 @@ namespace SMSCenter.Users
     {
         private UserSettingsProvider settingsProvider;
 
-        public UserSettingsProvider SettingsProvider => settingsProvider ?? (settingsProvider = new UserSettingsProvider(this));
+        public UserSettingsProvider SettingsProvider => System.Threading.LazyInitializer.EnsureInitialized(ref settingsProvider, () => new UserSettingsProvider(this));
 
         /// <summary>A new user that is not stored yet (see AddUser).</summary>
         public User CreateUser(string userName, string password, int resellerId)
