@@ -63,5 +63,10 @@ check "CaldetixSmart/CaldetixSmart.aspx getMsisdnListForTCKN" "<msisdn>905321112
 CALDETIX_SESSION=$(curl -s -m 60 -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>smart</username><password>smart123</password></openSession></s:Body></s:Envelope>' "$BASE/CaldetixSmart/CaldetixSmart.svc" | sed -n 's:.*<openSessionResult>\(.*\)</openSessionResult>.*:\1:p')
 check "CaldetixSmart/CaldetixSmart.svc openSession, getUDMByMSISDN" "<d4p1:deviceModel>iPhone 13</d4p1:deviceModel>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/getUDMByMSISDN"' --data "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><getUDMByMSISDN xmlns=\"http://tempuri.org/\"><sessionId>$CALDETIX_SESSION</sessionId><msisdn xmlns:a=\"http://schemas.microsoft.com/2003/10/Serialization/Arrays\"><a:long>905321112233</a:long></msisdn><history>false</history></getUDMByMSISDN></s:Body></s:Envelope>" "$BASE/CaldetixSmart/CaldetixSmart.svc"
 
+# MMS (issue 5).
+check "XmlWebService.aspx sendmms" "<msgId>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><sendmms><from>DEMO</from><to>905321112233</to><content SendAsVideo="true"><mimepart filename="red.png" mimetype="image/png" duration="1">iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAACXBIWXMAAAABAAAAAQBPJcTWAAAAEklEQVR4nGP4w8CAFWEXHbQSAN0wPwH0NrsUAAAAAElFTkSuQmCC</mimepart></content></sendmms></body></packet>' "$BASE/XmlWebService.aspx"
+check "Services/MMS.asmx WSDL" "DeliveryReportBinding" "$BASE/Services/MMS.asmx?wsdl"
+check "Services/OldMMS.asmx WSDL" "OldMmsDeliveryReport" "$BASE/Services/OldMMS.asmx?wsdl"
+
 echo "smoke: $PASSED passed, $FAILED failed"
 [ $FAILED -eq 0 ]

@@ -1410,7 +1410,7 @@ namespace ZenneNia.XmlWebService
 			}
 
 			command.Append(" -r 0.001");
-			command.Append(" -f image2");
+			command.Append(ImageType == "gif" ? " -f image2 -c:v gif" : " -f image2");
 			command.Append(" -i " + INPUT_FILE);
 			command.Append(" -qscale 2");
 			command.Append(" -g 1000");
