@@ -12,14 +12,11 @@ using Calsabex.UploadHelper;
 
 using ZenneNia.API;
 using ZenneNia.XmlWebService;
-using ZenneNia.XmlWebService.API;
-using GARMENIA.CommonLibrary.Validation;
+using static ZenneNia.XmlWebService.API;
 using GARMENIA.RalrovanLibrary.VoiceMessage;
 using GARMENIA.CommonLibrary.Mime;
 using SMSCenter;
 using SMSCenter.Authorizes;
-using SMSCenter.XmlWebService.API;
-using SMSCenter.MMS.FileTokenize;
 
 using RestSharp;
 
@@ -32,7 +29,7 @@ namespace SMSCenterWebService.VoiceMessage
 
         public string GetFileCreatePath(int userId)
         {
-            return "D:\\SMSCenter3\\UserPanel\\temp\\VoiceMessages\\" + userId.ToString();
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["VoiceMessageFilePath"] ?? "D:\\SMSCenter3\\UserPanel\\temp\\VoiceMessages\\", userId.ToString());
         }
 
         public string HostAddress = ConfigurationManager.AppSettings["VoiceMessageHostAddress"];
@@ -98,7 +95,7 @@ namespace SMSCenterWebService.VoiceMessage
             string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
-            VoiceMessage.VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
+            VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
             
             if (voiceMessageResult.Result == 0) {
                 NewProjectToDb(project, voiceMessageResult, userId);
@@ -298,10 +295,11 @@ namespace SMSCenterWebService.VoiceMessage
                 Directory.CreateDirectory(lockPath);
             }            
 
-            File.WriteAllBytes(Path.Combine(lockPath, project.VoiceFile.Filename), project.VoiceFile.Data);
+            if (project.VoiceFile != null)
+                File.WriteAllBytes(Path.Combine(lockPath, project.VoiceFile.Filename), project.VoiceFile.Data);
 
-            UploadFile file = new UploadFile(Path.Combine(lockPath, project.VoiceFile.Filename), "file");
-            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
+            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(lockPath, project.VoiceFile.Filename), "file") };
+            string _retValue = HttpUploadHelper.Upload(HostAddress, files, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
@@ -599,7 +597,7 @@ namespace SMSCenterWebService.VoiceMessage
             col["pass"] = "<IVR_PASSWORD>";
             col["msisdn"] = msisdn;
 
-            Byte[] response = wcl.UploadValues("http://ivr-gateway.example/caldisanirim.php", "POST", col);
+            Byte[] response = wcl.UploadValues(ConfigurationManager.AppSettings["CaldiSanirimAddress"] ?? "http://ivr-gateway.example/caldisanirim.php", "POST", col);
             String _retValue = Encoding.Default.GetString(response);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", "caldisanirim", GetParamString(col), _retValue));
             
@@ -636,7 +634,7 @@ namespace SMSCenterWebService.VoiceMessage
 
                 AuthResponse authorization = null;
 
-                if( RequestPacketAuthHeader.Username != string.Empty)
+                if( !string.IsNullOrEmpty(RequestPacketAuthHeader.Username))
                     authorization = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, action == "opensession", ClientIp);
                 else
                     authorization = ValidateAuthorization(RequestPacketAuthHeader.SessionId);
@@ -813,7 +811,7 @@ namespace SMSCenterWebService.VoiceMessage
             XmlNode contentElement = GetXmlNode(_xmlDocument, "/packet/body/addtone/voicefile/data", true);
 
             tone.VoiceFile = new MimeAttachment {
-                Data = Encoding.UTF8.GetBytes(contentElement.InnerText),
+                Data = Convert.FromBase64String(contentElement.InnerText),
                 Filename = filenameElement.InnerText,
                 EncodingType = MimeEncoding.Base64
             };
@@ -837,7 +835,7 @@ namespace SMSCenterWebService.VoiceMessage
                 XmlNode contentElement = GetXmlNode(_xmlDocument, "/packet/body/updateproject/voicefile/data", true);
 
                 project.VoiceFile = new MimeAttachment {
-                    Data = Encoding.UTF8.GetBytes(contentElement.InnerText),
+                    Data = Convert.FromBase64String(contentElement.InnerText),
                     Filename = filenameElement.InnerText,
                     EncodingType = MimeEncoding.Base64
                 };

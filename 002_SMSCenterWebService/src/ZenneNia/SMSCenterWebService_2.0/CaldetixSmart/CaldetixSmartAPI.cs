@@ -1,7 +1,8 @@
 namespace SMSCenterWebService.CaldetixSmart
 {
     using ZenneNia.API;
-    using ZenneNia.XmlWebService.API;
+    using static ZenneNia.XmlWebService.API;
+    using CaldetixSmartDeviceChangeService = SMSCenterWebService.CaldetixSmartUDMQueryService;
     using GARMENIA.RalrovanLibrary.CaldetixSmart;
     using SMSCenter;
     using SMSCenter.Authorizes;
@@ -348,7 +349,7 @@ namespace SMSCenterWebService.CaldetixSmart
             getMsisdnListForTCKN.AppendChild(errorDescription);
             
             XmlElement msisdnList = responseXmlDocument.CreateElement("msisdnList");
-            foreach (var msisdnFromService in getMsisdnListForTckn.resultCode)
+            foreach (var msisdnFromService in getMsisdnListForTckn.resultCode ?? new object[0])
             {
                 XmlElement msisdn = responseXmlDocument.CreateElement("msisdn");
                 msisdn.InnerText = msisdnFromService.ToString();
