@@ -172,6 +172,7 @@ namespace ZenneNia.API
             bool isPermissionManagement = user.SettingsPermissionDb.IsPermissionManagementSystemActive;
             if (!isPermissionManagement && (iysStatus != EIysStatus.WhiteList || kvkkStatus != EKVKKStatus.WhiteList))
                 throw new APIException(APIError.UnauthorizedPermissionDb, "permission management system is not active. check iysStatus and kvkkStatus.");
+            DateTime jobSendDate = sendDate == DateTime.MinValue ? DateTime.UtcNow : sendDate;
             return new DBJobDetail
             {
                 JobDetailStatus = DbJobEnums.EDbJobDetailStatus.OperatoraGonderime_Hazir,
@@ -182,8 +183,8 @@ namespace ZenneNia.API
                 Text = content,
                 Subject = subject ?? "",
                 IsPersonalized = isPersonalized,
-                SendDate = sendDate == DateTime.MinValue ? DateTime.UtcNow : sendDate,
-                ExpireDate = expireDate == DateTime.MinValue ? (sendDate == DateTime.MinValue ? DateTime.UtcNow : sendDate).AddDays(1) : expireDate,
+                SendDate = jobSendDate,
+                ExpireDate = expireDate == DateTime.MinValue ? jobSendDate.AddDays(1) : expireDate,
                 DiscardBulkAnnoySettings = discardBulkAnnoySettings,
                 BulkAnnoyPeriod = bulkAnnoyPeriod
             };

@@ -231,7 +231,7 @@ namespace SMSCenter.DbJobCommander
                 if (stored.Job.JobStatus != DbJobEnums.EDbJobStatus.Olusturuluyor)
                     throw new InvalidOperationException(string.Format("job {0} is already released.", jobId));
                 int count = stored.Recipients.Count;
-                stored.Recipients.AddRange(recipients.Where(r => !string.IsNullOrWhiteSpace(r.Address)).Select(r => new DBJobRecipient { Address = r.Address.Trim(), FriendlyName = r.FriendlyName, Text = string.IsNullOrEmpty(r.Text) ? null : r.Text }));
+                stored.Recipients.AddRange(CleanRecipients(recipients));
                 return stored.Recipients.Count - count;
             }
         }
@@ -297,8 +297,7 @@ namespace SMSCenter.DbJobCommander
             switch (detail.RecipientType)
             {
                 case DbJobEnums.EDbJobDetailRecipientType.OzellestirilmisTelefonNo:
-                    return detail.CustomizedRecipients.Where(r => !string.IsNullOrWhiteSpace(r.Address))
-                        .Select(r => new DBJobRecipient { Address = r.Address.Trim(), FriendlyName = r.FriendlyName, Text = string.IsNullOrEmpty(r.Text) ? null : r.Text }).ToList();
+                    return CleanRecipients(detail.CustomizedRecipients);
                 case DbJobEnums.EDbJobDetailRecipientType.AdresListesi:
                     return SplitIds(detail.RecipientFromListStr).SelectMany(listId => context.AddressListManager.GetListRecipients(userId, listId)).ToList();
                 case DbJobEnums.EDbJobDetailRecipientType.AdresListesiAlici:
@@ -306,6 +305,13 @@ namespace SMSCenter.DbJobCommander
                 default:
                     return Split(detail.RecipientFromInput).Select(number => new DBJobRecipient { Address = number }).ToList();
             }
+        }
+
+        /// <summary>The recipients that have an address, trimmed; an empty own text means the job's text.</summary>
+        private static List<DBJobRecipient> CleanRecipients(IEnumerable<DBJobRecipient> recipients)
+        {
+            return recipients.Where(r => !string.IsNullOrWhiteSpace(r.Address))
+                .Select(r => new DBJobRecipient { Address = r.Address.Trim(), FriendlyName = r.FriendlyName, Text = string.IsNullOrEmpty(r.Text) ? null : r.Text }).ToList();
         }
 
         private static IEnumerable<string> Split(string value)
