@@ -1,11 +1,8 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
-using System.Web.Hosting;
 using System.Xml;
 using SMSCenterWebService.CaldetixSmart;
 using StubServices.Caldetix;
@@ -20,16 +17,7 @@ namespace SMSCenterWebService.Tests
 
         public CaldetixOperatorFixture()
         {
-            // Under Mono the first use of System.Web.Hosting (the core stand-in's paths) puts in ASP.NET's configuration
-            // system, which does not read this assembly's config file: the WCF clients would find no endpoint. Put the
-            // client configuration system back once System.Web has done so.
-            _ = HostingEnvironment.ApplicationPhysicalPath;
-            Type clientConfiguration = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            MethodInfo changeConfiguration = typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            if (clientConfiguration != null && changeConfiguration != null)
-            {
-                changeConfiguration.Invoke(null, new[] { Activator.CreateInstance(clientConfiguration, true) });
-            }
+            ClientConfiguration.Restore();
 
             DirectoryInfo folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "stubs", "web", "App_Data", "caldetix-subscribers.xml")))

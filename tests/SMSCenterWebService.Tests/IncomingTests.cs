@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Web;
-using System.Web.Hosting;
 using SMSCenter.DBJob.InteractiveMessage;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Gateway.Messages;
@@ -107,13 +104,7 @@ namespace SMSCenterWebService.Tests
 
         public IncomingTests()
         {
-            // Under Mono the first use of System.Web.Hosting (the core stand-in's paths) puts in ASP.NET's configuration
-            // system, which does not read this assembly's config file: put the client configuration system back.
-            string webRoot = HostingEnvironment.ApplicationPhysicalPath;
-            Type clientConfiguration = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            MethodInfo changeConfiguration = typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            if (clientConfiguration != null && changeConfiguration != null && ConfigurationManager.AppSettings["OptOutAutoReplyText"] == null)
-                changeConfiguration.Invoke(null, new[] { Activator.CreateInstance(clientConfiguration, true) });
+            ClientConfiguration.Restore();
             foreach (int userId in new[] { 1001, 1002 })
             {
                 var settings = Context.Users.GetUser(userId).Settings;

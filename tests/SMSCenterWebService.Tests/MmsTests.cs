@@ -6,10 +6,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Web.Hosting;
 using System.Xml;
 using System.Xml.Serialization;
 using GARMENIA.MMS;
@@ -26,12 +24,7 @@ namespace SMSCenterWebService.Tests
     {
         public MmsTests()
         {
-            // Under Mono the first use of System.Web.Hosting (the core stand-in's paths) puts in ASP.NET's configuration
-            // system, which does not read this assembly's config file (FfmpegPath): put the client one back.
-            string webRoot = HostingEnvironment.ApplicationPhysicalPath;
-            Type clientConfiguration = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            MethodInfo changeConfiguration = typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            changeConfiguration.Invoke(null, new[] { Activator.CreateInstance(clientConfiguration, true) });
+            ClientConfiguration.Restore();
         }
 
         private static XmlDocument Call(string body)
