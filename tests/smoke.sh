@@ -50,25 +50,25 @@ check "http/SendMsg.aspx" "ID: J" -G --data-urlencode userName=demo --data-urlen
 check "http/QueryMsg.aspx" "TotalRecipientCount :1" -G --data-urlencode userName=demo --data-urlencode password=demo123 --data-urlencode referenceId=J300001 "$BASE/http/QueryMsg.aspx"
 check "admin/AdminService.aspx" "ERR: 002, serviceType is not valid" -G --data-urlencode userName=demo --data-urlencode password=demo123 --data-urlencode serviceType=none "$BASE/admin/AdminService.aspx"
 
-# Address book (issue 6).
+# Address book.
 check "AddressBook/AddressBook.aspx addresslist_create" "<addresslist_create>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><addresslist_create><name>smoke</name></addresslist_create></body></packet>' "$BASE/AddressBook/AddressBook.aspx"
 check "AddressBook/AddressBook.svc openSession" "<openSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IAddressBook/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>demo</username><password>demo123</password></openSession></s:Body></s:Envelope>' "$BASE/AddressBook/AddressBook.svc"
 
-# Voice messages (issue 7).
+# Voice messages.
 check "VoiceMessage/VoiceMessage.aspx newproject" "<result>0</result>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><newproject><name>smoke</name><voicefile><filename>smoke.wav</filename><data>UklGRg==</data></voicefile><method>1</method><startdate>2026-12-11</startdate><endtdate>2026-12-20</endtdate><forbiddendays></forbiddendays><starthour>09:00</starthour><endhour>18:00</endhour><retry>1</retry><retryminutes>30</retryminutes><msisdnlist><msisdn>905321112233</msisdn></msisdnlist></newproject></body></packet>' "$BASE/VoiceMessage/VoiceMessage.aspx"
 check "VoiceMessage/VoiceMessage.svc OpenSession" "<OpenSessionResult>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/IVoiceMessage/OpenSession"' --data "$SOAP_ENV" "$BASE/VoiceMessage/VoiceMessage.svc"
 
-# Caldetix Smart (issue 8): operator stand-ins at /stubs/Caldetix.
+# Caldetix Smart: operator stand-ins at /stubs/Caldetix.
 check "CaldetixSmart/CaldetixSmart.aspx getMsisdnListForTCKN" "<msisdn>905321112244</msisdn>" --data-urlencode 'data=<packet><header><auth userName="smart" password="smart123"/></header><body><getMsisdnListForTCKN><tckno>10000000146</tckno></getMsisdnListForTCKN></body></packet>' "$BASE/CaldetixSmart/CaldetixSmart.aspx"
 CALDETIX_SESSION=$(curl -s -m 60 -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/openSession"' --data '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><openSession xmlns="http://tempuri.org/"><username>smart</username><password>smart123</password></openSession></s:Body></s:Envelope>' "$BASE/CaldetixSmart/CaldetixSmart.svc" | sed -n 's:.*<openSessionResult>\(.*\)</openSessionResult>.*:\1:p')
 check "CaldetixSmart/CaldetixSmart.svc openSession, getUDMByMSISDN" "<d4p1:deviceModel>iPhone 13</d4p1:deviceModel>" -H 'Content-Type: text/xml; charset=utf-8' -H 'SOAPAction: "http://tempuri.org/ICaldetixSmart/getUDMByMSISDN"' --data "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><getUDMByMSISDN xmlns=\"http://tempuri.org/\"><sessionId>$CALDETIX_SESSION</sessionId><msisdn xmlns:a=\"http://schemas.microsoft.com/2003/10/Serialization/Arrays\"><a:long>905321112233</a:long></msisdn><history>false</history></getUDMByMSISDN></s:Body></s:Envelope>" "$BASE/CaldetixSmart/CaldetixSmart.svc"
 
-# MMS (issue 5).
+# MMS.
 check "XmlWebService.aspx sendmms" "<msgId>" --data-urlencode 'data=<packet><header><auth userName="demo" password="demo123"/></header><body><sendmms><from>DEMO</from><to>905321112233</to><content SendAsVideo="true"><mimepart filename="red.png" mimetype="image/png" duration="1">iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAACXBIWXMAAAABAAAAAQBPJcTWAAAAEklEQVR4nGP4w8CAFWEXHbQSAN0wPwH0NrsUAAAAAElFTkSuQmCC</mimepart></content></sendmms></body></packet>' "$BASE/XmlWebService.aspx"
 check "Services/MMS.asmx WSDL" "DeliveryReportBinding" "$BASE/Services/MMS.asmx?wsdl"
 check "Services/OldMMS.asmx WSDL" "OldMmsDeliveryReport" "$BASE/Services/OldMMS.asmx?wsdl"
 
-# Incoming operator services (issue 9): each service's WSDL, one Ralrovan push, the receiver and Vodafone gateway stand-ins.
+# Incoming operator services: each service's WSDL, one Ralrovan push, the receiver and Vodafone gateway stand-ins.
 for svc in IncomingServices/Ralrovan/DispatchSMS.asmx IncomingServices/Ralrovan/2313/DispatchSMS.asmx IncomingServices/Ralrovan/5650/DispatchSMS.asmx IncomingServices/Ralrovan/Popup/DispatchSMS.asmx IncomingServices/Ralrovan/AsyncRespServer.asmx IncomingServices/Avea/2313/PimsPartnerSmsNotification.asmx IncomingServices/Avea/5650/PimsPartnerSmsNotification.asmx IncomingServices/Avea/PimsPartnerSmsNotification3396.asmx AveaService/PimsPartnerSmsNotification.asmx stubs/Incoming/Receiver.asmx; do
     check "$svc WSDL" "wsdl:definitions" "$BASE/$svc?wsdl"
 done

@@ -82,7 +82,7 @@ namespace SMSCenterWebService.Tests
             using (var service = new ServiceTestHost<IProcessMessages>(typeof(ProcessMessages)))
             {
                 Guid sessionId = service.Client.OpenSession("demo", "demo123");
-                var message = new ProcessMessage { MessageType = EProcessMessageType.SMS, SenderId = "DEMO", Content = "wcf is", IysStatus = EIysStatus.WhiteList, KVKKStatus = EKVKKStatus.WhiteList, RecipientFromNumber = new List<string> { "905330000021" } };
+                var message = new ProcessMessage { MessageType = EProcessMessageType.UNICODE_SMS, SenderId = "DEMO", Content = "wcf iş", IysStatus = EIysStatus.WhiteList, KVKKStatus = EKVKKStatus.WhiteList, RecipientFromNumber = new List<string> { "905330000021" } };
                 ProcessMessageResult[] results = service.Client.ProcessSendMessage(sessionId, new[] { message, new ProcessMessage { SenderId = "OTHER", Content = "x", IysStatus = EIysStatus.WhiteList, KVKKStatus = EKVKKStatus.WhiteList } }).ToArray();
                 Assert.True(results[0].IsSuccessful);
                 Assert.False(results[1].IsSuccessful);

@@ -161,8 +161,8 @@ namespace ZenneNia.API
                 UserIp = clientIp,
                 JobStatus = status,
                 UtilName = "ProcessMessage WebService",
-                JobType = messageType == EProcessMessageType.TCKimlikSMS || messageType == EProcessMessageType.TCKimlikUnicodeSMS || messageType == EProcessMessageType.TCKimlikTurkeyEncoding ? DbJobEnums.EDbJobType.TCKimlikMesaj :
-                    (messageType == EProcessMessageType.VergiNoSMS || messageType == EProcessMessageType.VergiNoUnicodeSMS || messageType == EProcessMessageType.VergiNoTurkeyEncoding ? DbJobEnums.EDbJobType.VergiNosMesaj : DbJobEnums.EDbJobType.Mesaj)
+                JobType = messageType == EProcessMessageType.TCKIMLIK_SMS || messageType == EProcessMessageType.TCKIMLIK_UNICODE_SMS || messageType == EProcessMessageType.TCKIMLIK_TURKCE_SMS ? DbJobEnums.EDbJobType.TCKimlikMesaj :
+                    (messageType == EProcessMessageType.VERGINO_SMS || messageType == EProcessMessageType.VERGINO_UNICODE_SMS || messageType == EProcessMessageType.VERGINO_TURKCE_SMS ? DbJobEnums.EDbJobType.VergiNosMesaj : DbJobEnums.EDbJobType.Mesaj)
             };
         }
 
@@ -197,18 +197,18 @@ namespace ZenneNia.API
         {
             switch (messageType)
             {
-                case EProcessMessageType.UnicodeSMS:
-                case EProcessMessageType.TurkishSMS:
+                case EProcessMessageType.UNICODE_SMS:
+                case EProcessMessageType.TURKCE_SMS:
                     return isTurkceActive ? DbJobEnums.EDbJobDetailType.TurkceSms : DbJobEnums.EDbJobDetailType.UnicodeSms;
-                case EProcessMessageType.TCKimlikSMS:
+                case EProcessMessageType.TCKIMLIK_SMS:
                     return DbJobEnums.EDbJobDetailType.TCkimlikSms;
-                case EProcessMessageType.TCKimlikUnicodeSMS:
-                case EProcessMessageType.TCKimlikTurkeyEncoding:
+                case EProcessMessageType.TCKIMLIK_UNICODE_SMS:
+                case EProcessMessageType.TCKIMLIK_TURKCE_SMS:
                     return isTurkceActive ? DbJobEnums.EDbJobDetailType.TCkimlikTurkceSms : DbJobEnums.EDbJobDetailType.TCkimlikUnicodeSms;
-                case EProcessMessageType.VergiNoSMS:
+                case EProcessMessageType.VERGINO_SMS:
                     return DbJobEnums.EDbJobDetailType.VergiNoSms;
-                case EProcessMessageType.VergiNoUnicodeSMS:
-                case EProcessMessageType.VergiNoTurkeyEncoding:
+                case EProcessMessageType.VERGINO_UNICODE_SMS:
+                case EProcessMessageType.VERGINO_TURKCE_SMS:
                     return isTurkceActive ? DbJobEnums.EDbJobDetailType.VergiNoTurkceSms : DbJobEnums.EDbJobDetailType.VergiNoUnicodeSms;
                 case EProcessMessageType.MMS:
                     return DbJobEnums.EDbJobDetailType.Mms;

@@ -49,21 +49,21 @@ namespace SMSCenterWebService.API.ProcessMesage
         [EnumMember]
         SMS = 0,
         [EnumMember]
-        UnicodeSMS = 1,
+        UNICODE_SMS = 1,
         [EnumMember]
-        TurkishSMS = 2,
+        TURKCE_SMS = 2,
         [EnumMember]
-        TCKimlikSMS = 3,
+        TCKIMLIK_SMS = 3,
         [EnumMember]
-        TCKimlikUnicodeSMS = 4,
+        TCKIMLIK_UNICODE_SMS = 4,
         [EnumMember]
-        TCKimlikTurkeyEncoding = 5,
+        TCKIMLIK_TURKCE_SMS = 5,
         [EnumMember]
-        VergiNoSMS = 6,
+        VERGINO_SMS = 6,
         [EnumMember]
-        VergiNoUnicodeSMS = 7,
+        VERGINO_UNICODE_SMS = 7,
         [EnumMember]
-        VergiNoTurkeyEncoding = 8,
+        VERGINO_TURKCE_SMS = 8,
         [EnumMember]
         MMS = 9
 

@@ -1698,14 +1698,14 @@ namespace ZenneNia.XmlWebService
 				throw new APIException(APIError.XmlNodeValue, string.Format("/packet/body/processMessage/message type value not valid message type"));
 
 			message.MessageType = messageType.ToLower().Equals("sms") ? ProcessMesage.EProcessMessageType.SMS :
-				(messageType.Equals("unicodesms") ? ProcessMesage.EProcessMessageType.UnicodeSMS :
-				(messageType.Equals("turkcesms") ? ProcessMesage.EProcessMessageType.TurkishSMS :
-				(messageType.Equals("tckimliksms") ? ProcessMesage.EProcessMessageType.TCKimlikSMS :
-				(messageType.Equals("tckimlikunicodesms") ? ProcessMesage.EProcessMessageType.TCKimlikUnicodeSMS :
-				(messageType.Equals("tckimlikturkcesms") ? ProcessMesage.EProcessMessageType.TCKimlikTurkeyEncoding :
-				(messageType.Equals("verginosms") ? ProcessMesage.EProcessMessageType.VergiNoSMS :
-				(messageType.Equals("verginounicodesms") ? ProcessMesage.EProcessMessageType.VergiNoUnicodeSMS :
-				(messageType.Equals("verginoturkcesms") ? ProcessMesage.EProcessMessageType.VergiNoTurkeyEncoding :
+				(messageType.Equals("unicodesms") ? ProcessMesage.EProcessMessageType.UNICODE_SMS :
+				(messageType.Equals("turkcesms") ? ProcessMesage.EProcessMessageType.TURKCE_SMS :
+				(messageType.Equals("tckimliksms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_SMS :
+				(messageType.Equals("tckimlikunicodesms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_UNICODE_SMS :
+				(messageType.Equals("tckimlikturkcesms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_TURKCE_SMS :
+				(messageType.Equals("verginosms") ? ProcessMesage.EProcessMessageType.VERGINO_SMS :
+				(messageType.Equals("verginounicodesms") ? ProcessMesage.EProcessMessageType.VERGINO_UNICODE_SMS :
+				(messageType.Equals("verginoturkcesms") ? ProcessMesage.EProcessMessageType.VERGINO_TURKCE_SMS :
 				(messageType.Equals("mms") ? ProcessMesage.EProcessMessageType.MMS : ProcessMesage.EProcessMessageType.SMS)))))))));
 			//Gelen mesajin senderId
 			var nodeSenderId = GetXmlNode(nodeProcessMessage, "senderid", true);
@@ -2212,14 +2212,14 @@ namespace ZenneNia.XmlWebService
 				throw new APIException(APIError.XmlNodeValue, string.Format("/packet/body/processMessage/message type value not valid message type"));
 
 			message.MessageType = messageType.ToLower().Equals("sms") ? ProcessMesage.EProcessMessageType.SMS :
-				(messageType.Equals("unicodesms") ? ProcessMesage.EProcessMessageType.UnicodeSMS :
-				(messageType.Equals("turkcesms") ? ProcessMesage.EProcessMessageType.TurkishSMS :
-				(messageType.Equals("tckimliksms") ? ProcessMesage.EProcessMessageType.TCKimlikSMS :
-				(messageType.Equals("tckimlikunicodesms") ? ProcessMesage.EProcessMessageType.TCKimlikUnicodeSMS :
-				(messageType.Equals("tckimlikturkcesms") ? ProcessMesage.EProcessMessageType.TCKimlikTurkeyEncoding :
-				(messageType.Equals("verginosms") ? ProcessMesage.EProcessMessageType.VergiNoSMS :
-				(messageType.Equals("verginounicodesms") ? ProcessMesage.EProcessMessageType.VergiNoUnicodeSMS :
-				(messageType.Equals("verginoturkcesms") ? ProcessMesage.EProcessMessageType.VergiNoTurkeyEncoding :
+				(messageType.Equals("unicodesms") ? ProcessMesage.EProcessMessageType.UNICODE_SMS :
+				(messageType.Equals("turkcesms") ? ProcessMesage.EProcessMessageType.TURKCE_SMS :
+				(messageType.Equals("tckimliksms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_SMS :
+				(messageType.Equals("tckimlikunicodesms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_UNICODE_SMS :
+				(messageType.Equals("tckimlikturkcesms") ? ProcessMesage.EProcessMessageType.TCKIMLIK_TURKCE_SMS :
+				(messageType.Equals("verginosms") ? ProcessMesage.EProcessMessageType.VERGINO_SMS :
+				(messageType.Equals("verginounicodesms") ? ProcessMesage.EProcessMessageType.VERGINO_UNICODE_SMS :
+				(messageType.Equals("verginoturkcesms") ? ProcessMesage.EProcessMessageType.VERGINO_TURKCE_SMS :
 				(messageType.Equals("mms") ? ProcessMesage.EProcessMessageType.MMS : ProcessMesage.EProcessMessageType.SMS)))))))));
 			//Gelen mesajin senderId
 			var nodeSenderId = GetXmlNode(nodeProcessMessage, "senderid", true);
