@@ -65,6 +65,7 @@ namespace SMSCenterWebService.Tests
         private const string Audio = "UklGRiQAAABXQVZF"; // "RIFF$\0\0\0WAVE"
 
         private readonly VoiceMessageAPI api = new VoiceMessageAPI { HostAddress = VoiceProviderListener.Address };
+        private string voiceFile = "intro.wav";
 
         private XmlDocument Xml(string body, string auth = DemoAuth)
         {
@@ -78,7 +79,7 @@ namespace SMSCenterWebService.Tests
 
         private int NewProject(params string[] msisdns)
         {
-            XmlDocument answer = Xml("<newproject><name>Kampanya</name><voicefile><filename>intro.wav</filename><data>" + Audio + "</data></voicefile>"
+            XmlDocument answer = Xml("<newproject><name>Kampanya</name><voicefile><filename>" + voiceFile + "</filename><data>" + Audio + "</data></voicefile>"
                 + "<method>1</method><startdate>2026-12-11</startdate><endtdate>2026-12-20</endtdate><forbiddendays>6,7</forbiddendays>"
                 + "<starthour>09:00</starthour><endhour>18:00</endhour><retry>2</retry><retryminutes>30</retryminutes><msisdnlist>"
                 + string.Concat(msisdns.Select(m => "<msisdn>" + m + "</msisdn>")) + "</msisdnlist></newproject>");
@@ -125,6 +126,17 @@ namespace SMSCenterWebService.Tests
         }
 
         [Fact]
+        public void NewProjectKeepsTheVoiceFileInTheUsersFolder()
+        {
+            voiceFile = "../outside.wav";
+
+            ClsCaldetixVoiceMessage row = Row(NewProject("905551110025"));
+
+            Assert.Equal(Path.Combine(api.GetFileCreatePath(1001), "outside.wav"), row.ContentPath);
+            Assert.True(File.Exists(row.ContentPath));
+        }
+
+        [Fact]
         public void AddMsisdnStoresProductionNumbersOnly()
         {
             int projectId = NewProject("905551110004");
@@ -155,6 +167,23 @@ namespace SMSCenterWebService.Tests
             Assert.Equal(parent.ToneId, child.ParentToneId);
             Assert.Equal(Row(projectId).ProjectId, child.ProjectId);
             Assert.Equal(Convert.FromBase64String(Audio), File.ReadAllBytes(child.ContentPath));
+        }
+
+        [Fact]
+        public void AddToneAndUpdateProjectKeepTheVoiceFileInTheUsersFolder()
+        {
+            int projectId = NewProject("905551110026");
+            string file = "<voicefile><filename>../outside-tone.wav</filename><data>" + Audio + "</data></voicefile>";
+            string updated = Path.Combine(api.GetFileCreatePath(1001), "outside-update.wav");
+            File.Delete(updated);
+
+            XmlDocument answer = Xml("<addtone><projectid>" + projectId + "</projectid><filemethod>1</filemethod><filedescription>menu</filedescription>" + file + "<tone>1</tone></addtone>");
+            Xml("<updateproject><projectid>" + projectId + "</projectid>" + file.Replace("tone", "update") + "</updateproject>");
+
+            var tone = new ClsCaldetixVoiceMessageTone();
+            Assert.True(tone.ReadByRalrovanId(Value(answer, "toneId")));
+            Assert.Equal(Path.Combine(api.GetFileCreatePath(1001), "outside-tone.wav"), tone.ContentPath);
+            Assert.True(File.Exists(updated));
         }
 
         [Fact]

@@ -89,9 +89,9 @@ namespace SMSCenterWebService.VoiceMessage
                 Directory.CreateDirectory(GetFileCreatePath(userId));
             }            
 
-            File.WriteAllBytes(Path.Combine(GetFileCreatePath(userId), project.VoiceFile.Filename), project.VoiceFile.Data);
+            File.WriteAllBytes(Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename)), project.VoiceFile.Data);
 
-            UploadFile file = new UploadFile(Path.Combine(GetFileCreatePath(userId), project.VoiceFile.Filename), "file");
+            UploadFile file = new UploadFile(Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename)), "file");
             string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
@@ -139,7 +139,7 @@ namespace SMSCenterWebService.VoiceMessage
                 UserId = userId,
                 IsReported = false,
                 CreateDate = DateTime.Now,
-                ContentPath = Path.Combine(GetFileCreatePath(userId), project.VoiceFile.Filename)
+                ContentPath = Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename))
             };
             return voiceMessage;
         }
@@ -212,9 +212,9 @@ namespace SMSCenterWebService.VoiceMessage
                 Directory.CreateDirectory(lockPath);
             }            
 
-            File.WriteAllBytes(Path.Combine(lockPath, tone.VoiceFile.Filename), tone.VoiceFile.Data);
+            File.WriteAllBytes(Path.Combine(lockPath, Path.GetFileName(tone.VoiceFile.Filename)), tone.VoiceFile.Data);
 
-            UploadFile file = new UploadFile(Path.Combine(lockPath, tone.VoiceFile.Filename), "file");
+            UploadFile file = new UploadFile(Path.Combine(lockPath, Path.GetFileName(tone.VoiceFile.Filename)), "file");
             string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
             
@@ -240,7 +240,7 @@ namespace SMSCenterWebService.VoiceMessage
 
             ClsCaldetixVoiceMessageTone tonVoiceMessageDb = new ClsCaldetixVoiceMessageTone
             {
-                ContentPath = Path.Combine(GetFileCreatePath(userId), tone.VoiceFile.Filename),
+                ContentPath = Path.Combine(GetFileCreatePath(userId), Path.GetFileName(tone.VoiceFile.Filename)),
                 Tone = tone.Tone,
                 FileMethod = tone.FileMethod,
                 FileDescription = tone.FileDescription,
@@ -296,9 +296,9 @@ namespace SMSCenterWebService.VoiceMessage
             }            
 
             if (project.VoiceFile != null)
-                File.WriteAllBytes(Path.Combine(lockPath, project.VoiceFile.Filename), project.VoiceFile.Data);
+                File.WriteAllBytes(Path.Combine(lockPath, Path.GetFileName(project.VoiceFile.Filename)), project.VoiceFile.Data);
 
-            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(lockPath, project.VoiceFile.Filename), "file") };
+            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(lockPath, Path.GetFileName(project.VoiceFile.Filename)), "file") };
             string _retValue = HttpUploadHelper.Upload(HostAddress, files, paramater);
             LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
 
@@ -741,7 +741,7 @@ namespace SMSCenterWebService.VoiceMessage
             project.EndDate = DateTime.Parse(endDateElement.InnerText);
 
             
-            XmlNode forbiddenDaysElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/forbiddendays", true);
+            XmlNode forbiddenDaysElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/forbiddendays", false);
             project.ForbiddenDays = forbiddenDaysElement == null ? "" : forbiddenDaysElement.InnerText;
 
             XmlNode startHourElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/starthour", true);
@@ -750,10 +750,10 @@ namespace SMSCenterWebService.VoiceMessage
             XmlNode endHourElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/endhour", true);
             project.EndHour = TimeSpan.Parse(endHourElement.InnerText);
 
-            XmlNode retryElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/retry", true);
+            XmlNode retryElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/retry", false);
             project.RetryCount = retryElement == null ? 0 : string.IsNullOrEmpty(retryElement.InnerText) ? 0 : Convert.ToInt32(retryElement.InnerText);
 
-            XmlNode retryMinutesElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/retryminutes", true);
+            XmlNode retryMinutesElement = GetXmlNode(_xmlDocument, "/packet/body/newproject/retryminutes", false);
             project.RetryMinute = retryMinutesElement == null ? 0 : string.IsNullOrEmpty(retryMinutesElement.InnerText) ? 0 : Convert.ToInt32(retryMinutesElement.InnerText);
 
             XmlNodeList msisdnlistElementList = GetXmlNode(_xmlDocument, "/packet/body/newproject/msisdnlist", true).ChildNodes;
