@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Serialization;
 using GARMENIA.MMS;
@@ -149,6 +150,19 @@ namespace SMSCenterWebService.Tests
             Assert.InRange(int.Parse(slide.Groups[1].Value), 1900, 2300);
             Assert.Single(Regex.Matches(message.Text, "<par "));
             Assert.Equal(File.ReadAllBytes(video), File.ReadAllBytes(UserPanelFile(message)));
+        }
+
+        [Fact]
+        public async Task SendMmsMeasuresA3gpVideoWhoseDetailsFillTheToolsOutput()
+        {
+            string video = Path.Combine(Path.GetTempPath(), "mms-test-long-comment.3gp");
+            string comment = string.Join("\n", Enumerable.Range(1, 3000).Select(i => "line " + i));
+            Ffmpeg("-y -f lavfi -i testsrc=size=176x144:rate=10:duration=2 -vcodec h263 -metadata comment=\"" + comment + "\" -f mov \"" + video + "\"");
+
+            var send = Task.Run(() => SendMms(Part("long.3gp", "video/3gp", File.ReadAllBytes(video), 0), true));
+
+            Assert.Same(send, await Task.WhenAny(send, Task.Delay(TimeSpan.FromSeconds(60))));
+            Assert.InRange(int.Parse(Regex.Match((await send).Text, "<par dur=\"(\\d+)ms\">").Groups[1].Value), 1900, 2300);
         }
 
         [Fact]

@@ -984,7 +984,7 @@ namespace ZenneNia.XmlWebService
 			if (nodeSenderId != null)
 				message.SenderId = nodeSenderId.InnerText;
 
-			foreach (string addressItem in GetXmlNode(nodeSendMessage, new[] { "to", "recipients" }, true).InnerText.Split(";,".ToCharArray()))
+			foreach (string addressItem in GetXmlNode(nodeSendMessage, new[] { "to", "recipients" }, true).InnerText.Split(";,".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
 			{
 				message.Recipients.Add(new Recipient { Address = addressItem });
 			}
@@ -1117,6 +1117,7 @@ namespace ZenneNia.XmlWebService
 						videofileName = filetype == "gif" ? Path.Combine(TmpImageRepo, mimeAttachment.Filename) : videofileName;
 						var image = new Bitmap(TmpImageRepo + mimeAttachment.Filename);
 						Size size = image.Size;
+						image.Dispose();
 
 						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
 						byte[] buffer = new byte[_FS.Length];
@@ -1193,11 +1194,11 @@ namespace ZenneNia.XmlWebService
 					StreamReader output = drawSetupImage.StandardOutput;
 					StreamWriter input = drawSetupImage.StandardInput;
 					StreamReader error = drawSetupImage.StandardError;
+					var outPut = output.ReadToEndAsync();
+					var outPutErr = error.ReadToEnd();
 					drawSetupImage.WaitForExit();
 					drawSetupImage.Close();
 					drawSetupImage.Dispose();
-					var outPut = output.ReadToEnd();
-					var outPutErr = error.ReadToEnd();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
@@ -1434,11 +1435,11 @@ namespace ZenneNia.XmlWebService
 					StreamReader output = drawSetupImage.StandardOutput;
 					StreamWriter input = drawSetupImage.StandardInput;
 					StreamReader error = drawSetupImage.StandardError;
+					var outPut = output.ReadToEndAsync();
+					var outPutErr = error.ReadToEnd();
 					drawSetupImage.WaitForExit();
 					drawSetupImage.Close();
 					drawSetupImage.Dispose();
-					var outPut = output.ReadToEnd();
-					var outPutErr = error.ReadToEnd();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
@@ -1953,6 +1954,7 @@ namespace ZenneNia.XmlWebService
 						videofileName = filetype == "gif" ? Path.Combine(TmpImageRepo, mimeAttachment.Filename) : videofileName;
 						var image = new Bitmap(TmpImageRepo + mimeAttachment.Filename);
 						Size size = image.Size;
+						image.Dispose();
 
 						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
 						byte[] buffer = new byte[_FS.Length];
