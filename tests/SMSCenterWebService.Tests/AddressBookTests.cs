@@ -314,6 +314,24 @@ namespace SMSCenterWebService.Tests
             Assert.True(wcf.PermitRequestForm_CreateRequestWithDetails(sid, 1, Mobile(), "a@example.com", "Ali", "Veli", new List<SPermitRequestFormRecipientCustomField> { new SPermitRequestFormRecipientCustomField { CustomFieldId = 1, CustomFieldValue = "x" } }, null).OperationSuccess);
             Assert.True(wcf.PermitRequestForm_SendThanksMessage(sid, 1, Mobile()).OperationSuccess);
             Assert.False(wcf.PermitRequestForm_SendThanksMessage(sid, 99, Mobile()).OperationSuccess);
+
+            SMSCenter.MainSystem.Context.Data.PermitRequestForms.Add(new SMSCenter.Users.PermitRequestForms.PermitRequestForm { Id = 2, UserId = 1005, BeforeSMS = "{link}", AfterSMS = "{link}" });
+            Assert.False(wcf.PermitRequestForm_CreateRequest(sid, 2, Mobile(), null).OperationSuccess);
+            Assert.False(wcf.PermitRequestForm_SendThanksMessage(sid, 2, Mobile()).OperationSuccess);
+        }
+
+        [Fact]
+        public void Lookups_ARecipientWithoutContactRowOrHistoriesIsFound()
+        {
+            Guid book = Session(Book);
+            string mobile = Mobile();
+            int id = NewRecipient(book, NewList(book), mobile, mobile + "@example.com");
+            SMSCenter.MainSystem.Context.AddressListManager.AddressListRecipientContact_DeleteByListRecipientId(id);
+
+            Assert.Equal(id, wcf.AddressListRecipient_GetByMobileNumber_V3(book, mobile).Recipient.ListRecipientId);
+            Assert.Equal(id, wcf.AddressListRecipient_GetByEmailAddress_V3(book, mobile + "@example.com").Recipient.ListRecipientId);
+            Assert.Equal(id, wcf.AddressListRecipient_GetByMobileNumber(book, mobile).Recipient.ListRecipientId);
+            Assert.Equal(id, wcf.AddressListRecipient_GetByEmailAddress(book, mobile + "@example.com").Recipient.ListRecipientId);
         }
 
         // ---- rules ----

@@ -576,9 +576,12 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipient(recipient);
-                _ret.CityId = contact.CityId;
-                _ret.DistrictId = contact.DistrictId;
-                _ret.FullAddress = contact.FullAddress;
+                if (contact != null)
+                {
+                    _ret.CityId = contact.CityId;
+                    _ret.DistrictId = contact.DistrictId;
+                    _ret.FullAddress = contact.FullAddress;
+                }
             }
 
             return _ret;
@@ -593,9 +596,12 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipientV2(recipient);
-                _ret.CityId = contact.CityId;
-                _ret.DistrictId = contact.DistrictId;
-                _ret.FullAddress = contact.FullAddress;
+                if (contact != null)
+                {
+                    _ret.CityId = contact.CityId;
+                    _ret.DistrictId = contact.DistrictId;
+                    _ret.FullAddress = contact.FullAddress;
+                }
             }
 
             return _ret;
@@ -656,9 +662,12 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipientV2(recipient);
-                _ret.CityId = contact.CityId;
-                _ret.DistrictId = contact.DistrictId;
-                _ret.FullAddress = contact.FullAddress;
+                if (contact != null)
+                {
+                    _ret.CityId = contact.CityId;
+                    _ret.DistrictId = contact.DistrictId;
+                    _ret.FullAddress = contact.FullAddress;
+                }
             }
 
             return _ret;
@@ -668,7 +677,7 @@ namespace SMSCenterWebService.AddressBook
         {
             var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_ReadByMobileNumber(userId, mobileNumber);
             var contact = MainSystem.Context.AddressListManager.AddressListRecipientContact_GetByListRecipientId(recipient.ListRecipientId);
-            var permissionHistory = MainSystem.Context.AddressListManager.RecipientPermissionHistory_GetLastPermissionActivity(contact.ListRecipientId);
+            var permissionHistory = MainSystem.Context.AddressListManager.RecipientPermissionHistory_GetLastPermissionActivity(recipient.ListRecipientId);
             var kvkkHistory = MainSystem.Context.AddressListManager.RecipientKVKKPermissionHistory_GetLastKVKKPermissionActivity(recipient.ListRecipientId);
             var list = MainSystem.Context.AddressListManager.AddressList_GetRecipientAddressLists(recipient.ListRecipientId);
             var sAddrList = new List<API.AddressBook.SAddressList_v3>();
@@ -683,10 +692,10 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipientV3(recipient);
-                _ret.PermissionProcessDate = permissionHistory.ProcessDate;
-                _ret.PermissionSource = (API.AddressBook.SEPermissionSource)permissionHistory.PermissionSource;
-                _ret.KVKKPermissionProcessDate = kvkkHistory.ProcessDate;
-                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource)kvkkHistory.KVKKPermissionSource;
+                _ret.PermissionProcessDate = permissionHistory?.ProcessDate;
+                _ret.PermissionSource = (API.AddressBook.SEPermissionSource?)permissionHistory?.PermissionSource;
+                _ret.KVKKPermissionProcessDate = kvkkHistory?.ProcessDate;
+                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource?)kvkkHistory?.KVKKPermissionSource;
                 _ret.AddressListArr = sAddrList;
 
                 _ret.IysCallCreationDate = recipient_.IysCallCreationDate;
@@ -706,9 +715,12 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipientV2(recipient);
-                _ret.CityId = contact.CityId;
-                _ret.DistrictId = contact.DistrictId;
-                _ret.FullAddress = contact.FullAddress;
+                if (contact != null)
+                {
+                    _ret.CityId = contact.CityId;
+                    _ret.DistrictId = contact.DistrictId;
+                    _ret.FullAddress = contact.FullAddress;
+                }
             }
 
             return _ret;
@@ -717,7 +729,7 @@ namespace SMSCenterWebService.AddressBook
         {
             var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_ReadByEmailAddress(userId, email);
             var contact = MainSystem.Context.AddressListManager.AddressListRecipientContact_GetByListRecipientId(recipient.ListRecipientId);
-            var permissionHistory = MainSystem.Context.AddressListManager.RecipientPermissionHistory_GetLastPermissionActivity(contact.ListRecipientId);
+            var permissionHistory = MainSystem.Context.AddressListManager.RecipientPermissionHistory_GetLastPermissionActivity(recipient.ListRecipientId);
             var kvkkHistory = MainSystem.Context.AddressListManager.RecipientKVKKPermissionHistory_GetLastKVKKPermissionActivity(recipient.ListRecipientId);
             var list = MainSystem.Context.AddressListManager.AddressList_GetRecipientAddressLists(recipient.ListRecipientId);
             var sAddrList = new List<API.AddressBook.SAddressList_v3>();
@@ -732,10 +744,10 @@ namespace SMSCenterWebService.AddressBook
             if (recipient.UserId == userId)
             {
                 _ret = GetSRecipient_FromRecipientV3(recipient);
-                _ret.PermissionProcessDate = permissionHistory.ProcessDate;
-                _ret.PermissionSource = (API.AddressBook.SEPermissionSource)permissionHistory.PermissionSource;
-                _ret.KVKKPermissionProcessDate = kvkkHistory.ProcessDate;
-                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource)kvkkHistory.KVKKPermissionSource;
+                _ret.PermissionProcessDate = permissionHistory?.ProcessDate;
+                _ret.PermissionSource = (API.AddressBook.SEPermissionSource?)permissionHistory?.PermissionSource;
+                _ret.KVKKPermissionProcessDate = kvkkHistory?.ProcessDate;
+                _ret.KVKKPermissionSource = (API.AddressBook.SEKVKKPermissionSource?)kvkkHistory?.KVKKPermissionSource;
                 _ret.AddressListArr = sAddrList;
 
                 _ret.IysCallCreationDate = recipient_.IysCallCreationDate;
@@ -1081,8 +1093,9 @@ namespace SMSCenterWebService.AddressBook
             var mainUserId = MainSystem.Context.Users.GetUser(userId).MainUserId;
             if (recipient == null || (recipient.UserId != userId && (mainUserId == 0 || recipient.UserId != mainUserId)))
                 return false;
-            MainSystem.Context.AddressListManager.AddressListRecipient_Delete(recipientid, userId);
-            return MainSystem.Context.AddressListManager.AddressListRecipientContact_DeleteByListRecipientId(recipientid) > 0;
+            int _count = MainSystem.Context.AddressListManager.AddressListRecipient_Delete(recipientid, userId);
+            MainSystem.Context.AddressListManager.AddressListRecipientContact_DeleteByListRecipientId(recipientid);
+            return _count > 0;
         }
 
         public int RecipientOptOut(string mobileNumber, API.AddressBook.SEPermissionSource spSource, string description, int userId)
@@ -1109,7 +1122,7 @@ namespace SMSCenterWebService.AddressBook
             return MainSystem.Context.AddressListManager.AddressListRecipient_OptOutByMobileNumber_LinkedServer(userId, mobileNumber, SMSCenter.SystemClasses.Address.EPermissionStatus.OptIn, epSource, description, 0, "", processDate);
         }
 
-        public API.PermissionResultStatus RecipientBlackList(string mobileNumber, string description, int userId)
+        public API.PermissionResultStatus RecipientBlackList(string mobileNumber, string description, int userId, SMSCenter.SystemClasses.Address.EPermissionSource source)
         {
             SMSCenter.SystemClasses.Address.AddressListRecipient _rcp = MainSystem.Context.AddressListManager.AddressListRecipient_ReadByMobileNumber(userId, mobileNumber);
             if (_rcp.PermissionStatus != SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist)
@@ -1123,7 +1136,7 @@ namespace SMSCenterWebService.AddressBook
                     ProcessDate = DateTime.Now,
                     Description = description,
                     PermissionStatus = SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist,
-                    PermissionSource = SMSCenter.SystemClasses.Address.EPermissionSource.Undefined,
+                    PermissionSource = source,
                     MobileNumber = mobileNumber,
                     UserId = userId
                 };
@@ -1460,6 +1473,8 @@ namespace SMSCenterWebService.AddressBook
             if (MainSystem.Context.Users.GetUser(userId).SettingsPermissionDb.IsFacebookAppActive)
             {
                 var form = MainSystem.Context.Users.PermitRequestForm.PermitRequestForm_Read(formId);
+                if (form.UserId != userId)
+                    throw new APIException(APIError.Unknown, "Gönderilecek Form bulunamadı !");
 
                 var phoneNumber = long.Parse("90" + mobileNumber.Substring(mobileNumber.Length - 10));
 
@@ -1572,7 +1587,7 @@ namespace SMSCenterWebService.AddressBook
 
                 var compressInt = CryptographyUtils.CompressInt(phoneNumber);
 
-                if (form.Id != 0)
+                if (form.Id != 0 && form.UserId == userId)
                 {
                     var returnText = form.AfterSMS.Replace("{link}", string.Format("{0}/r/{1}/{2}", System.Configuration.ConfigurationManager.AppSettings["PermitRequestFormShortLink"], form.Id, compressInt));
                     returnText += string.Format(" {0}", DateTime.Now);
@@ -2677,7 +2692,7 @@ namespace SMSCenterWebService.AddressBook
             string desc = (GetXmlNode(createNode, "description", false) != null) ? GetXmlNode(createNode, "description", false).InnerText : "";
             var sEPermissionSource = (API.AddressBook.SEPermissionSource)Enum.Parse(typeof(API.AddressBook.SEPermissionSource), ps.ToString());
 
-            API.PermissionResultStatus retRes = RecipientBlackList(mobileNumber, desc, userId);
+            API.PermissionResultStatus retRes = RecipientBlackList(mobileNumber, desc, userId, (SMSCenter.SystemClasses.Address.EPermissionSource)sEPermissionSource);
 
             XmlDocument retDoc = GetResponsePacket();
             XmlElement getElement = retDoc.CreateElement("recipient_blacklist");
