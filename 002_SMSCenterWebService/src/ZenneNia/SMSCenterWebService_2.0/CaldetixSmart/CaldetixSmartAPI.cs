@@ -38,6 +38,7 @@ namespace SMSCenterWebService.CaldetixSmart
             {
                 CaldetixSmartAuthenticationService.AuthenticationClient client = new CaldetixSmartAuthenticationService.AuthenticationClient();
                 string resultCode = client.createSession(userId.Trim(), variant.Trim(), password.Trim() );
+                client.Close();
                 LogInfo("TCELLSMART NewSessionId requested, userId:{0} variant:{1} sessionId:{2} ",userId,variant,resultCode);
                 if (string.IsNullOrEmpty(resultCode))
                 {
@@ -162,6 +163,7 @@ namespace SMSCenterWebService.CaldetixSmart
 
                 CaldetixSmartDeviceChangeService.udmServicePortClient deviceChageclient = new CaldetixSmartDeviceChangeService.udmServicePortClient();
                 CaldetixSmartDeviceChangeService.DeviceChangeByDateOutput deviceChangeByDateOutput = deviceChageclient.UDM_QuerywithMSISDN_DeviceChangebyDate(token, deviceChangeByDateInput);
+                deviceChageclient.Close();
 
                 DeviceChangeResult deviceChangeResult = new DeviceChangeResult();
                 List<DeviceChange> listOfDevicechanges = new List<DeviceChange>();
@@ -220,6 +222,7 @@ namespace SMSCenterWebService.CaldetixSmart
                 udmQueryInput.msisdn = msisdn;
                 udmQueryInput.history = history;
                 CaldetixSmartUDMQueryService.QueryByMsisdnOutput udmQueryOutput = udmClient.UDM_QueryByMSISDN(token, udmQueryInput);
+                udmClient.Close();
 
                 DeviceQueryResult deviceQueryResult = new DeviceQueryResult();
 
