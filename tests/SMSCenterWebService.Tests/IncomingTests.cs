@@ -175,9 +175,21 @@ namespace SMSCenterWebService.Tests
             string sender = NewSender();
             Context.Users.GetUser(1002).Settings.IncomingReceiverServiceUrl = "http://127.0.0.1:1/Receiver.asmx";
 
-            Assert.Equal("OK", new IncomingServices.Ralrovan.DispatchSMS().dispatchSMS(Push(Sms("4848", sender, "4848", "Siparis"))));
+            Assert.StartsWith("NOK", new IncomingServices.Ralrovan.DispatchSMS().dispatchSMS(Push(Sms("4848", sender, "4848", "Siparis"))));
 
             Assert.Empty(Inbox(1002, false, sender));
+        }
+
+        [Fact]
+        public void Ralrovan2313PushWhoseForwardFailsKeepsItsMessagesAndAnswersOk()
+        {
+            string first = NewSender(), second = NewSender();
+            Context.Users.GetUser(1001).Settings.IncomingReceiverServiceUrlShell2313 = "http://127.0.0.1:1/Shell.asmx";
+
+            Assert.Equal("OK", new IncomingServices.Ralrovan._2313.DispatchSMS().dispatchSMS(Push(Sms("2313", first, "2313", "DEMO katil"), Sms("2313", second, "2313", "DEMO katil"))));
+
+            Assert.Single(Inbox(1001, false, first.Substring(1)));
+            Assert.Single(Inbox(1001, false, second.Substring(1)));
         }
 
         [Fact]
@@ -267,6 +279,19 @@ namespace SMSCenterWebService.Tests
         }
 
         [Fact]
+        public void OldAveaServiceAnswersReportsAndReceptionsArrivingTogether()
+        {
+            var report = new NotifySmsDeliveryReportRequest { MessageKey = "none", DeliveryInformation = new SmsDeliveryInformation { Address = new Address { Msisdn = NewSender() } } };
+            var answers = new SmsNotificationServiceResultCode[40];
+
+            System.Threading.Tasks.Parallel.For(0, answers.Length, i => answers[i] = i % 2 == 0
+                ? new AveaService.PimsPartnerSmsNotification().NotifySmsDeliveryReport(report).resultCode
+                : new AveaService.PimsPartnerSmsNotification().NotifySmsReception(Reception(NewSender(), "3396", "bilgi")).resultCode);
+
+            Assert.All(answers, answer => Assert.Equal(SmsNotificationServiceResultCode.OK, answer));
+        }
+
+        [Fact]
         public void Pims5650OptOutGoesToTheOptOutInboxAndPims2313ToTheShellReceiver()
         {
             string optOut = NewSender(), shell = NewSender();
@@ -298,6 +323,23 @@ namespace SMSCenterWebService.Tests
             Assert.Equal("880101", saved.RemoteMsgId);
             Assert.Equal("4545", saved.RecipientAddress);
             Assert.Single(remote.Received("/Receiver1001.asmx", "NewIncomingMessageV2", sender, "<fromOperator>vodafone</fromOperator>"));
+        }
+
+        [Fact]
+        public void VodafoneOptOutPollerGoesOnAfterAMessageWhoseForwardFails()
+        {
+            string first = NewSender(), second = NewSender();
+            Context.Users.GetUser(1002).Settings.IncomingReceiverServiceUrl = "http://127.0.0.1:1/Receiver.asmx";
+            File.WriteAllText(SMSCenter.SystemContext.ResolvePath("IncomingTestVodafoneOptOutConfig.xml"),
+                "<VodafoneOptOutConfig><UserName>vfopttest</UserName><Password>pw</Password><ShortNumber>5650</ShortNumber><ServiceUrl>" + IncomingRemote.Url + "vodafone</ServiceUrl><DispatchSecond>1</DispatchSecond></VodafoneOptOutConfig>");
+            remote.QueueVodafone("vfopttest", "880201", first, "SHOP bilgi");
+            remote.QueueVodafone("vfopttest", "880202", second, "DEMO bilgi");
+
+            new VodafoneOptOutMessageDispatcher();
+            WaitFor(() => Inbox(1001, false, second).Any());
+
+            Assert.Single(Inbox(1002, false, first));
+            Assert.Single(Inbox(1001, false, second));
         }
 
         [Fact]

@@ -112,15 +112,22 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
             {
                 if (url.EndsWith(".asmx") || url.EndsWith(".php"))
                 {
-                    if (!String.IsNullOrEmpty(receiverServiceVersion) && receiverServiceVersion.Equals("2"))
+                    try
                     {
-                        var ReceiverServiceObj = new ReceiverServiceV2(url);
-                        ReceiverServiceObj.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                        if (!String.IsNullOrEmpty(receiverServiceVersion) && receiverServiceVersion.Equals("2"))
+                        {
+                            var ReceiverServiceObj = new ReceiverServiceV2(url);
+                            ReceiverServiceObj.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                        }
+                        else
+                        {
+                            var ReceiverServiceObj = new ReceiverService(url);
+                            ReceiverServiceObj.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        var ReceiverServiceObj = new ReceiverService(url);
-                        ReceiverServiceObj.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                        MainSystem.Context.LogWebServiceError("RALROVAN_INCOMING 2313 : ", ex);
                     }
                 }
                 else
@@ -137,7 +144,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                             string json = JsonConvert.SerializeObject(root);
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
                             var client = new RestClient(url);
-                            client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);

@@ -53,6 +53,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
 
                 var task = new System.Threading.Tasks.Task(() => DoOptInOutProcess(_userId, _messageId, message));
                 task.Start();
+                task.ContinueWith(t => MainSystem.Context.LogWebServiceError("AVEA_INCOMING 5650 ERROR DoOptInOutProcess : ", t.Exception), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
 
                 return new NotifySmsReceptionResponse() { resultCode = SmsNotificationServiceResultCode.OK, resultCodeSpecified = true };
             }
@@ -144,7 +145,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
                             string json = JsonConvert.SerializeObject(root);
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + json);
                             var client = new RestClient(url);
-                            client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);

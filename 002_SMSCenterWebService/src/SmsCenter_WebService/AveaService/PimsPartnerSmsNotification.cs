@@ -9,15 +9,19 @@ namespace SMSCenterWebService.AveaService
     [System.Web.Services.Protocols.SoapDocumentService(RoutingStyle = System.Web.Services.Protocols.SoapServiceRoutingStyle.RequestElement)]
     public class PimsPartnerSmsNotification : System.Web.Services.WebService, IPimsSoap11
     {
-   
+        private static readonly object logFileLock = new object();
+
         [System.Web.Services.WebMethod]
         public NotifySmsDeliveryReportResponse NotifySmsDeliveryReport(NotifySmsDeliveryReportRequest NotifySmsDeliveryReportRequest)
         {
             try
             {
-                StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
-                sw.WriteLine("AVEA_INCOMING_ NotifySmsDeliveryReport");
-                sw.Close();
+                lock (logFileLock)
+                {
+                    StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
+                    sw.WriteLine("AVEA_INCOMING_ NotifySmsDeliveryReport");
+                    sw.Close();
+                }
                 string reportLog = GetLogNotifySmsDeliveryReport(NotifySmsDeliveryReportRequest);
                 SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING_NotifySmsDeliveryReport : {0}", reportLog);
                 SMSCenter.Gateway.Messages.MessageStatus status = new SMSCenter.Gateway.Messages.MessageStatus();
@@ -82,9 +86,12 @@ namespace SMSCenterWebService.AveaService
         {
             try
             {
-                StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
-                sw.WriteLine("AVEA_INCOMING_ NotifySmsReception");
-                sw.Close();
+                lock (logFileLock)
+                {
+                    StreamWriter sw = new StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["AveaServiceLogFile"] ?? @"D:\SMSCenter2\logs\file.txt"), true);
+                    sw.WriteLine("AVEA_INCOMING_ NotifySmsReception");
+                    sw.Close();
+                }
 
                 string reportLog = GetLogNotifySmsReception(NotifySmsReceptionRequest);
                 SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING_NotifySmsReception : {0}", reportLog);

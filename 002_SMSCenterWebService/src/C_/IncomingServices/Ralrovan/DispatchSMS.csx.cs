@@ -78,6 +78,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
                     {
                         if (messageId > 0)
                             SMSCenter.MainSystem.Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
+                        throw;
                     }
                 }
             }

@@ -48,7 +48,14 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
             {
                 foreach (XmlNode _node in GetVodafoneSms().SelectNodes("/message-context/message"))
                 {
-                    ProcessIncomingSmsNode(_node);
+                    try
+                    {
+                        ProcessIncomingSmsNode(_node);
+                    }
+                    catch (Exception ex)
+                    {
+                        Context.LogWebServiceError("ERROR VODAFONE_OPTOUT_INCOMING : ", ex);
+                    }
                 };
 
             }
@@ -185,7 +192,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Vodafon: " + json);
 
                             var client = new RestClient(incomingReceiverServiceUrl);
-                            client.Authenticator = new HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
 
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;

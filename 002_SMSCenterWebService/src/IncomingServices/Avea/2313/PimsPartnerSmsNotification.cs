@@ -50,6 +50,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                 SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING 2313 : InsertPermissionDbIncomingMessage messageId : {0}", messageId);
                 var task = new Task(() => DoOptInOutProcess(userId, messageId, message));
                 task.Start();
+                task.ContinueWith(t => SMSCenter.MainSystem.Context.LogWebServiceError("AVEA_INCOMING 2313 ERROR DoOptInOutProcess : ", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                 return new NotifySmsReceptionResponse { resultCode = SmsNotificationServiceResultCode.OK, resultCodeSpecified = true };
             }
             catch (Exception ex)
@@ -109,7 +110,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                             var restJson = JsonConvert.SerializeObject(restMessage);
                             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + restJson);
                             var client = new RestClient(redirectUrl);
-                            client.Authenticator = new HttpBasicAuthenticator("Vellavik_Branoria", "<BASIC_AUTH_PASSWORD>");
+                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", restJson, ParameterType.RequestBody);

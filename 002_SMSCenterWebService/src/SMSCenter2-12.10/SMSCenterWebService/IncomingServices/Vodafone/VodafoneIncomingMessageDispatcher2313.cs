@@ -80,42 +80,50 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
 
                 foreach (XmlNode messageNode in xmlResponse.SelectNodes("/message-context/message"))
                 {
-                    DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
-
-                    IncomingMessage incominMessage = new IncomingMessage();
-                    incominMessage.Channel = "vodafone";
-                    incominMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
-                    incominMessage.ReciveDate = DateTime.UtcNow;
-                    incominMessage.SendDate = _sendDate.ToUniversalTime();
-                    incominMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
-                    incominMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
-                    incominMessage.RecipientAddress = m_VodafoneConfig2313.ShortNumber;
-                    incominMessage.RouteKey = incominMessage.RecipientAddress;
-
-                    IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incominMessage.Channel, incominMessage.Content, incominMessage.RouteKey);
-                    if (incominMessage.UserId == 0)
+                    try
                     {
-                        incominMessage.UserId = routeResult.UserId;
-                        incominMessage.RouteKey = routeResult.RouteKey;
+                        DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
+
+                        IncomingMessage incominMessage = new IncomingMessage();
+                        incominMessage.Channel = "vodafone";
+                        incominMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
+                        incominMessage.ReciveDate = DateTime.UtcNow;
+                        incominMessage.SendDate = _sendDate.ToUniversalTime();
+                        incominMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
+                        incominMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
+                        incominMessage.RecipientAddress = m_VodafoneConfig2313.ShortNumber;
+                        incominMessage.RouteKey = incominMessage.RecipientAddress;
+
+                        IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incominMessage.Channel, incominMessage.Content, incominMessage.RouteKey);
+                        if (incominMessage.UserId == 0)
+                        {
+                            incominMessage.UserId = routeResult.UserId;
+                            incominMessage.RouteKey = routeResult.RouteKey;
+                        }
+
+                        int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incominMessage);
+                        Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313: {0}", incominMessage.UserId);
+                        if (incominMessage.UserId != 0)
+                        {
+                            User user = Context.Users.GetUser(incominMessage.UserId);
+                            Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313: {0}", user.Settings.IncomingInfoMail);
+
+                            try
+                            {
+                                incominMessage.MessageId = messageId;
+                                RedirectIncomingMessage(user, incominMessage);
+                            }
+                            catch (Exception ex)
+                            {
+                                Context.LogWebServiceError("VODAFONE_INCOMING 2313: ", ex);
+                                if (messageId > 0)
+                                    Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
+                            }
+                        }
                     }
-
-                    int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incominMessage);
-                    Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313: {0}", incominMessage.UserId);
-                    if (incominMessage.UserId != 0)
+                    catch (Exception ex)
                     {
-                        User user = Context.Users.GetUser(incominMessage.UserId);
-                        Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313: {0}", user.Settings.IncomingInfoMail);
-
-                        try
-                        {
-                            incominMessage.MessageId = messageId;
-                            RedirectIncomingMessage(user, incominMessage);
-                        }
-                        catch
-                        {
-                            if (messageId > 0)
-                                Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
-                        }
+                        Context.LogWebServiceError("VODAFONE_INCOMING 2313: ", ex);
                     }
                 }
             }
@@ -178,7 +186,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
 
                             RestClient client = new RestClient(serviceUrl);
-                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator(ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
 

@@ -18,6 +18,8 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan.Popup {
     [WebServiceBinding(ConformsTo = WsiProfiles.None)]
     [ToolboxItem(false)]
     public class DispatchSMS : System.Web.Services.WebService {
+        private static readonly object reportsFileLock = new object();
+
         /// <summary>
         /// Ralrovan den gelen smsin sisteme aktarildiği web servis 
         /// </summary>
@@ -30,9 +32,11 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan.Popup {
 
                 //DosyayaKaydet
 
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["PopupReportsFile"] ?? "D:\\SMSCenter2\\webservice\\IncomingServices\\PopupReports.txt"), true)) {
-                    sw.WriteLine(DateTime.Now.ToString());
-                    sw.WriteLine(String_1);
+                lock (reportsFileLock) {
+                    using (System.IO.StreamWriter sw = new System.IO.StreamWriter(SMSCenter.SystemContext.ResolvePath(System.Configuration.ConfigurationManager.AppSettings["PopupReportsFile"] ?? "D:\\SMSCenter2\\webservice\\IncomingServices\\PopupReports.txt"), true)) {
+                        sw.WriteLine(DateTime.Now.ToString());
+                        sw.WriteLine(String_1);
+                    }
                 }
 
             }

@@ -139,12 +139,16 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
 
             if (!string.IsNullOrEmpty(IncomingReceiverServiceUrl)) {
                 if (IncomingReceiverServiceUrl.EndsWith(".asmx") || IncomingReceiverServiceUrl.EndsWith(".php")) {
-                    if (!string.IsNullOrEmpty(IncomingReceiverServiceVersion) && IncomingReceiverServiceVersion.Equals("2")) {
-                        ReceiverServiceV2 receiverService = new ReceiverServiceV2(IncomingReceiverServiceUrl);
-                        receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
-                    } else {
-                        ReceiverService receiverService = new ReceiverService(IncomingReceiverServiceUrl);
-                        receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                    try {
+                        if (!string.IsNullOrEmpty(IncomingReceiverServiceVersion) && IncomingReceiverServiceVersion.Equals("2")) {
+                            ReceiverServiceV2 receiverService = new ReceiverServiceV2(IncomingReceiverServiceUrl);
+                            receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                        } else {
+                            ReceiverService receiverService = new ReceiverService(IncomingReceiverServiceUrl);
+                            receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                        }
+                    } catch (Exception ex) {
+                        MainSystem.Context.LogWebServiceError("RALROVAN_INCOMING 5650 : ", ex);
                     }
                 } else {
                     try {
@@ -159,7 +163,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + postdata);
 
                             RestClient restClient = new RestClient(IncomingReceiverServiceUrl);
-                            restClient.Authenticator = new HttpBasicAuthenticator("Vellavik_Branoria", "<password>");
+                            restClient.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             RestRequest request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", postdata, ParameterType.RequestBody);
