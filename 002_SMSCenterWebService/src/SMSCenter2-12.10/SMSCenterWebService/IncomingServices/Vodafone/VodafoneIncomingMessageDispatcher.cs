@@ -82,50 +82,50 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                 foreach (XmlNode messageNode in xmlResponse.SelectNodes("/message-context/message"))
                 {
                     try
+                {
+                    DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
+
+                    IncomingMessage incominMessage = new IncomingMessage();
+                    incominMessage.Channel = "vodafone";
+                    incominMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
+                    incominMessage.ReciveDate = DateTime.UtcNow;
+                    incominMessage.SendDate = _sendDate.ToUniversalTime();
+                    incominMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
+                    incominMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
+                    incominMessage.RecipientAddress = m_vodafoneConfig.ShortNumber;
+                    incominMessage.RouteKey = incominMessage.RecipientAddress;
+
+                    IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incominMessage.Channel, incominMessage.Content, incominMessage.RouteKey);
+                    if (incominMessage.UserId == 0)
                     {
-                        DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
+                        incominMessage.UserId = routeResult.UserId;
+                        incominMessage.RouteKey = routeResult.RouteKey;
+                    }
 
-                        IncomingMessage incominMessage = new IncomingMessage();
-                        incominMessage.Channel = "vodafone";
-                        incominMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
-                        incominMessage.ReciveDate = DateTime.UtcNow;
-                        incominMessage.SendDate = _sendDate.ToUniversalTime();
-                        incominMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
-                        incominMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
-                        incominMessage.RecipientAddress = m_vodafoneConfig.ShortNumber;
-                        incominMessage.RouteKey = incominMessage.RecipientAddress;
+                    int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incominMessage);
+                    Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", incominMessage.UserId);
+                    if (incominMessage.UserId != 0)
+                    {
+                        User user = Context.Users.GetUser(incominMessage.UserId);
+                        Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", user.Settings.IncomingInfoMail);
+                        if (!String.IsNullOrEmpty(user.Settings.IncomingInfoMail))
+                            Context.Gateway.Incoming.sendAlertMail(user.Settings.IncomingInfoMail, incominMessage);
 
-                        IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incominMessage.Channel, incominMessage.Content, incominMessage.RouteKey);
-                        if (incominMessage.UserId == 0)
+                        Context.Gateway.Incoming.SendAutoReplyMessage(user, incominMessage);
+
+                        try
                         {
-                            incominMessage.UserId = routeResult.UserId;
-                            incominMessage.RouteKey = routeResult.RouteKey;
+                            incominMessage.MessageId = messageId;
+                            RedirectIncomingMessage(user, incominMessage);
                         }
-
-                        int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incominMessage);
-                        Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", incominMessage.UserId);
-                        if (incominMessage.UserId != 0)
+                        catch (Exception ex)
                         {
-                            User user = Context.Users.GetUser(incominMessage.UserId);
-                            Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", user.Settings.IncomingInfoMail);
-                            if (!String.IsNullOrEmpty(user.Settings.IncomingInfoMail))
-                                Context.Gateway.Incoming.sendAlertMail(user.Settings.IncomingInfoMail, incominMessage);
-
-                            Context.Gateway.Incoming.SendAutoReplyMessage(user, incominMessage);
-
-                            try
-                            {
-                                incominMessage.MessageId = messageId;
-                                RedirectIncomingMessage(user, incominMessage);
-                            }
-                            catch (Exception ex)
-                            {
-                                Context.LogWebServiceError("VODAFONE_INCOMING : ", ex);
-                                if (messageId > 0)
-                                    Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
-                            }
+                            Context.LogWebServiceError("VODAFONE_INCOMING : ", ex);
+                            if (messageId > 0)
+                                Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
                         }
                     }
+                }
                     catch (Exception ex)
                     {
                         Context.LogWebServiceError("VODAFONE_INCOMING : ", ex);
