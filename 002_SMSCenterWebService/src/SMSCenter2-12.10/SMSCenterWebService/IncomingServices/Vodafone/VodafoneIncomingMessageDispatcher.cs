@@ -81,6 +81,8 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
 
                 foreach (XmlNode messageNode in xmlResponse.SelectNodes("/message-context/message"))
                 {
+                    try
+                {
                     DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
 
                     IncomingMessage incominMessage = new IncomingMessage();
@@ -116,11 +118,17 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             incominMessage.MessageId = messageId;
                             RedirectIncomingMessage(user, incominMessage);
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            Context.LogWebServiceError("VODAFONE_INCOMING : ", ex);
                             if (messageId > 0)
                                 Context.Gateway.Incoming.RollbackIncomingMessage(messageId);
                         }
+                    }
+                }
+                    catch (Exception ex)
+                    {
+                        Context.LogWebServiceError("VODAFONE_INCOMING : ", ex);
                     }
                 }
             }
@@ -183,7 +191,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
 
                             RestClient client = new RestClient(serviceUrl);
-                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator("YOUR_USERNAME", "YOUR_PASSWORD");
+                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator(ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
 
