@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
 using System.Threading;
 using System.Web;
 using System.Xml;
@@ -91,6 +92,7 @@ namespace SMSCenterWebService.Tests
                 MessageDetailedStatus status = service.Client.GetProcessMessageStatuses(sessionId, new Dictionary<string, int> { { results[0].MessageId, 1 } }).Single();
                 Assert.Equal(results[0].MessageId, status.Reference);
                 Assert.Equal("905330000021", status.DetailedRecipientStatus.Single().Address);
+                Assert.Throws<FaultException>(() => service.Client.GetProcessMessageStatuses(Guid.NewGuid(), new Dictionary<string, int> { { results[0].MessageId, 1 } }));
 
                 string largeId = service.Client.ProcessLargeMessage_Create(sessionId, new ProcessLargeMessage { MessageType = EProcessMessageType.SMS, SenderId = "DEMO", Content = "wcf buyuk", IysStatus = EIysStatus.WhiteList, KVKKStatus = EKVKKStatus.WhiteList }).MessageId;
                 Assert.True(service.Client.ProcessLargeMessage_AddRecipient(sessionId, largeId, new CustomizedRecipientCollection { new CustomizedRecipient { Address = "905330000022" } }).IsSuccessful);
@@ -112,6 +114,17 @@ namespace SMSCenterWebService.Tests
             Assert.Contains("Reference :" + jobId + "<br/>", query);
             Assert.Contains("Address :905330000032<br/>", query);
             Assert.Contains("Content :" + text + "<br/>", query);
+        }
+
+        [Fact]
+        public void HttpSendMsgAndQueryMsgWriteTheTextsHtmlEncoded()
+        {
+            string sent = Page(new http.SendMsg(), "userName", "demo", "password", "demo123", "text", "1<2 & 3>2 " + Guid.NewGuid(), "to", "<905330000033>");
+            Assert.EndsWith(" To: &lt;905330000033&gt;\r\n", sent);
+
+            string query = Page(new http.QueryMsg(), "userName", "demo", "password", "demo123", "referenceId", sent.Split(' ')[1]);
+            Assert.Contains("Content :1&lt;2 &amp; 3&gt;2 ", query);
+            Assert.Contains("Address :&lt;905330000033&gt;<br/>", query);
         }
 
         [Fact]

@@ -55,6 +55,16 @@ namespace SMSCenterWebService.Tests
             return message;
         }
 
+        private static byte[] Compress(Action<Stream> write)
+        {
+            using (var buffer = new MemoryStream())
+            {
+                using (var zip = new GZipStream(buffer, CompressionMode.Compress))
+                    write(zip);
+                return buffer.ToArray();
+            }
+        }
+
         [Fact]
         public void SessionAccountAndServerInfo()
         {
@@ -87,13 +97,7 @@ namespace SMSCenterWebService.Tests
                 Assert.Equal((int)ELargeMessageStatus.Completed, largeStatus[0]);
                 Assert.Equal(new[] { "905320000004", "905320000003" }, Context.Gateway.Messages.GetMessage(largeStatus[3]).Recipients.Select(r => r.Address).ToArray());
 
-                byte[] compressed;
-                using (var buffer = new MemoryStream())
-                {
-                    using (var zip = new GZipStream(buffer, CompressionMode.Compress))
-                        new DataContractSerializer(typeof(List<Message>)).WriteObject(zip, new List<Message> { NewMessage("zip", "905320000005") });
-                    compressed = buffer.ToArray();
-                }
+                byte[] compressed = Compress(zip => new DataContractSerializer(typeof(List<Message>)).WriteObject(zip, new List<Message> { NewMessage("zip", "905320000005") }));
                 SendMessageResult zipped = service.Client.SendMessagesCompressed(sessionId, compressed).Single();
                 Assert.Equal("zip", Context.Gateway.Messages.GetMessage(zipped.MessageIds[0]).Text);
 
@@ -103,6 +107,43 @@ namespace SMSCenterWebService.Tests
                 Assert.Equal("905320000005", service.Client.GetMessageStatusesById(sessionId, zipped.MessageIds).Single().RecipientAddress);
                 Assert.Equal(RecipientStatus.NotFound, service.Client.GetMessageStatusesById(sessionId, new[] { 1 }).Single().Status);
                 Assert.Contains(service.Client.GetMessageStatusesFromDate(sessionId, DateTime.UtcNow.AddMinutes(-5)), s => s.MessageId == zipped.MessageIds[0]);
+            }
+        }
+
+        [Fact]
+        public void CompressedMessagesExpandingPastWhatTheServiceTakesAreRefused()
+        {
+            using (var service = new ServiceTestHost<IWebService>(typeof(WebService)))
+            {
+                Guid sessionId = service.Client.OpenSession("demo", "demo123");
+                byte[] compressed = Compress(zip =>
+                {
+                    using (var writer = new StreamWriter(zip))
+                    {
+                        writer.Write("<ArrayOfMessage xmlns=\"http://schemas.datacontract.org/2004/07/ZenneNia.API\">");
+                        for (int i = 0; i < 65; i++)
+                            writer.Write(new string(' ', 1024 * 1024));
+                        writer.Write("</ArrayOfMessage>");
+                    }
+                });
+
+                Assert.Throws<FaultException>(() => service.Client.SendMessagesCompressed(sessionId, compressed));
+            }
+        }
+
+        [Fact]
+        public void LargeMessageIsFilledSentAndReadOnlyByItsOwner()
+        {
+            using (var service = new ServiceTestHost<IWebService>(typeof(WebService)))
+            {
+                Guid owner = service.Client.OpenSession("demo", "demo123");
+                Guid other = service.Client.OpenSession("agency", "agency123");
+                int largeId = service.Client.SendLargeMessageBody(owner, NewMessage("sahibi"));
+
+                Assert.Throws<FaultException>(() => service.Client.SendLargeMessageRecipients(other, NewMessage(null, "905320000006"), largeId, 1, 1, 1));
+                Assert.Throws<FaultException>(() => service.Client.ConcatLargeMessageAndSave(other, largeId));
+                Assert.Throws<FaultException>(() => service.Client.ReadLargeMessageCompleteStatus(other, largeId));
+                Assert.Equal(new[] { (int)ELargeMessageStatus.Created, 0, 0, 0 }, service.Client.ReadLargeMessageCompleteStatus(owner, largeId));
             }
         }
 

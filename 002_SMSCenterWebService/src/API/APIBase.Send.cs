@@ -146,14 +146,14 @@ namespace ZenneNia.API
         #region Large message
 
         /// <summary>
-        /// Keeps the body of a large message (sent later with its recipients in parts) and answers its id.
+        /// Keeps the body of a large message of the user (sent later with its recipients in parts) and answers its id.
         /// </summary>
-        public int SendLargeMessageBody(Message message)
+        public int SendLargeMessageBody(Message message, int userId)
         {
             lock (largeMessages)
             {
                 int messageId = ++lastLargeMessageId;
-                largeMessages[messageId] = new LargeMessage { Body = message };
+                largeMessages[messageId] = new LargeMessage { Body = message, UserId = userId };
                 return messageId;
             }
         }
@@ -161,9 +161,9 @@ namespace ZenneNia.API
         /// <summary>
         /// Keeps one part of the recipients of a large message; answers the addresses received in that part.
         /// </summary>
-        public List<string> SendLargeMessageRecipients(Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart)
+        public List<string> SendLargeMessageRecipients(Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart, int userId)
         {
-            LargeMessage largeMessage = GetLargeMessage(messageId);
+            LargeMessage largeMessage = GetLargeMessage(messageId, userId);
             lock (largeMessage)
             {
                 if (largeMessage.Status != ELargeMessageStatus.Created)
@@ -180,7 +180,7 @@ namespace ZenneNia.API
         /// </summary>
         public void ConcatLargeMessageAndSave(int messageId, int userId, string clientIp)
         {
-            LargeMessage largeMessage = GetLargeMessage(messageId);
+            LargeMessage largeMessage = GetLargeMessage(messageId, userId);
             Message message;
             lock (largeMessage)
             {
@@ -190,7 +190,17 @@ namespace ZenneNia.API
                 message = largeMessage.Body;
                 message.Recipients = largeMessage.Parts.OrderBy(p => p.Key).SelectMany(p => p.Value).ToList();
             }
-            SendMessageResult result = SendMessages(new[] { message }, false, userId, clientIp).First();
+            SendMessageResult result;
+            try
+            {
+                result = SendMessages(new[] { message }, false, userId, clientIp).First();
+            }
+            catch
+            {
+                lock (largeMessage)
+                    largeMessage.Status = ELargeMessageStatus.Error;
+                throw;
+            }
             lock (largeMessage)
             {
                 largeMessage.Status = result.IsSuccessful ? ELargeMessageStatus.Completed : ELargeMessageStatus.Error;
@@ -203,19 +213,19 @@ namespace ZenneNia.API
         /// <summary>
         /// The state of a large message: { ELargeMessageStatus, parts received, total parts, id of the sent message (0 before) }.
         /// </summary>
-        public int[] ReadLargeMessageCompleteStatus(int messageId)
+        public int[] ReadLargeMessageCompleteStatus(int messageId, int userId)
         {
-            LargeMessage largeMessage = GetLargeMessage(messageId);
+            LargeMessage largeMessage = GetLargeMessage(messageId, userId);
             lock (largeMessage)
                 return new[] { (int)largeMessage.Status, largeMessage.Parts.Count, largeMessage.TotalPart, largeMessage.SentMessageId };
         }
 
-        private static LargeMessage GetLargeMessage(int messageId)
+        private static LargeMessage GetLargeMessage(int messageId, int userId)
         {
             lock (largeMessages)
             {
                 LargeMessage largeMessage;
-                if (!largeMessages.TryGetValue(messageId, out largeMessage))
+                if (!largeMessages.TryGetValue(messageId, out largeMessage) || largeMessage.UserId != userId)
                     throw new APIException(APIError.XmlNodeValue, string.Format("large message {0} not found.", messageId));
                 return largeMessage;
             }
@@ -224,6 +234,7 @@ namespace ZenneNia.API
         private class LargeMessage
         {
             public Message Body;
+            public int UserId;
             public ELargeMessageStatus Status = ELargeMessageStatus.Created;
             public int TotalRecipientCount;
             public int TotalPart;

@@ -60,26 +60,26 @@ namespace SMSCenterWebService.http
             response.Append("MessageId :" + messageDetailedStatus.MessageId.ToString() + "<br/>");
             response.Append("TotalRecipientCount :" + messageDetailedStatus.TotalRecipientCount.ToString() + "<br/>");
             response.Append("MessageType :" + messageDetailedStatus.MessageType.ToString() + "<br/>");
-            response.Append("FromName :" + messageDetailedStatus.FromName + "<br/>");
+            response.Append("FromName :" + HttpUtility.HtmlEncode(messageDetailedStatus.FromName) + "<br/>");
             response.Append("IysStatus :" + messageDetailedStatus.IysStatus.ToString() + "<br/>");
             response.Append("KVKKStatus :" + messageDetailedStatus.KVKKStatus.ToString() + "<br/>");
             response.Append("IsPersonalized :" + messageDetailedStatus.IsPersonalized.ToString() + "<br/>");
             response.Append("CreateDate :" + messageDetailedStatus.CreateDate.ToString() + "<br/>");
             response.Append("SendDate :" + messageDetailedStatus.SendDate.ToString() + "<br/>");
             response.Append("ExpireDate :" + messageDetailedStatus.ExpireDate.ToString() + "<br/>");
-            response.Append(" Content :" + messageDetailedStatus.Content + "<br/>");
+            response.Append(" Content :" + HttpUtility.HtmlEncode(messageDetailedStatus.Content) + "<br/>");
             foreach (RecipientDetailedStatus rec in messageDetailedStatus.DetailedRecipientStatus)
             {
                 response.Append("--<br/>");
-                response.Append("Address :" + rec.Address + "<br/>");
+                response.Append("Address :" + HttpUtility.HtmlEncode(rec.Address) + "<br/>");
                 response.Append("OrderId :" + rec.OrderId.ToString() + "<br/>");
                 response.Append("PartCount :" + rec.PartCount.ToString() + "<br/>");
                 response.Append("PartId :" + rec.PartId.ToString() + "<br/>");
-                response.Append("PartText :" + rec.PartText + "<br/>");
+                response.Append("PartText :" + HttpUtility.HtmlEncode(rec.PartText) + "<br/>");
                 response.Append("StatusId :" + rec.StatusId.ToString() + "<br/>");
                 response.Append("StatusDate :" + rec.StatusDate.ToString() + "<br/>");
                 response.Append("Status :" + rec.Status + "<br/>");
-                response.Append("RemoteStatus :" + rec.RemoteStatus + "<br/>");
+                response.Append("RemoteStatus :" + HttpUtility.HtmlEncode(rec.RemoteStatus) + "<br/>");
             }
         
             return response.ToString();

@@ -120,11 +120,11 @@ namespace SMSCenterWebService.http
             {
                 dbJob = SMSCenter.MainSystem.Context.DbJobCommander.DBJobProvider.AddJobToCommanderList(dbJob, job);
                 job.JobId = dbJob.JobId;
-                response = string.Format("ID: {0} To: {1}\r\n", "J" + dbJob.JobId.ToString(), to);
+                response = string.Format("ID: {0} To: {1}\r\n", "J" + dbJob.JobId.ToString(), HttpUtility.HtmlEncode(to));
             }
             else
             {
-                response = string.Format("ID: {0} To: {1}\r\n", "J" + jobDuplicateId.ToString(), to);
+                response = string.Format("ID: {0} To: {1}\r\n", "J" + jobDuplicateId.ToString(), HttpUtility.HtmlEncode(to));
             }
             return response;
         }

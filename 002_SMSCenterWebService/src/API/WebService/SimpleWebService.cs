@@ -158,7 +158,7 @@ namespace ZenneNia.SimpleWebService
                 var node = source.SelectSingleNode(item);
                 if (node != null) return node;
             }
-            if (isMustExist) throw new APIException(APIError.XmlNodeMissing, string.Format("node '{0}' not exist.", xpath));
+            if (isMustExist) throw new APIException(APIError.XmlNodeMissing, string.Format("node '{0}' not exist.", string.Join(", ", xpath)));
             return null;    
         }
         #endregion

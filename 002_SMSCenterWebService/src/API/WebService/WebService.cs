@@ -12,6 +12,9 @@ namespace ZenneNia.WebService
 	{
 	    protected static API m_Api;
 
+        /// <summary>The largest decompressed data SendMessagesCompressed takes: the binding's maxReceivedMessageSize (Web.config), as for SendMessages.</summary>
+        private const int MaxDecompressedMessagesSize = 67108864;
+
         public static API Api
         {
             get { return m_Api ?? (m_Api = new API()); }
@@ -47,16 +50,16 @@ namespace ZenneNia.WebService
 
         public int SendLargeMessageBody(Guid webServiceSessionId, Message message)
         {
-            Api.ValidateAuthorization(webServiceSessionId);
+            var a = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.SendLargeMessageBody(message);
+            return Api.SendLargeMessageBody(message, a.UserId);
         }
 
         public List<string> SendLargeMessageRecipients(Guid webServiceSessionId, Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart)
         {
-            Api.ValidateAuthorization(webServiceSessionId);
+            var a = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.SendLargeMessageRecipients(message, messageId, totalRecepientCount, totalPart, currentPart);
+            return Api.SendLargeMessageRecipients(message, messageId, totalRecepientCount, totalPart, currentPart, a.UserId);
         }
 
         public void ConcatLargeMessageAndSave(Guid webServiceSessionId, int messageId)
@@ -68,9 +71,9 @@ namespace ZenneNia.WebService
 
         public int[] ReadLargeMessageCompleteStatus(Guid webServiceSessionId, int messageId)
         {
-            Api.ValidateAuthorization(webServiceSessionId);
+            var a = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.ReadLargeMessageCompleteStatus(messageId);
+            return Api.ReadLargeMessageCompleteStatus(messageId, a.UserId);
         }
 
         public IEnumerable<SendMessageResult> SendMessagesCompressed(Guid sessionId, byte[] compressedMessages)
@@ -78,8 +81,18 @@ namespace ZenneNia.WebService
             var a = Api.ValidateAuthorization(sessionId);
             IEnumerable<Message> messages = null;
             using (var stream = new System.IO.Compression.GZipStream(new MemoryStream(compressedMessages, false), System.IO.Compression.CompressionMode.Decompress))
+            using (var data = new MemoryStream())
             {
-                messages = (IEnumerable<Message>)new System.Runtime.Serialization.DataContractSerializer(typeof(List<Message>)).ReadObject(stream);
+                byte[] buffer = new byte[4096];
+                int count;
+                while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    if (data.Length + count > MaxDecompressedMessagesSize)
+                        throw new APIException(APIError.BadZipData, string.Format("the decompressed messages are larger than {0} bytes.", MaxDecompressedMessagesSize));
+                    data.Write(buffer, 0, count);
+                }
+                data.Position = 0;
+                messages = (IEnumerable<Message>)new System.Runtime.Serialization.DataContractSerializer(typeof(List<Message>)).ReadObject(data);
             }
             if (messages == null) return null;
             return Api.SendMessages(messages, true, a.UserId, ClientIp);

@@ -94,7 +94,7 @@ namespace SMSCenterWebService.soap
             catch (Exception ex)
             {
                 SMSCenter.MainSystem.Context.LogSystemError("GetProcessMessageStatusese err", ex);
-                return null;
+                throw;
             }
         }
 
