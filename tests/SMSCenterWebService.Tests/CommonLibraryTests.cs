@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using GARMENIA.CommonLibrary.IO;
 using GARMENIA.CommonLibrary.Misc;
 using Xunit;
@@ -60,6 +62,7 @@ namespace SMSCenterWebService.Tests
             string packed = CryptographyUtils.CompressInt(905321234567);
             Assert.True(packed.Length < 12);
             Assert.Equal(905321234567, CryptographyUtils.UncompressInt(packed));
+            Assert.Equal(0, CryptographyUtils.UncompressInt(CryptographyUtils.CompressInt(0)));
         }
     }
 
@@ -121,6 +124,39 @@ namespace SMSCenterWebService.Tests
             Assert.All(Enumerable.Range(0, 100).Select(i => RandomUtils.RandomNumber(random, 3, 7)), n => Assert.InRange(n, 3, 6));
             Assert.Equal(12, RandomUtils.RandomString(random, 12).Length);
         }
+
+        /// <summary>A generator that notes when two threads use it at the same time.</summary>
+        private class OverlapNotingRandom : Random
+        {
+            private int users;
+            public bool Overlapped;
+
+            public override int Next(int minValue, int maxValue)
+            {
+                if (Interlocked.Increment(ref users) > 1)
+                    Overlapped = true;
+                Thread.Sleep(1);
+                Interlocked.Decrement(ref users);
+                return minValue;
+            }
+        }
+
+        [Fact]
+        public void SharedRandomIsUsedByOneThreadAtATime()
+        {
+            var random = new OverlapNotingRandom();
+            Random shared = RandomUtils.RandomObject;
+            RandomUtils.RandomObject = random;
+            try
+            {
+                Parallel.For(0, 4, i => { for (int n = 0; n < 20; n++) RandomUtils.RandomNumber(0, 10); });
+            }
+            finally
+            {
+                RandomUtils.RandomObject = shared;
+            }
+            Assert.False(random.Overlapped);
+        }
     }
 
     public class SharedMemoryTests
@@ -133,11 +169,15 @@ namespace SMSCenterWebService.Tests
         [Fact]
         public void OpenedSharedMemoryKeepsTheWrittenValue()
         {
-            using (var memory = new SharedMemory<Counter>("sm-test-" + Guid.NewGuid().ToString("N")))
+            string name = "sm-test-" + Guid.NewGuid().ToString("N");
+            using (var memory = new SharedMemory<Counter>(name))
+            using (var second = new SharedMemory<Counter>(name))
             {
                 Assert.True(memory.Open());
                 memory.Data = new Counter { Value = 42 };
                 Assert.Equal(42, memory.Data.Value);
+                Assert.True(second.Open());
+                Assert.Equal(42, second.Data.Value);
             }
         }
     }

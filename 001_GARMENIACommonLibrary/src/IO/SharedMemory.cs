@@ -26,7 +26,9 @@ namespace GARMENIA.CommonLibrary.IO
       get
       {
         T value;
+        mutexLock.WaitOne();
         memoryMappedViewAccessor.Read<T>(0, out value);
+        mutexLock.ReleaseMutex();
         return value;
       }
 
@@ -50,13 +52,7 @@ namespace GARMENIA.CommonLibrary.IO
         memoryMappedFile = MemoryMappedFile.CreateOrOpen(this.name, size);
         memoryMappedViewAccessor = memoryMappedFile.CreateViewAccessor(0, size, MemoryMappedFileAccess.ReadWrite);
 
-        bool createdNew;
-        mutexLock = new Mutex(true, "SM_LOCK", out createdNew);
-
-        if (!createdNew)
-        {
-          throw new SynchronizationLockException();
-        }
+        mutexLock = new Mutex(false, "SM_LOCK");
       }
       catch
       {
@@ -71,7 +67,7 @@ namespace GARMENIA.CommonLibrary.IO
     public void Close()
     {
       memoryMappedViewAccessor.Flush();
-      mutexLock.Close();
+      Dispose();
     }
 
     public void Dispose()

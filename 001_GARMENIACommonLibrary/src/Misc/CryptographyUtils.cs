@@ -146,7 +146,7 @@ namespace GARMENIA.CommonLibrary.Misc
       int n = 0;
       while (num >= Math.Pow(_base, n))
         ++n;
-      --n;
+      n = Math.Max(n - 1, 0);
       while (n >= 0)
       {
         long bn = (long)Math.Pow(_base, n);

@@ -19,7 +19,8 @@ namespace GARMENIA.CommonLibrary.Misc
 
     public static int RandomNumber(Random random, int min, int max)
     {
-      return random.Next(min, max);
+      lock (random)
+        return random.Next(min, max);
     }
 
     public static string RandomString(int size)
@@ -30,11 +31,12 @@ namespace GARMENIA.CommonLibrary.Misc
     public static string RandomString(Random random, int size)
     {
       StringBuilder builder = new StringBuilder();
-      for (int i = 0; i < size; i++)
-      {
-        char ch = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
-        builder.Append(ch);
-      }
+      lock (random)
+        for (int i = 0; i < size; i++)
+        {
+          char ch = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
+          builder.Append(ch);
+        }
       return builder.ToString();
     }
   }
