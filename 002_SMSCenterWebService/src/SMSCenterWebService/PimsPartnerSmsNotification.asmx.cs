@@ -145,7 +145,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
                             string json = JsonConvert.SerializeObject(root);
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + json);
                             var client = new RestClient(url);
-                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+                            client.Authenticator = IncomingServiceHelper.RestReceiverAuthenticator();
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);

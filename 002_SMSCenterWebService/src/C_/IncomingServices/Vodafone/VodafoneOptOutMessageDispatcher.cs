@@ -192,7 +192,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Vodafon: " + json);
 
                             var client = new RestClient(incomingReceiverServiceUrl);
-                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+                            client.Authenticator = IncomingServiceHelper.RestReceiverAuthenticator();
 
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;

@@ -110,7 +110,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                             var restJson = JsonConvert.SerializeObject(restMessage);
                             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json Avea : " + restJson);
                             var client = new RestClient(redirectUrl);
-                            client.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+                            client.Authenticator = IncomingServiceHelper.RestReceiverAuthenticator();
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", restJson, ParameterType.RequestBody);

@@ -13,6 +13,11 @@ namespace SMSCenterWebService.IncomingServices
 {
     public static class IncomingServiceHelper
     {
+        /// <summary>The HTTP Basic credentials of the REST forward to a user's receiver (Web.config).</summary>
+        public static RestSharp.Authenticators.HttpBasicAuthenticator RestReceiverAuthenticator()
+        {
+            return new RestSharp.Authenticators.HttpBasicAuthenticator(ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+        }
 
         public static void SendOptOutReplyMessage(int userId, string senderAddress)
         {

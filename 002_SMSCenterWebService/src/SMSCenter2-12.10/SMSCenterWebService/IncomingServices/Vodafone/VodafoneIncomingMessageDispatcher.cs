@@ -191,7 +191,7 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + json);
 
                             RestClient client = new RestClient(serviceUrl);
-                            client.Authenticator = new RestSharp.Authenticators.HttpBasicAuthenticator(ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+                            client.Authenticator = IncomingServiceHelper.RestReceiverAuthenticator();
                             var request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
 

@@ -163,7 +163,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._5650 {
                             MainSystem.Context.LogWebServiceInfoFormat("NewIncomingMessage rest json RalroVan: " + postdata);
 
                             RestClient restClient = new RestClient(IncomingReceiverServiceUrl);
-                            restClient.Authenticator = new HttpBasicAuthenticator(System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverUserName"], System.Configuration.ConfigurationManager.AppSettings["IncomingRestReceiverPassword"]);
+                            restClient.Authenticator = IncomingServiceHelper.RestReceiverAuthenticator();
                             RestRequest request = new RestRequest("/newincomingmessage", Method.POST);
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", postdata, ParameterType.RequestBody);
