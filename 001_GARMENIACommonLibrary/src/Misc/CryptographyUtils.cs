@@ -17,14 +17,14 @@ namespace GARMENIA.CommonLibrary.Misc
       using (provider)
       {
         buffer = Convert.FromBase64String(value);
-        using (MemoryStream stream1 = new MemoryStream())
+        using (MemoryStream memoryStream = new MemoryStream())
         {
-          using (CryptoStream stream = new CryptoStream(stream1, provider.CreateDecryptor(key, iv), CryptoStreamMode.Write))
+          using (CryptoStream stream = new CryptoStream(memoryStream, provider.CreateDecryptor(key, iv), CryptoStreamMode.Write))
           {
             stream.Write(buffer, 0, buffer.Length);
             stream.FlushFinalBlock();
           }
-          return System.Text.Encoding.UTF8.GetString(stream1.ToArray());
+          return System.Text.Encoding.UTF8.GetString(memoryStream.ToArray());
         }
       }
     }
@@ -38,14 +38,14 @@ namespace GARMENIA.CommonLibrary.Misc
       using (provider)
       {
         buffer = System.Text.Encoding.UTF8.GetBytes(value);
-        using (MemoryStream stream1 = new MemoryStream())
+        using (MemoryStream memoryStream = new MemoryStream())
         {
-          using (CryptoStream stream = new CryptoStream(stream1, provider.CreateEncryptor(key, iv), CryptoStreamMode.Write))
+          using (CryptoStream stream = new CryptoStream(memoryStream, provider.CreateEncryptor(key, iv), CryptoStreamMode.Write))
           {
             stream.Write(buffer, 0, buffer.Length);
             stream.FlushFinalBlock();
           }
-          return Convert.ToBase64String(stream1.ToArray());
+          return Convert.ToBase64String(memoryStream.ToArray());
         }
       }
     }
@@ -150,9 +150,9 @@ namespace GARMENIA.CommonLibrary.Misc
       while (n >= 0)
       {
         long bn = (long)Math.Pow(_base, n);
-        int num1 = (int)(num / bn);
-        r += CHRS[num1].ToString();
-        num -= bn * num1;
+        int digit = (int)(num / bn);
+        r += CHRS[digit].ToString();
+        num -= bn * digit;
         --n;
       }
       return r;
@@ -167,8 +167,8 @@ namespace GARMENIA.CommonLibrary.Misc
       foreach (char i in ss.Reverse().Where(x => x != '-'))
       {
         long bn = (long)Math.Pow(_base, n);
-        int num1 = CHRS.IndexOf(i);
-        r += bn * num1;
+        int digit = CHRS.IndexOf(i);
+        r += bn * digit;
         ++n;
       }
       if (ss.First() == '-')

@@ -9,7 +9,7 @@ namespace GARMENIA.CommonLibrary.Misc
     {
       EventInfo _eventInfo = eventObject.GetType().GetEvent(eventMember);
       EventHandler _tempEventHandler = null;
-      _tempEventHandler = (e, s) =>
+      _tempEventHandler = (sender, e) =>
         {
           handler(null, new EventArgs());
           _eventInfo.RemoveEventHandler(eventObject, _tempEventHandler);

@@ -69,7 +69,7 @@ namespace GARMENIA.CommonLibrary.Misc
             if (_charLength > 0)
             {
               if (turkishCharTable.IndexOf(_char) > -1)
-                message += ReplaceTrukishChar(_char);
+                message += ReplaceTurkishChar(_char);
               else
                 message += _char.ToString();
             }
@@ -90,7 +90,7 @@ namespace GARMENIA.CommonLibrary.Misc
             if (_charLength > 0)
             {
               if (turkishCharTable.IndexOf(_char) > -1)
-                message += ReplaceTrukishChar(_char);
+                message += ReplaceTurkishChar(_char);
               else
                 message += _char.ToString();
               unitCharSize += _charLength;
@@ -132,7 +132,7 @@ namespace GARMENIA.CommonLibrary.Misc
       }
     }
 
-    private static string ReplaceTrukishChar(char _char)
+    private static string ReplaceTurkishChar(char _char)
     {
       switch (_char)
       {
