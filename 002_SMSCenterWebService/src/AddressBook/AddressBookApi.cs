@@ -3,20 +3,16 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using System.Xml;
 using SMSCenter;
-using SMSCenter.Authorizes;
 using ZenneNia.API;
 using SMSCenter.IYSOrg;
 using SMSCenter.SystemClasses.Address;
 using SMSCenter.Users.PermitRequestForms;
 using SMSCenter.Users.Configs;
 using static ZenneNia.XmlWebService.API;
-using SMSCenter.Users;
 using RestSharp;
 using GARMENIA.CommonLibrary.Misc;
-using System.Configuration;
 using SMSCenterWebService.AddressBook.DTO;
 
 namespace SMSCenterWebService.AddressBook
