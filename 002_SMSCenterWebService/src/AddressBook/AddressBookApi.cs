@@ -1747,17 +1747,15 @@ namespace SMSCenterWebService.AddressBook
         {
             SMSCenter.SystemClasses.Address.EPermissionSource epSource = (SMSCenter.SystemClasses.Address.EPermissionSource)Enum.Parse(typeof(SMSCenter.SystemClasses.Address.EPermissionSource), ((int)spSource).ToString());
             var eEMail = (SMSCenter.SystemClasses.Address.SESetStatus)Enum.Parse(typeof(SMSCenter.SystemClasses.Address.SESetStatus), ((int)permEmail).ToString());
-            DateTime? permissionDateTmp = permissionDate;
-            return MainSystem.Context.AddressListManager.AddressListRecipient_EmailOptOut(userId, eMail, eEMail, spSource, permissionDateTmp, description);
+            return MainSystem.Context.AddressListManager.AddressListRecipient_EmailOptOut(userId, eMail, eEMail, spSource, permissionDate, description);
         }
 
         public int RecipientEmailOptIn(int userId, string eMail, SMSCenter.SystemClasses.Address.EPermissionSource spSource, string description, DateTime? permissionDate, SMSCenter.SystemClasses.Address.SESetStatus permEmail)
         {
             SMSCenter.SystemClasses.Address.EPermissionSource epSource = (SMSCenter.SystemClasses.Address.EPermissionSource)Enum.Parse(typeof(SMSCenter.SystemClasses.Address.EPermissionSource), ((int)spSource).ToString());
             var eEMail = (SMSCenter.SystemClasses.Address.SESetStatus)Enum.Parse(typeof(SMSCenter.SystemClasses.Address.SESetStatus), ((int)permEmail).ToString());
-            DateTime? permissionDateTmp = permissionDate;
 
-            return MainSystem.Context.AddressListManager.AddressListRecipient_EmailOptIn(userId, eMail, eEMail, spSource, permissionDateTmp, description);
+            return MainSystem.Context.AddressListManager.AddressListRecipient_EmailOptIn(userId, eMail, eEMail, spSource, permissionDate, description);
         }
 
         public bool AddressListRecipient_MoveToList(int listRecipientId, int addListId, int userId)
@@ -2313,7 +2311,7 @@ namespace SMSCenterWebService.AddressBook
                 VergiNo = (GetXmlNode(createNode, "vergiNo", false) != null) ? GetXmlNode(createNode, "vergiNo", false).InnerText : "",
                 Gender = (API.AddressBook.SEGender)((GetXmlNode(createNode, "gender", false) != null) ? (GetXmlNode(createNode, "gender", false).InnerText == "M" ? 0 : (GetXmlNode(createNode, "gender", false).InnerText == "F" ? 1: 2)) : 2),
                 Birthdate = (GetXmlNode(createNode, "birthdate", false) != null) ? DateTime.ParseExact(GetXmlNode(createNode, "birthdate", false).InnerText, "ddMMyyyy", CultureInfo.InvariantCulture) : DateTime.MinValue,
-                PermissionStatus = (API.AddressBook.SEPermissionStatus)((GetXmlNode(createNode, "permissionStatus", false) != null) ? (int)((API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(createNode, "permissionStatus", false).InnerText)) : (Int32)default(API.AddressBook.SEPermissionStatus)),
+                PermissionStatus = (GetXmlNode(createNode, "permissionStatus", false) != null) ? (API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(createNode, "permissionStatus", false).InnerText) : default(API.AddressBook.SEPermissionStatus),
                 IsActiveSms = (GetXmlNode(createNode, "isActiveSms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveSms", false).InnerText) : true,
                 IsActiveMail = (GetXmlNode(createNode, "isActiveMail", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMail", false).InnerText) : true,
                 IsActiveMms = (GetXmlNode(createNode, "isActiveMms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMms", false).InnerText) : true,
@@ -2360,7 +2358,7 @@ namespace SMSCenterWebService.AddressBook
                     VergiNo = (GetXmlNode(rec, "vergiNo", false) != null) ? GetXmlNode(rec, "vergiNo", false).InnerText : "",
                     Gender = (API.AddressBook.SEGender)((GetXmlNode(rec, "gender", false) != null) ? (GetXmlNode(rec, "gender", false).InnerText == "M" ? 0 : (GetXmlNode(rec, "gender", false).InnerText == "F" ? 1 : 2)) : 2),
                     Birthdate = (GetXmlNode(rec, "birthdate", false) != null) ? DateTime.ParseExact(GetXmlNode(rec, "birthdate", false).InnerText, "ddMMyyyy", CultureInfo.InvariantCulture) : DateTime.MinValue,
-                    PermissionStatus = (API.AddressBook.SEPermissionStatus)((GetXmlNode(rec, "permissionStatus", false) != null) ? (int)((API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(rec, "permissionStatus", false).InnerText)) : (Int32)default(API.AddressBook.SEPermissionStatus)),
+                    PermissionStatus = (GetXmlNode(rec, "permissionStatus", false) != null) ? (API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(rec, "permissionStatus", false).InnerText) : default(API.AddressBook.SEPermissionStatus),
                     IsActiveSms = (GetXmlNode(rec, "isActiveSms", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveSms", false).InnerText) : true,
                     IsActiveMail = (GetXmlNode(rec, "isActiveMail", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveMail", false).InnerText) : true,
                     IsActiveMms = (GetXmlNode(rec, "isActiveMms", false) != null) ? bool.Parse(GetXmlNode(rec, "isActiveMms", false).InnerText) : true,
@@ -2506,7 +2504,7 @@ namespace SMSCenterWebService.AddressBook
                 VergiNo = (GetXmlNode(createNode, "vergiNo", false) != null) ? GetXmlNode(createNode, "vergiNo", false).InnerText : "",
                 Gender = (API.AddressBook.SEGender)((GetXmlNode(createNode, "gender", false) != null) ? (GetXmlNode(createNode, "gender", false).InnerText == "M" ? 0 : (GetXmlNode(createNode, "gender", false).InnerText == "F" ? 1 : 2)) : 2),
                 Birthdate = (GetXmlNode(createNode, "birthdate", false) != null) ? DateTime.ParseExact(GetXmlNode(createNode, "birthdate", false).InnerText, "ddMMyyyy", CultureInfo.InvariantCulture) : DateTime.MinValue,
-                PermissionStatus = (API.AddressBook.SEPermissionStatus)((GetXmlNode(createNode, "permissionStatus", false) != null) ? (int)((API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(createNode, "permissionStatus", false).InnerText)) : (Int32)default(API.AddressBook.SEPermissionStatus)),
+                PermissionStatus = (GetXmlNode(createNode, "permissionStatus", false) != null) ? (API.AddressBook.SEPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEPermissionStatus), GetXmlNode(createNode, "permissionStatus", false).InnerText) : default(API.AddressBook.SEPermissionStatus),
                 IsActiveSms = (GetXmlNode(createNode, "isActiveSms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveSms", false).InnerText) : true,
                 IsActiveMail = (GetXmlNode(createNode, "isActiveMail", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMail", false).InnerText) : true,
                 IsActiveMms = (GetXmlNode(createNode, "isActiveMms", false) != null) ? bool.Parse(GetXmlNode(createNode, "isActiveMms", false).InnerText) : true,
@@ -2754,7 +2752,7 @@ namespace SMSCenterWebService.AddressBook
 
         private XmlDocument Execute_AddresslistIsPermissionSystemActive(XmlDocument xmlDocument, int userId)
         {
-            XmlNode createNode = GetXmlNode((XmlNode)xmlDocument, "/packet/body/addresslist_isPermissionSystemActive", true);
+            XmlNode createNode = GetXmlNode(xmlDocument, "/packet/body/addresslist_isPermissionSystemActive", true);
 
             bool isPermissionSystemActive = AddressList_IsPermissionSystemActive(userId);
 
@@ -2769,7 +2767,7 @@ namespace SMSCenterWebService.AddressBook
 
         private XmlDocument Execute_RecipientGetIysStatusByMobileNumber(XmlDocument xmlDocument, int userId)
         {
-            XmlNode createNode = GetXmlNode((XmlNode)xmlDocument, "/packet/body/recipient_GetIysStatusByMobileNumber", true);
+            XmlNode createNode = GetXmlNode(xmlDocument, "/packet/body/recipient_GetIysStatusByMobileNumber", true);
             string[] mobileNumbers = GetXmlNode(createNode, "mobileNumber", true).InnerText.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
             if (mobileNumbers.Count() > 50)
                 throw new Exception("Too much number. Please shorten the number list. Max limit is 50");
