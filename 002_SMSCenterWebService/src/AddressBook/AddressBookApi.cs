@@ -204,9 +204,9 @@ namespace SMSCenterWebService.AddressBook
             return sList;
         }
 
-        public List<API.AddressBook.SAddressList> AddressList_GetRecipientAddressLists(int ListRecipientId)
+        public List<API.AddressBook.SAddressList> AddressList_GetRecipientAddressLists(int listRecipientId)
         {
-            var list = MainSystem.Context.AddressListManager.AddressList_GetRecipientAddressLists(ListRecipientId);
+            var list = MainSystem.Context.AddressListManager.AddressList_GetRecipientAddressLists(listRecipientId);
             List<API.AddressBook.SAddressList> sList = new List<API.AddressBook.SAddressList>();
             foreach (SMSCenter.SystemClasses.Address.AddressList item in list)
             {
@@ -359,7 +359,7 @@ namespace SMSCenterWebService.AddressBook
                 mainUserCtrl = MainSystem.Context.Users.GetUser(userCtrl.MainUserId);
             }
 
-            bool _isPErmissionActive = userCtrl.SettingsPermissionDb.IsPermissionManagementSystemActive || (mainUserCtrl != null && mainUserCtrl.SettingsPermissionDb.IsPermissionManagementSystemActive);
+            bool isPermissionActive = userCtrl.SettingsPermissionDb.IsPermissionManagementSystemActive || (mainUserCtrl != null && mainUserCtrl.SettingsPermissionDb.IsPermissionManagementSystemActive);
 
             var list = MainSystem.Context.AddressListManager.AddressList_Read(sRecipient.ListId);
 
@@ -368,8 +368,8 @@ namespace SMSCenterWebService.AddressBook
             if (list.UserId == userId || list.UserId == userCtrl.MainUserId)
             {
                 SMSCenter.SystemClasses.Address.AddressListRecipient _rcp = GetRecipient_FromSRecipient(sRecipient, userId);
-                if (!_isPErmissionActive && _rcp.PermissionStatus != SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist) _rcp.PermissionStatus = SMSCenter.SystemClasses.Address.EPermissionStatus.Undefined;
-                if (!_isPErmissionActive) _rcp.KVKKPermissionStatus = SMSCenter.SystemClasses.Address.EKVKKPermissionStatus.Undefined;
+                if (!isPermissionActive && _rcp.PermissionStatus != SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist) _rcp.PermissionStatus = SMSCenter.SystemClasses.Address.EPermissionStatus.Undefined;
+                if (!isPermissionActive) _rcp.KVKKPermissionStatus = SMSCenter.SystemClasses.Address.EKVKKPermissionStatus.Undefined;
 
                 if (mainUserCtrl != null && list.UserId == userCtrl.MainUserId)
                 {
@@ -385,7 +385,7 @@ namespace SMSCenterWebService.AddressBook
 
                 _rcp = MainSystem.Context.AddressListManager.AddressListRecipient_Read(_rcp.ListRecipientId);
 
-                if (_isPErmissionActive)
+                if (isPermissionActive)
                 {
                     SMSCenter.SystemClasses.Address.RecipientPermissionHistory history = new SMSCenter.SystemClasses.Address.RecipientPermissionHistory()
                     {
@@ -535,12 +535,12 @@ namespace SMSCenterWebService.AddressBook
             return sRecipient;
         }
 
-        public API.AddressBook.SAddressListRecipient AddressListRecipient_CreateForList(API.AddressBook.SAddressListRecipient sRecipient, int userId, int listId, bool _isPErmissionActive)
+        public API.AddressBook.SAddressListRecipient AddressListRecipient_CreateForList(API.AddressBook.SAddressListRecipient sRecipient, int userId, int listId, bool isPermissionActive)
         {
             SMSCenter.SystemClasses.Address.AddressListRecipient _rcp = GetRecipient_FromSRecipient(sRecipient, userId);
 
-            if (!_isPErmissionActive && _rcp.PermissionStatus != SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist) _rcp.PermissionStatus = SMSCenter.SystemClasses.Address.EPermissionStatus.Undefined;
-            if (!_isPErmissionActive) _rcp.KVKKPermissionStatus = SMSCenter.SystemClasses.Address.EKVKKPermissionStatus.Undefined;
+            if (!isPermissionActive && _rcp.PermissionStatus != SMSCenter.SystemClasses.Address.EPermissionStatus.Blacklist) _rcp.PermissionStatus = SMSCenter.SystemClasses.Address.EPermissionStatus.Undefined;
+            if (!isPermissionActive) _rcp.KVKKPermissionStatus = SMSCenter.SystemClasses.Address.EKVKKPermissionStatus.Undefined;
 
             _rcp = MainSystem.Context.AddressListManager.AddressListRecipient_Create(_rcp, listId);
 
@@ -869,7 +869,7 @@ namespace SMSCenterWebService.AddressBook
 
         public API.AddressBook.SAddressListRecipient AddressListRecipient_Update(API.AddressBook.SAddressListRecipient sRecipient, int userId)
         {
-            var rcp = sRecipient;
+            var requestedRecipient = sRecipient;
             SMSCenter.SystemClasses.Address.AddressListRecipient _rcp = MainSystem.Context.AddressListManager.AddressListRecipient_Read(sRecipient.ListRecipientId);
 
             SMSCenter.Users.User uUser = MainSystem.Context.Users.GetUser(userId);
@@ -1075,22 +1075,22 @@ namespace SMSCenterWebService.AddressBook
 
                 var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(sRecipient.ListRecipientId);
                 sRecipient = GetSRecipient_FromRecipient(recipient);
-                sRecipient.CityId = rcp.CityId;
-                sRecipient.DistrictId = rcp.DistrictId;
-                sRecipient.FullAddress = rcp.FullAddress;
+                sRecipient.CityId = requestedRecipient.CityId;
+                sRecipient.DistrictId = requestedRecipient.DistrictId;
+                sRecipient.FullAddress = requestedRecipient.FullAddress;
             }
 
             return sRecipient;
         }
 
-        public bool AddressListRecipient_Delete(int recipientid, int userId)
+        public bool AddressListRecipient_Delete(int recipientId, int userId)
         {
-            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientid);
+            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientId);
             var mainUserId = MainSystem.Context.Users.GetUser(userId).MainUserId;
             if (recipient == null || (recipient.UserId != userId && (mainUserId == 0 || recipient.UserId != mainUserId)))
                 return false;
-            int _count = MainSystem.Context.AddressListManager.AddressListRecipient_Delete(recipientid, userId);
-            MainSystem.Context.AddressListManager.AddressListRecipientContact_DeleteByListRecipientId(recipientid);
+            int _count = MainSystem.Context.AddressListManager.AddressListRecipient_Delete(recipientId, userId);
+            MainSystem.Context.AddressListManager.AddressListRecipientContact_DeleteByListRecipientId(recipientId);
             return _count > 0;
         }
 
@@ -1207,9 +1207,9 @@ namespace SMSCenterWebService.AddressBook
             SMSCenter.SystemClasses.Address.EKVKKPermissionSource epSource = (SMSCenter.SystemClasses.Address.EKVKKPermissionSource)Enum.Parse(typeof(SMSCenter.SystemClasses.Address.EKVKKPermissionSource), ((int)spSource).ToString());
             return MainSystem.Context.AddressListManager.AddressListRecipient_KVKKOptOutByMobileNumber_LinkedServer(userId, mobileNumber, SMSCenter.SystemClasses.Address.EKVKKPermissionStatus.OptIn, epSource, description, 0, "", processDate);
         }
-        public List<API.AddressBook.SRecipientPermissionHistory> RecipientPermissionHistory(int recipientid, int userId)
+        public List<API.AddressBook.SRecipientPermissionHistory> RecipientPermissionHistory(int recipientId, int userId)
         {
-            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientid);
+            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientId);
             List<API.AddressBook.SRecipientPermissionHistory> sHistoryList = new List<API.AddressBook.SRecipientPermissionHistory>();
 
             if (recipient.UserId == userId)
@@ -1234,9 +1234,9 @@ namespace SMSCenterWebService.AddressBook
             return sHistoryList;
         }
 
-        public List<API.AddressBook.SRecipientKVKKPermissionHistory> RecipientKVKKPermissionHistory(int recipientid, int userId)
+        public List<API.AddressBook.SRecipientKVKKPermissionHistory> RecipientKVKKPermissionHistory(int recipientId, int userId)
         {
-            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientid);
+            var recipient = MainSystem.Context.AddressListManager.AddressListRecipient_Read(recipientId);
             List<API.AddressBook.SRecipientKVKKPermissionHistory> sHistoryList = new List<API.AddressBook.SRecipientKVKKPermissionHistory>();
 
             if (recipient.UserId == userId)
@@ -1325,11 +1325,11 @@ namespace SMSCenterWebService.AddressBook
         public List<API.AddressBook.SAddressListCustomField> AddressListCustomFieldGetList(int userId, int listId)
         {
             var ls = MainSystem.Context.AddressListManager.AddressList_ReadByUserId(listId, userId);
-            int _tc = 0;
+            int totalCount = 0;
             List<API.AddressBook.SAddressListCustomField> sList = new List<API.AddressBook.SAddressListCustomField>();
             if (ls.UserId == userId)
             {
-                var cfList = MainSystem.Context.AddressListManager.AddressListCustomField_GetListByListId(listId, out _tc);
+                var cfList = MainSystem.Context.AddressListManager.AddressListCustomField_GetListByListId(listId, out totalCount);
                 foreach (SMSCenter.SystemClasses.Address.AddressListCustomField item in cfList)
                 {
                     var sCF = GetSAddressListCustomField_FromAddressListCustomField(item);
@@ -1449,8 +1449,8 @@ namespace SMSCenterWebService.AddressBook
 
         public API.AddressBook.SEKVKKPermissionStatus AddressListRecipient_GetKVKKStatusByMobileNumber(string mobileNumber, int userId)
         {
-            var iysStatus = MainSystem.Context.AddressListManager.AddressListRecipient_GetKVKKStatusByMobileNumber(userId, mobileNumber);
-            return (API.AddressBook.SEKVKKPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEKVKKPermissionStatus), ((int)iysStatus).ToString());
+            var kvkkStatus = MainSystem.Context.AddressListManager.AddressListRecipient_GetKVKKStatusByMobileNumber(userId, mobileNumber);
+            return (API.AddressBook.SEKVKKPermissionStatus)Enum.Parse(typeof(API.AddressBook.SEKVKKPermissionStatus), ((int)kvkkStatus).ToString());
         }
 
         public List<PermitRequestForm> PermitRequestForm_GetList(int userId)
@@ -1517,14 +1517,14 @@ namespace SMSCenterWebService.AddressBook
                 var compressInt = CryptographyUtils.CompressInt(phoneNumber);
 
                 var returnText = "";
-                string verificationCode_temp = null;
+                string encodedVerificationCode = null;
                 if (VerificationCode != null)
                 {
-                    verificationCode_temp = string.Concat(VerificationCode.Select(c => ((c - '0' + 5) % 10).ToString()));
+                    encodedVerificationCode = string.Concat(VerificationCode.Select(c => ((c - '0' + 5) % 10).ToString()));
                 }
                 if (VerificationCode != null)
                 {
-                    returnText = form.BeforeSMS.Replace("{link}", string.Format("{0}/c/{1}/{2}/{3}", System.Configuration.ConfigurationManager.AppSettings["PermitRequestFormShortLink"], form.Id, compressInt, verificationCode_temp));
+                    returnText = form.BeforeSMS.Replace("{link}", string.Format("{0}/c/{1}/{2}/{3}", System.Configuration.ConfigurationManager.AppSettings["PermitRequestFormShortLink"], form.Id, compressInt, encodedVerificationCode));
                 }
                 else
                 {
@@ -1839,26 +1839,26 @@ namespace SMSCenterWebService.AddressBook
 
                 XmlNode reqPckAuthHeaderNode = base.GetXmlNode(doc, "/packet/header/auth", true);
                 RequestPacketAuthHeader = new PacketAuthHeader(reqPckAuthHeaderNode);
-                XmlNode authMethodNode = base.GetXmlNode(doc, "/packet/body", true).FirstChild;
-                if (authMethodNode == null)
+                XmlNode actionNode = base.GetXmlNode(doc, "/packet/body", true).FirstChild;
+                if (actionNode == null)
                 {
                     throw new APIException(APIError.MissingActionNode, "/packet doesn't contain any action node.");
                 }
-                string authMethodNodeName = authMethodNode.Name.ToLowerInvariant();
+                string actionNodeName = actionNode.Name.ToLowerInvariant();
                 var sAuth = default(SMSCenter.Authorizes.AuthResponse);
                 if (!string.IsNullOrEmpty(RequestPacketAuthHeader.Username))
                 {
-                    sAuth = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, authMethodNodeName == "opensession", clientIp);
+                    sAuth = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, actionNodeName == "opensession", clientIp);
                 }
                 else
                 {
                     sAuth = ValidateAuthorization(RequestPacketAuthHeader.SessionId);
                 }
 
-                switch (authMethodNodeName)
+                switch (actionNodeName)
                 {
                     case "opensession":
-                        retDoc = XmlOpenSession(authMethodNode, sAuth.SessionId.ToString());
+                        retDoc = XmlOpenSession(actionNode, sAuth.SessionId.ToString());
                         break;
                     case "addresslist_create":
                         retDoc = Execute_AddresslistCreate(doc, sAuth.UserId);
@@ -1924,7 +1924,7 @@ namespace SMSCenterWebService.AddressBook
                         retDoc = Execute_RecipientGetIysStatusByMobileNumber(doc, sAuth.UserId);
                         break;
                     default:
-                        throw new APIException(APIError.UnknownCommand, string.Format("unknown node '{0}'", authMethodNode.Name));
+                        throw new APIException(APIError.UnknownCommand, string.Format("unknown node '{0}'", actionNode.Name));
                 }
             }
             catch (APIException ex)
