@@ -1785,12 +1785,12 @@ namespace SMSCenterWebService.AddressBook
                 return contacts; // Empty list if no IDs provided
             }
 
-            string recipientIds = string.Join(",", listRecipientIds.Select((id, index) => "@id" + index)); // Parameter placeholders for the IN clause
+            string idPlaceholders = string.Join(",", listRecipientIds.Select((id, index) => "@id" + index)); // Parameter placeholders for the IN clause
 
             string sql = $@"
                 SELECT ListRecipientId, CityId, DistrictId, FullAddress
                 FROM smscenter_addressbook..AddressListRecipientContact(NOLOCK)
-                WHERE ListRecipientId IN ({recipientIds})";
+                WHERE ListRecipientId IN ({idPlaceholders})";
 
             using (SqlConnection cnn = new SqlConnection(MainSystem.Context.Databases.System.ConnectionString))
             using (SqlCommand cmd = new SqlCommand(sql, cnn))
