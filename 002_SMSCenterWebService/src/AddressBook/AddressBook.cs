@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 using ZenneNia.API;
 using SMSCenter.Authorizes;
 using static SMSCenter.MainSystem;
@@ -10,12 +9,9 @@ using SMSCenterWebService.API.AddressBook.AddressBookResponses;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using SMSCenter.Users;
-using System.Data.SqlClient;
-using System.Data;
 using SMSCenter.SystemClasses.Address;
 using SMSCenterWebService.API;
 using SMSCenterWebService.AddressBook.DTO;
-using System.Collections;
 
 namespace SMSCenterWebService.AddressBook
 {
