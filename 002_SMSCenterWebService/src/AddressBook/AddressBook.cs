@@ -678,12 +678,12 @@ namespace SMSCenterWebService.AddressBook
 
                 SAddressListRecipient addressListRecipient = Api.AddressListRecipient_Create(recipient, a.UserId);
 
-                SAddressListRecipientResponse response2 = new SAddressListRecipientResponse();
-                response2.Recipient = addressListRecipient;
-                response2.ErrorCode = (int)ErrorCode.ErrOk;
-                response2.ErrorDescription = "";
+                SAddressListRecipientResponse createdResponse = new SAddressListRecipientResponse();
+                createdResponse.Recipient = addressListRecipient;
+                createdResponse.ErrorCode = (int)ErrorCode.ErrOk;
+                createdResponse.ErrorDescription = "";
 
-                return response2;
+                return createdResponse;
             }
             catch (APIException ex)
             {
