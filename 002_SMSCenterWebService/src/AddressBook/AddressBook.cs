@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 using ZenneNia.API;
 using SMSCenter.Authorizes;
 using static SMSCenter.MainSystem;
@@ -10,12 +9,9 @@ using SMSCenterWebService.API.AddressBook.AddressBookResponses;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using SMSCenter.Users;
-using System.Data.SqlClient;
-using System.Data;
 using SMSCenter.SystemClasses.Address;
 using SMSCenterWebService.API;
 using SMSCenterWebService.AddressBook.DTO;
-using System.Collections;
 
 namespace SMSCenterWebService.AddressBook
 {
@@ -682,12 +678,12 @@ namespace SMSCenterWebService.AddressBook
 
                 SAddressListRecipient addressListRecipient = Api.AddressListRecipient_Create(recipient, a.UserId);
 
-                SAddressListRecipientResponse response2 = new SAddressListRecipientResponse();
-                response2.Recipient = addressListRecipient;
-                response2.ErrorCode = (int)ErrorCode.ErrOk;
-                response2.ErrorDescription = "";
+                SAddressListRecipientResponse createdResponse = new SAddressListRecipientResponse();
+                createdResponse.Recipient = addressListRecipient;
+                createdResponse.ErrorCode = (int)ErrorCode.ErrOk;
+                createdResponse.ErrorDescription = "";
 
-                return response2;
+                return createdResponse;
             }
             catch (APIException ex)
             {
