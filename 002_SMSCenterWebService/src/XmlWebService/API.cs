@@ -1,15 +1,11 @@
 using System;
 using System.IO;
 using System.Xml;
-using System.ServiceModel;
 using System.Drawing;
 using System.Web;
-using System.Web.Services;
 using System.Collections;
 using GARMENIA.MMS;
-using GARMENIA.MMS.Mime;
 using GARMENIA.MMS.Enums;
-using System.Data.SqlClient;
 using GARMENIA.MMS.Smil;
 using SMSCenter.Authorizes;
 using GARMENIA.App.Client.MMS.Web.UI;
@@ -22,7 +18,6 @@ using MessageStatus = ZenneNia.API.MessageStatus;
 using SMSCenterWebService.API;
 using System.Text;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 
 using SMSCenterWebService;
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
-using static SMSCenter.MainSystem;
 namespace ZenneNia.XmlWebService
 {
     public class XmlWebService : System.Web.UI.Page
