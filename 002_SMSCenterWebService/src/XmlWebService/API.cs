@@ -224,24 +224,24 @@ namespace ZenneNia.XmlWebService
 
 			var nodeDebug = xmlDocument.CreateElement("debug");
 
-			var e = nodeDebug;
+			var nodeCurrent = nodeDebug;
 			Exception debugException = exception;
 
 			while (true)
 			{
 				XmlElement nodeType = xmlDocument.CreateElement("type");
 				nodeType.InnerText = debugException.GetType().Name;
-				e.AppendChild(nodeType);
+				nodeCurrent.AppendChild(nodeType);
 
 				XmlElement nodeMessage = xmlDocument.CreateElement("message");
 				nodeMessage.InnerText = debugException.Message;
-				e.AppendChild(nodeMessage);
+				nodeCurrent.AppendChild(nodeMessage);
 
 				if (debugException.InnerException == null) break;
 
 				XmlElement nodeInnerException = xmlDocument.CreateElement("innerException");
-				e.AppendChild(nodeInnerException);
-				e = nodeInnerException;
+				nodeCurrent.AppendChild(nodeInnerException);
+				nodeCurrent = nodeInnerException;
 				debugException = debugException.InnerException;
 			}
 
@@ -320,9 +320,9 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected static XmlNode GetXmlNode(XmlNode source, IEnumerable<string> xpath, bool isMustExist)
 		{
-			foreach (string p in xpath)
+			foreach (string path in xpath)
 			{
-				XmlNode node = source.SelectSingleNode(p);
+				XmlNode node = source.SelectSingleNode(path);
 				if (node != null)
 					return node;
 			}
@@ -394,18 +394,18 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected XmlDocument XmlGetServerInfo(XmlNode nodeGetServerInfo)
 		{
-			XmlDocument xmlDocumentAccountInfo = GetResponsePacket();
+			XmlDocument xmlDocumentServerInfo = GetResponsePacket();
 
-			XmlElement nodeAccountInfo = xmlDocumentAccountInfo.CreateElement("serverInfo");
+			XmlElement nodeServerInfo = xmlDocumentServerInfo.CreateElement("serverInfo");
 			foreach (KeyValuePair<string, string> pair in GetServerInfo())
 			{
-				XmlElement nodePairKey = xmlDocumentAccountInfo.CreateElement(pair.Key);
+				XmlElement nodePairKey = xmlDocumentServerInfo.CreateElement(pair.Key);
 				nodePairKey.InnerText = pair.Value;
-				nodeAccountInfo.AppendChild(nodePairKey);
+				nodeServerInfo.AppendChild(nodePairKey);
 			}
-			xmlDocumentAccountInfo.DocumentElement.AppendChild(nodeAccountInfo);
+			xmlDocumentServerInfo.DocumentElement.AppendChild(nodeServerInfo);
 
-			return xmlDocumentAccountInfo;
+			return xmlDocumentServerInfo;
 		}
 
 		/// <summary>
@@ -564,9 +564,9 @@ namespace ZenneNia.XmlWebService
 				{
 					var mimeAttachment = new MimeAttachment();
 
-					XmlAttribute nodeMimePartType = nodeMimePart.Attributes["encoding"];
-					if (nodeMimePartType != null)
-						mimeAttachment.EncodingType = (MimeEncoding)Enum.Parse(typeof(MimeEncoding), nodeMimePartType.InnerText, true);
+					XmlAttribute nodeMimePartEncoding = nodeMimePart.Attributes["encoding"];
+					if (nodeMimePartEncoding != null)
+						mimeAttachment.EncodingType = (MimeEncoding)Enum.Parse(typeof(MimeEncoding), nodeMimePartEncoding.InnerText, true);
 
 					XmlAttribute nodeMimePartName = nodeMimePart.Attributes["filename"];
 					if (nodeMimePartName != null)
@@ -589,15 +589,15 @@ namespace ZenneNia.XmlWebService
 			return message;
 		}
 
-		private string GetReplacedSmsText(string messageType, string p)
+		private string GetReplacedSmsText(string messageType, string text)
 		{
 			if (messageType != "sms")
-				return p;
+				return text;
 
-			if (string.IsNullOrEmpty(p))
+			if (string.IsNullOrEmpty(text))
 				return "";
 
-			return p.Replace('ü', 'u')
+			return text.Replace('ü', 'u')
                 .Replace('Ü', 'U')
                 .Replace('ğ', 'g')
                 .Replace('Ğ', 'G')
@@ -630,15 +630,15 @@ namespace ZenneNia.XmlWebService
 		{
 			var messageList = new List<ZenneNia.API.Message>();
 
-			var nodeMessage = nodeSendMessage.SelectNodes("message");
+			var messageNodes = nodeSendMessage.SelectNodes("message");
 			var nodeUseGrouping = nodeSendMessage.Attributes["useGrouping"];
 
-			bool isMultipleSender = nodeMessage.Count > 0;
+			bool isMultipleSender = messageNodes.Count > 0;
 			bool useGrouping = nodeUseGrouping != null && nodeUseGrouping.InnerText == "1";
 
 			if (isMultipleSender)
 			{
-				foreach (XmlNode itemMessage in nodeMessage)
+				foreach (XmlNode itemMessage in messageNodes)
 					messageList.Add(XmlGetSendMessage(itemMessage));
 			}
 			else
@@ -655,24 +655,24 @@ namespace ZenneNia.XmlWebService
 				var nodeMessages = xmlDocumentResponse.CreateElement("messages");
 				foreach (var result in results)
 				{
-					var nodeMsgIdList = xmlDocumentResponse.CreateElement("message");
-					nodeMsgIdList.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
+					var nodeMessage = xmlDocumentResponse.CreateElement("message");
+					nodeMessage.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
 
 					if (result.Exception != null)
 					{
 						var nodeError = GetErrorNode(result.Exception, xmlDocumentResponse);
-						nodeMsgIdList.AppendChild(nodeError);
+						nodeMessage.AppendChild(nodeError);
 					}
 					else
 					{
-						var nodeMsgIdListSub = xmlDocumentResponse.CreateElement("msgIdList");
+						var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
 						if (useGrouping)
 						{
 							foreach (int messageId in result.MessageIds)
 							{
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText = messageId.ToString();
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
 						else
@@ -682,12 +682,12 @@ namespace ZenneNia.XmlWebService
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText =
 									string.Format("{0:0000000000}-{1:0000000000}", recipient.MessageId, recipient.RecipientId);
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
-						nodeMsgIdList.AppendChild(nodeMsgIdListSub);
+						nodeMessage.AppendChild(nodeMsgIdList);
 					}
-					nodeMessages.AppendChild(nodeMsgIdList);
+					nodeMessages.AppendChild(nodeMessage);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMessages);
 				return xmlDocumentResponse;
@@ -758,9 +758,9 @@ namespace ZenneNia.XmlWebService
 				{
 					int messageId;
 					int recipientId;
-					var messageIdInnerText = nodeMessageId.InnerText.Split('-');
-					if (messageIdInnerText.Length != 2 || !int.TryParse(messageIdInnerText[0], out messageId) ||
-						 !int.TryParse(messageIdInnerText[1], out recipientId))
+					var messageIdParts = nodeMessageId.InnerText.Split('-');
+					if (messageIdParts.Length != 2 || !int.TryParse(messageIdParts[0], out messageId) ||
+						 !int.TryParse(messageIdParts[1], out recipientId))
 						continue;
 
 					var recipient = new Recipient { MessageId = messageId, RecipientId = recipientId };
@@ -1525,9 +1525,9 @@ namespace ZenneNia.XmlWebService
 				nodeAmount.InnerText = string.Format("{0:0.00}", messageStatus.Amount);
 				nodeRcpStatus.AppendChild(nodeAmount);
 
-				var nodeStatusId = xmlDocumentStatuses.CreateElement("status");
-				nodeStatusId.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
-				nodeRcpStatus.AppendChild(nodeStatusId);
+				var nodeStatusName = xmlDocumentStatuses.CreateElement("status");
+				nodeStatusName.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+				nodeRcpStatus.AppendChild(nodeStatusName);
 
 				var nodeStatusDate = xmlDocumentStatuses.CreateElement("statusDate");
 				nodeStatusDate.InnerText = messageStatus.StatusDate.ToString("yyyy-MM-dd HH:mm:ss");
@@ -1826,14 +1826,14 @@ namespace ZenneNia.XmlWebService
 			{
 				message.RecipientFromType = ProcessMesage.ERecipientFromType.RecipientFromNumberCustomized;
 				message.CustomizedRecipients = new CustomizedRecipientCollection();
-				foreach (XmlNode _node in nodeRecipientFromNumberCustomized.SelectNodes("recipient"))
+				foreach (XmlNode nodeRecipient in nodeRecipientFromNumberCustomized.SelectNodes("recipient"))
 				{
-					var cust = new CustomizedRecipient();
-					var node_please = GetXmlNode(_node, "address", true);
-					var node_please_second = GetXmlNode(_node, "content", true);
-					cust.Address = node_please.InnerText;
-					cust.Content = node_please_second.InnerText;
-					message.CustomizedRecipients.Add(cust);
+					var customizedRecipient = new CustomizedRecipient();
+					var nodeRecipientAddress = GetXmlNode(nodeRecipient, "address", true);
+					var nodeRecipientContent = GetXmlNode(nodeRecipient, "content", true);
+					customizedRecipient.Address = nodeRecipientAddress.InnerText;
+					customizedRecipient.Content = nodeRecipientContent.InnerText;
+					message.CustomizedRecipients.Add(customizedRecipient);
 				};
 			}
 			else if (nodeRecipientFromList != null && !string.IsNullOrEmpty(nodeRecipientFromList.InnerText))
@@ -1871,7 +1871,7 @@ namespace ZenneNia.XmlWebService
 			return message;
 		}
 
-		private string GetProcessMessageMMSContent(XmlNode _nodeContent, int userId, string clientIp)
+		private string GetProcessMessageMMSContent(XmlNode nodeContent, int userId, string clientIp)
 		{
 			DateTime dtime = DateTime.Now;
 			string MsgId = dtime.Year.ToString() + dtime.Month.ToString() + dtime.Day.ToString() + dtime.Hour.ToString() + dtime.Minute.ToString() + dtime.Second.ToString() + dtime.Millisecond.ToString();
@@ -1883,12 +1883,12 @@ namespace ZenneNia.XmlWebService
 			string smilText = "";
 			string filePath = "";
 
-			XmlAttribute sendAsVideoAttr = _nodeContent.Attributes["SendAsVideo"];
+			XmlAttribute sendAsVideoAttr = nodeContent.Attributes["SendAsVideo"];
 			bool sendAsVideo = sendAsVideoAttr != null ? bool.Parse(sendAsVideoAttr.InnerText) : true;
 
-			XmlNodeList nodeMimeParts = _nodeContent.SelectNodes("mimepart");
+			XmlNodeList nodeMimeParts = nodeContent.SelectNodes("mimepart");
 			if (nodeMimeParts.Count == 0)
-				return _nodeContent.InnerText.Trim();
+				return nodeContent.InnerText.Trim();
 			else
 			{
 				List<ZenneNia.API.MimeAttachment> msgAttachments = new List<ZenneNia.API.MimeAttachment>();
@@ -2004,21 +2004,21 @@ namespace ZenneNia.XmlWebService
 		/// </summary>
 		protected XmlDocument XmlGetProcessMessageStatus(XmlNode nodeGetProcessMessageStatus, int userId)
 		{
-			Hashtable htmessageIds = new Hashtable();
+			Hashtable pageByJobId = new Hashtable();
 			List<MessageDetailedStatus> statuses;
 
-			foreach (XmlNode nodeMessageId in nodeGetProcessMessageStatus.SelectNodes("message"))
+			foreach (XmlNode nodeMessage in nodeGetProcessMessageStatus.SelectNodes("message"))
 			{
-				var nodeMessage = GetXmlNode(nodeMessageId, "messageId", true);
-				var nodePage = GetXmlNode(nodeMessageId, "page", false);
-				string messageIdFull = nodeMessage.InnerText;
+				var nodeMessageId = GetXmlNode(nodeMessage, "messageId", true);
+				var nodePage = GetXmlNode(nodeMessage, "page", false);
+				string messageIdFull = nodeMessageId.InnerText;
 				if (messageIdFull.StartsWith("J"))
 				{
 					try
 					{
-						int partIndex = int.Parse(messageIdFull.Substring(1));
+						int jobId = int.Parse(messageIdFull.Substring(1));
 						int pageIndex = nodePage == null ? 1 : int.Parse(nodePage.InnerText);
-						htmessageIds.Add(partIndex, pageIndex);
+						pageByJobId.Add(jobId, pageIndex);
 					}
 					catch
 					{
@@ -2033,17 +2033,17 @@ namespace ZenneNia.XmlWebService
 
 			statuses = new List<MessageDetailedStatus>();
 			var totalRecipients = 0;
-			foreach (DictionaryEntry _htmsg in htmessageIds)
+			foreach (DictionaryEntry jobPage in pageByJobId)
 			{
-				var _messagestatus = GetProcessDetailedMessageStatuses((int)_htmsg.Key, (int)_htmsg.Value, userId);
-				if(_messagestatus != null && _messagestatus.DetailedRecipientStatus != null) {
-					totalRecipients += _messagestatus != null ? _messagestatus.DetailedRecipientStatus.Count : 0;
-					_messagestatus.Reference = "J" + _htmsg.Key.ToString();
+				var detailedStatus = GetProcessDetailedMessageStatuses((int)jobPage.Key, (int)jobPage.Value, userId);
+				if(detailedStatus != null && detailedStatus.DetailedRecipientStatus != null) {
+					totalRecipients += detailedStatus != null ? detailedStatus.DetailedRecipientStatus.Count : 0;
+					detailedStatus.Reference = "J" + jobPage.Key.ToString();
 				}
 				
 				if (totalRecipients >= 10000)
 					break;
-				statuses.Add(_messagestatus);
+				statuses.Add(detailedStatus);
 			}
 			XmlDocument xmlDocumentStatuses = GetResponsePacket();
 			var nodeStatusList = xmlDocumentStatuses.CreateElement("getprocessmessagestatus");
@@ -2052,61 +2052,61 @@ namespace ZenneNia.XmlWebService
 			{
 				if(status != null)
 				{
-					var node_getprocessmessagestatus = xmlDocumentStatuses.CreateElement("message");
-					nodeStatusList.AppendChild(node_getprocessmessagestatus);
-					var node_reference = xmlDocumentStatuses.CreateElement("reference");
-					node_reference.InnerText = status.Reference;
-					node_getprocessmessagestatus.AppendChild(node_reference);
+					var nodeMessage = xmlDocumentStatuses.CreateElement("message");
+					nodeStatusList.AppendChild(nodeMessage);
+					var nodeReference = xmlDocumentStatuses.CreateElement("reference");
+					nodeReference.InnerText = status.Reference;
+					nodeMessage.AppendChild(nodeReference);
 					var nodeMessageId = xmlDocumentStatuses.CreateElement("messageId");
 					nodeMessageId.InnerText = status.MessageId.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeMessageId);
+					nodeMessage.AppendChild(nodeMessageId);
 
 					var nodeMessageType = xmlDocumentStatuses.CreateElement("messageType");
 					nodeMessageType.InnerText = Context.Gateway.MessageTypes.GetMessageTypeById(status.MessageType).Description;
-					node_getprocessmessagestatus.AppendChild(nodeMessageType);
+					nodeMessage.AppendChild(nodeMessageType);
 
 					var nodeFromName = xmlDocumentStatuses.CreateElement("fromName");
 					nodeFromName.InnerText = status.FromName;
-					node_getprocessmessagestatus.AppendChild(nodeFromName);
+					nodeMessage.AppendChild(nodeFromName);
 
 					var nodeCreateDate = xmlDocumentStatuses.CreateElement("createDate");
 					nodeCreateDate.InnerText = status.CreateDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeCreateDate);
+					nodeMessage.AppendChild(nodeCreateDate);
 
 					var nodeSendDate = xmlDocumentStatuses.CreateElement("sendDate");
 					nodeSendDate.InnerText = status.SendDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeSendDate);
+					nodeMessage.AppendChild(nodeSendDate);
 
 					var nodeIsPersonalized = xmlDocumentStatuses.CreateElement("isPersonalized");
 					nodeIsPersonalized.InnerText = status.IsPersonalized.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeIsPersonalized);
+					nodeMessage.AppendChild(nodeIsPersonalized);
 
 					var nodeIysStatus = xmlDocumentStatuses.CreateElement("iysStatus");
 					nodeIysStatus.InnerText = status.IysStatus.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeIysStatus);
+					nodeMessage.AppendChild(nodeIysStatus);
 
 					var nodeKVKKStatus = xmlDocumentStatuses.CreateElement("kvkkStatus");
 					nodeKVKKStatus.InnerText = status.KVKKStatus.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeKVKKStatus);
+					nodeMessage.AppendChild(nodeKVKKStatus);
 
 					var nodeSubject = xmlDocumentStatuses.CreateElement("subject");
 					nodeSubject.InnerText = status.Subject;
-					node_getprocessmessagestatus.AppendChild(nodeSubject);
+					nodeMessage.AppendChild(nodeSubject);
 
 					var nodeExpireDate = xmlDocumentStatuses.CreateElement("expireDate");
 					nodeExpireDate.InnerText = status.ExpireDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeExpireDate);
+					nodeMessage.AppendChild(nodeExpireDate);
 
 					var nodeContent = xmlDocumentStatuses.CreateElement("content");
 					nodeContent.InnerText = status.Content;
-					node_getprocessmessagestatus.AppendChild(nodeContent);
+					nodeMessage.AppendChild(nodeContent);
 
 					var nodeRecipientCount = xmlDocumentStatuses.CreateElement("totalRecipientCount");
 					nodeRecipientCount.InnerText = status.TotalRecipientCount.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeRecipientCount);
+					nodeMessage.AppendChild(nodeRecipientCount);
 
 					var nodeRcpStatusList = xmlDocumentStatuses.CreateElement("statusList");
-					node_getprocessmessagestatus.AppendChild(nodeRcpStatusList);
+					nodeMessage.AppendChild(nodeRcpStatusList);
 					if(status.DetailedRecipientStatus != null)
 						foreach (RecipientDetailedStatus messageStatus in status.DetailedRecipientStatus)
 						{
@@ -2128,17 +2128,17 @@ namespace ZenneNia.XmlWebService
 							nodeAmount.InnerText = string.Format("{0:0.00}", messageStatus.Amount);
 							nodeRcpStatus.AppendChild(nodeAmount);
 
-							var nodeStatusId = xmlDocumentStatuses.CreateElement("status");
-							nodeStatusId.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+							var nodeStatusName = xmlDocumentStatuses.CreateElement("status");
+							nodeStatusName.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+							nodeRcpStatus.AppendChild(nodeStatusName);
+
+							var nodeStatusId = xmlDocumentStatuses.CreateElement("statusId");
+							nodeStatusId.InnerText = messageStatus.StatusId.ToString();
 							nodeRcpStatus.AppendChild(nodeStatusId);
 
-							var nodeStatusGroupId = xmlDocumentStatuses.CreateElement("statusId");
-							nodeStatusGroupId.InnerText = messageStatus.StatusId.ToString();
-							nodeRcpStatus.AppendChild(nodeStatusGroupId);
-
-							var nodeRemoteStatusId = xmlDocumentStatuses.CreateElement("remoteStatus");
-							nodeRemoteStatusId.InnerText = messageStatus.RemoteStatus;
-							nodeRcpStatus.AppendChild(nodeRemoteStatusId);
+							var nodeRemoteStatus = xmlDocumentStatuses.CreateElement("remoteStatus");
+							nodeRemoteStatus.InnerText = messageStatus.RemoteStatus;
+							nodeRcpStatus.AppendChild(nodeRemoteStatus);
 
 							var nodeStatusDate = xmlDocumentStatuses.CreateElement("statusDate");
 							nodeStatusDate.InnerText = messageStatus.StatusDate.ToString("yyyy-MM-dd HH:mm:ss");
@@ -2334,12 +2334,12 @@ namespace ZenneNia.XmlWebService
 			var recipientList = new CustomizedRecipientCollection();
 			foreach (XmlNode nodeRecipient in recipientNodeList)
 			{
-				var customerRecipient = new CustomizedRecipient();
+				var customizedRecipient = new CustomizedRecipient();
 				var nodeAddress = GetXmlNode(nodeRecipient, "address", true);
 				var nodeContent = GetXmlNode(nodeRecipient, "content", false);
-				customerRecipient.Address = nodeAddress.InnerText;
-				customerRecipient.Content = nodeContent != null ? nodeContent.InnerText : "";
-				recipientList.Add(customerRecipient);
+				customizedRecipient.Address = nodeAddress.InnerText;
+				customizedRecipient.Content = nodeContent != null ? nodeContent.InnerText : "";
+				recipientList.Add(customizedRecipient);
 			}
 
 			var result = ProcessLargeMessage_AddRecipient(messageId, recipientList, userId);
@@ -2348,9 +2348,9 @@ namespace ZenneNia.XmlWebService
 
 			var nodeProcessLargeMessage_AddRecipient = xmlDocumentResponse.CreateElement("processLargeMessage_AddRecipient");
 
-			var nodeMessageId2 = xmlDocumentResponse.CreateElement("message");
-			nodeMessageId2.InnerText = result.MessageId.ToString();
-			nodeProcessLargeMessage_AddRecipient.AppendChild(nodeMessageId2);
+			var nodeMessage = xmlDocumentResponse.CreateElement("message");
+			nodeMessage.InnerText = result.MessageId.ToString();
+			nodeProcessLargeMessage_AddRecipient.AppendChild(nodeMessage);
 
 			var nodeIsSuccessful = xmlDocumentResponse.CreateElement("isSuccessful");
 			nodeIsSuccessful.InnerText = result.IsSuccessful.ToString();
@@ -2376,9 +2376,9 @@ namespace ZenneNia.XmlWebService
 
 			var nodeProcessLargeMessage_Send = xmlDocumentResponse.CreateElement("processLargeMessage_Send");
 
-			var nodeMessageId2 = xmlDocumentResponse.CreateElement("message");
-			nodeMessageId2.InnerText = result.MessageId.ToString();
-			nodeProcessLargeMessage_Send.AppendChild(nodeMessageId2);
+			var nodeMessage = xmlDocumentResponse.CreateElement("message");
+			nodeMessage.InnerText = result.MessageId.ToString();
+			nodeProcessLargeMessage_Send.AppendChild(nodeMessage);
 
 			var nodeIsSuccessful = xmlDocumentResponse.CreateElement("isSuccessful");
 			nodeIsSuccessful.InnerText = result.IsSuccessful.ToString();
@@ -2396,15 +2396,15 @@ namespace ZenneNia.XmlWebService
 		{
 			var messageList = new List<ZenneNia.API.Message>();
 
-			var nodeMessage = nodeSendMessage.SelectNodes("message");
+			var messageNodes = nodeSendMessage.SelectNodes("message");
 			var nodeUseGrouping = nodeSendMessage.Attributes["useGrouping"];
 
-			bool isMultipleSender = nodeMessage.Count > 0;
+			bool isMultipleSender = messageNodes.Count > 0;
 			bool useGrouping = nodeUseGrouping != null && nodeUseGrouping.InnerText == "1";
 
 			if (isMultipleSender)
 			{
-				foreach (XmlNode itemMessage in nodeMessage)
+				foreach (XmlNode itemMessage in messageNodes)
 					messageList.Add(XmlGetSendMessage(itemMessage));
 			}
 			else
@@ -2421,24 +2421,24 @@ namespace ZenneNia.XmlWebService
 				var nodeMessages = xmlDocumentResponse.CreateElement("messages");
 				foreach (var result in results)
 				{
-					var nodeMsgIdList = xmlDocumentResponse.CreateElement("message");
-					nodeMsgIdList.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
+					var nodeMessage = xmlDocumentResponse.CreateElement("message");
+					nodeMessage.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
 
 					if (result.Exception != null)
 					{
 						var nodeError = GetErrorNode(result.Exception, xmlDocumentResponse);
-						nodeMsgIdList.AppendChild(nodeError);
+						nodeMessage.AppendChild(nodeError);
 					}
 					else
 					{
-						var nodeMsgIdListSub = xmlDocumentResponse.CreateElement("msgIdList");
+						var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
 						if (useGrouping)
 						{
 							foreach (int messageId in result.MessageIds)
 							{
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText = messageId.ToString();
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
 						else
@@ -2448,12 +2448,12 @@ namespace ZenneNia.XmlWebService
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText =
 									string.Format("{0:0000000000}-{1:0000000000}", recipient.MessageId, recipient.RecipientId);
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
-						nodeMsgIdList.AppendChild(nodeMsgIdListSub);
+						nodeMessage.AppendChild(nodeMsgIdList);
 					}
-					nodeMessages.AppendChild(nodeMsgIdList);
+					nodeMessages.AppendChild(nodeMessage);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMessages);
 				return xmlDocumentResponse;

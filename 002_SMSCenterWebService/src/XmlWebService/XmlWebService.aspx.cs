@@ -10,8 +10,8 @@ namespace ZenneNia.XmlWebService
         {
             base.OnLoad(e);
 
-            Stopwatch s = new System.Diagnostics.Stopwatch();
-            s.Start();
+            Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
+            stopwatch.Start();
 
             string xml;
             if (Request.Form["data"] != null)
@@ -32,14 +32,14 @@ namespace ZenneNia.XmlWebService
             Response.ContentType = "text/xml";
             resp.Save(Response.OutputStream);
 
-            s.Stop();
+            stopwatch.Stop();
 
             var loggedXml = xml == null
                 ? null
                 : Regex.Replace(Regex.Replace(xml, @"(<(?:\w+:)?password[^>]*>).*?(</(?:\w+:)?password\s*>)", "$1***$2",
                                 RegexOptions.IgnoreCase | RegexOptions.Singleline), @"(\bpassword\s*=\s*[""']).*?([""'])", "$1***$2", RegexOptions.IgnoreCase);
             SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService XmlRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'",
-                                            s.ElapsedMilliseconds, loggedXml, DateTime.Now, resp.InnerXml);
+                                            stopwatch.ElapsedMilliseconds, loggedXml, DateTime.Now, resp.InnerXml);
         }
     }
 }
