@@ -1114,10 +1114,10 @@ namespace ZenneNia.XmlWebService
 						Size size = image.Size;
 						image.Dispose();
 
-						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
-						byte[] buffer = new byte[_FS.Length];
-						_FS.Read(buffer, 0, Convert.ToInt32(_FS.Length));
-						_FS.Close();
+						var fileStream = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
+						byte[] buffer = new byte[fileStream.Length];
+						fileStream.Read(buffer, 0, Convert.ToInt32(fileStream.Length));
+						fileStream.Close();
 						var imageData = new MediaData();
 						imageData.Data = MMRules.ConvertImage(buffer, size, filetype);
 						imageData.MimeType = "image/" + filetype;
@@ -1170,35 +1170,35 @@ namespace ZenneNia.XmlWebService
 		{
 			var FFMPEG_EXE_SERVER_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			DirectoryInfo ffmpegdirectory = new DirectoryInfo(Path.GetDirectoryName(FFMPEG_EXE_SERVER_PATH));
-			System.Diagnostics.ProcessStartInfo setUpProcessInfo = new System.Diagnostics.ProcessStartInfo();
-			setUpProcessInfo.FileName = FFMPEG_EXE_SERVER_PATH;
-			setUpProcessInfo.Arguments = string.Format("-i \"" + VideoAdi + "\"");//file name
-			setUpProcessInfo.WorkingDirectory = ffmpegdirectory.FullName;
-			setUpProcessInfo.CreateNoWindow = true;
-			setUpProcessInfo.UseShellExecute = false;
-			setUpProcessInfo.RedirectStandardOutput = true;
-			setUpProcessInfo.RedirectStandardInput = true;
-			setUpProcessInfo.RedirectStandardError = true;
-			double videoURL = 121;
-			using (System.Diagnostics.Process drawSetupImage = new System.Diagnostics.Process())
+			System.Diagnostics.ProcessStartInfo ffmpegProcessInfo = new System.Diagnostics.ProcessStartInfo();
+			ffmpegProcessInfo.FileName = FFMPEG_EXE_SERVER_PATH;
+			ffmpegProcessInfo.Arguments = string.Format("-i \"" + VideoAdi + "\"");//file name
+			ffmpegProcessInfo.WorkingDirectory = ffmpegdirectory.FullName;
+			ffmpegProcessInfo.CreateNoWindow = true;
+			ffmpegProcessInfo.UseShellExecute = false;
+			ffmpegProcessInfo.RedirectStandardOutput = true;
+			ffmpegProcessInfo.RedirectStandardInput = true;
+			ffmpegProcessInfo.RedirectStandardError = true;
+			double videoDuration = 121;
+			using (System.Diagnostics.Process ffmpegProcess = new System.Diagnostics.Process())
 			{
-				drawSetupImage.StartInfo = setUpProcessInfo;
+				ffmpegProcess.StartInfo = ffmpegProcessInfo;
 				try
 				{
-					drawSetupImage.Start();
-					StreamReader output = drawSetupImage.StandardOutput;
-					StreamWriter input = drawSetupImage.StandardInput;
-					StreamReader error = drawSetupImage.StandardError;
+					ffmpegProcess.Start();
+					StreamReader output = ffmpegProcess.StandardOutput;
+					StreamWriter input = ffmpegProcess.StandardInput;
+					StreamReader error = ffmpegProcess.StandardError;
 					var outPut = output.ReadToEndAsync();
 					var outPutErr = error.ReadToEnd();
-					drawSetupImage.WaitForExit();
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.WaitForExit();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
 						{
-							videoURL = Convert.ToDouble(durationLine.Split(':')[1]) * Convert.ToDouble(1000);
+							videoDuration = Convert.ToDouble(durationLine.Split(':')[1]) * Convert.ToDouble(1000);
 						}
 					}
 				}
@@ -1207,15 +1207,15 @@ namespace ZenneNia.XmlWebService
 
 				}
 			}
-			return Convert.ToInt32(videoURL);
+			return Convert.ToInt32(videoDuration);
 		}
-		private string CreateVideo(List<ZenneNia.API.MimeAttachment> mmsImageFiles, string FFMPEG_EXE_SERVER_PATH, int userId)
+		private string CreateVideo(List<ZenneNia.API.MimeAttachment> mmsImageFiles, string imageFolder, int userId)
 		{
 			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
-			string FILE_EXTENSION = "";
+			string OUTPUT_FILE = "";
 			string dateString = System.DateTime.Now.ToString("dd-MM-yyyy-hh-mm-ss");
 			string FILENAME = "";
-			string localPath = FFMPEG_EXE_SERVER_PATH;
+			string localPath = imageFolder;
 			System.Diagnostics.ProcessStartInfo createMMSProcessInfo = new System.Diagnostics.ProcessStartInfo();
 			System.Text.StringBuilder command = new StringBuilder();
 			createMMSProcessInfo.UseShellExecute = false;
@@ -1225,7 +1225,7 @@ namespace ZenneNia.XmlWebService
 			{
 				foreach (ZenneNia.API.MimeAttachment mimeAttachment in mmsImageFiles)
 				{
-					ConvertImageSlideToVideoFile(mimeAttachment.Filename, mimeAttachment.Duration.ToString(), createMMSProcessInfo, FFMPEG_EXE_SERVER_PATH);
+					ConvertImageSlideToVideoFile(mimeAttachment.Filename, mimeAttachment.Duration.ToString(), createMMSProcessInfo, imageFolder);
 				}
 				var tmpinput = "\"" + localPath + userId.ToString() + dateString + "_tmp.mpg\"";
 				tmpinput = tmpinput.Replace('/', Path.DirectorySeparatorChar);
@@ -1238,8 +1238,8 @@ namespace ZenneNia.XmlWebService
 				int i = 0;
 				foreach (ZenneNia.API.MimeAttachment mimeAttachment in mmsImageFiles)
 				{
-					string file_Name = mimeAttachment.Filename.Substring(0, mimeAttachment.Filename.LastIndexOf('.'));
-					string file = localPath + file_Name + ".mpg";
+					string imageName = mimeAttachment.Filename.Substring(0, mimeAttachment.Filename.LastIndexOf('.'));
+					string file = localPath + imageName + ".mpg";
 					if (!string.IsNullOrEmpty(file))
 					{
 
@@ -1289,7 +1289,7 @@ namespace ZenneNia.XmlWebService
 
 
 
-						FILE_EXTENSION = "\"" + localPath + userId.ToString() + dateString + ".3gp\"";
+						OUTPUT_FILE = "\"" + localPath + userId.ToString() + dateString + ".3gp\"";
 
 						command.Remove(0, command.Length);
 						createMMSProcessInfo.FileName = FFMPEG_EXE_PATH;
@@ -1304,7 +1304,7 @@ namespace ZenneNia.XmlWebService
 						command.Append(" -ac 20");
 						command.Append(" -ar 8000");
 						command.Append(" -ab 12k");
-						command.Append(" " + FILE_EXTENSION.Replace('/', Path.DirectorySeparatorChar));
+						command.Append(" " + OUTPUT_FILE.Replace('/', Path.DirectorySeparatorChar));
 						createMMSProcessInfo.Arguments = command.ToString();
 						createTempVideos.StartInfo = createMMSProcessInfo;
 						createTempVideos.Start();
@@ -1327,7 +1327,7 @@ namespace ZenneNia.XmlWebService
 			return localPath + userId.ToString() + dateString + ".3gp";
 		}
 
-		private string ConvertToMpg(string _3gpFilePath)
+		private string ConvertToMp4(string _3gpFilePath)
 		{
 			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			System.Diagnostics.ProcessStartInfo createMMSProcessInfo = new System.Diagnostics.ProcessStartInfo();
@@ -1374,7 +1374,7 @@ namespace ZenneNia.XmlWebService
 			return _3gpFilePath.Replace(".3gp", ".mp4");
 		}
 
-		private string ConvertImageSlideToVideoFile(string ResimAdi, string ResimSuresi, System.Diagnostics.ProcessStartInfo createMMSProcessInfo, string FFMPEG_EXE_SERVER_PATH)
+		private string ConvertImageSlideToVideoFile(string ResimAdi, string ResimSuresi, System.Diagnostics.ProcessStartInfo createMMSProcessInfo, string imageFolder)
 		{
 			string FIRST_FRAME_NAME = string.Empty;
 			string SECOND_FRAME_NAME = string.Empty;
@@ -1392,14 +1392,14 @@ namespace ZenneNia.XmlWebService
 				case "png":
 				case "gif":
 
-					string sourceFile = FFMPEG_EXE_SERVER_PATH + ImageName + "." + ImageType;
-					FIRST_FRAME_NAME = FFMPEG_EXE_SERVER_PATH + ImageName + "_0." + ImageType;
-					SECOND_FRAME_NAME = FFMPEG_EXE_SERVER_PATH + ImageName + "_1." + ImageType;
+					string sourceFile = imageFolder + ImageName + "." + ImageType;
+					FIRST_FRAME_NAME = imageFolder + ImageName + "_0." + ImageType;
+					SECOND_FRAME_NAME = imageFolder + ImageName + "_1." + ImageType;
 					System.IO.File.Copy(sourceFile, FIRST_FRAME_NAME, true);
 					System.IO.File.Copy(sourceFile, SECOND_FRAME_NAME, true);
 
-					OUTPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + ".mpg\"";
-					INPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + "_%01d." + ImageType + "\"";
+					OUTPUT_FILE = "\"" + imageFolder + ImageName + ".mpg\"";
+					INPUT_FILE = "\"" + imageFolder + ImageName + "_%01d." + ImageType + "\"";
 					break;
 				default:
 					return null;
@@ -1421,20 +1421,20 @@ namespace ZenneNia.XmlWebService
 			createMMSProcessInfo.RedirectStandardInput = true;
 			createMMSProcessInfo.RedirectStandardError = true;
 
-			using (System.Diagnostics.Process drawSetupImage = new System.Diagnostics.Process())
+			using (System.Diagnostics.Process ffmpegProcess = new System.Diagnostics.Process())
 			{
-				drawSetupImage.StartInfo = createMMSProcessInfo;
+				ffmpegProcess.StartInfo = createMMSProcessInfo;
 				try
 				{
-					drawSetupImage.Start();
-					StreamReader output = drawSetupImage.StandardOutput;
-					StreamWriter input = drawSetupImage.StandardInput;
-					StreamReader error = drawSetupImage.StandardError;
+					ffmpegProcess.Start();
+					StreamReader output = ffmpegProcess.StandardOutput;
+					StreamWriter input = ffmpegProcess.StandardInput;
+					StreamReader error = ffmpegProcess.StandardError;
 					var outPut = output.ReadToEndAsync();
 					var outPutErr = error.ReadToEnd();
-					drawSetupImage.WaitForExit();
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.WaitForExit();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
@@ -1443,13 +1443,13 @@ namespace ZenneNia.XmlWebService
 						}
 					}
 					command.Remove(0, command.Length);
-					System.IO.File.Delete(FFMPEG_EXE_SERVER_PATH + ImageName + "_0." + ImageType);
-					System.IO.File.Delete(FFMPEG_EXE_SERVER_PATH + ImageName + "_1." + ImageType);
+					System.IO.File.Delete(imageFolder + ImageName + "_0." + ImageType);
+					System.IO.File.Delete(imageFolder + ImageName + "_1." + ImageType);
 				}
 				catch
 				{
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 				}
 			}
 			return OUTPUT_FILE;
@@ -1951,10 +1951,10 @@ namespace ZenneNia.XmlWebService
 						Size size = image.Size;
 						image.Dispose();
 
-						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
-						byte[] buffer = new byte[_FS.Length];
-						_FS.Read(buffer, 0, Convert.ToInt32(_FS.Length));
-						_FS.Close();
+						var fileStream = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
+						byte[] buffer = new byte[fileStream.Length];
+						fileStream.Read(buffer, 0, Convert.ToInt32(fileStream.Length));
+						fileStream.Close();
 						var imageData = new MediaData();
 						imageData.Data = MMRules.ConvertImage(buffer, size, filetype);
 						imageData.MimeType = "image/" + filetype;
