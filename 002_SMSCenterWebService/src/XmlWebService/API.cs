@@ -553,8 +553,7 @@ namespace ZenneNia.XmlWebService
 			XmlNodeList nodeMimeParts = nodeContent.SelectNodes("mimepart");
 			if (nodeMimeParts.Count == 0)
 			{
-				string messageText = GetReplacedSmsText(messageType, nodeContent.InnerText.Trim());
-				message.Content = messageText;
+				message.Content = GetReplacedSmsText(messageType, nodeContent.InnerText.Trim());
 			}
 			else
 			{
@@ -936,8 +935,7 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected XmlDocument XmlSendMms(XmlNode nodeSendMessage, int userId, string clientIp)
 		{
-			var message = new ZenneNia.API.Message();
-			message = XmlGetSendMMS(nodeSendMessage, userId);
+			var message = XmlGetSendMMS(nodeSendMessage, userId);
 
 			var results = SendMessages(new List<ZenneNia.API.Message> { message }, false, userId, clientIp);
 
@@ -948,11 +946,10 @@ namespace ZenneNia.XmlWebService
 				if (result.Exception != null)
 					throw result.Exception;
 				var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
-				var messageId = result.MessageIds;
-				foreach (int item in messageId)
+				foreach (int messageId in result.MessageIds)
 				{
 					var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
-					nodeMsgId.InnerText = item.ToString();
+					nodeMsgId.InnerText = messageId.ToString();
 					nodeMsgIdList.AppendChild(nodeMsgId);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMsgIdList);
