@@ -1038,7 +1038,7 @@ namespace ZenneNia.XmlWebService
 			int videoDuration = 0;
 			bool is3GpVideo = false;
 			string videofileName = "";
-			string filePath = "";
+			string aveaText = "";
 			XmlNode nodeContent = GetXmlNode(nodeSendMessage, new[] { "data", "content" }, true);
 			XmlAttribute sendAsVideoAttr = nodeContent.Attributes["SendAsVideo"];
 			bool sendAsVideo = sendAsVideoAttr != null ? bool.Parse(sendAsVideoAttr.InnerText) : true;
@@ -1074,7 +1074,7 @@ namespace ZenneNia.XmlWebService
 					var smildoc = new SmilDocument();
 					smildoc.AddVideoSlide(TmpImageRepo + videofileName, VideoSuresi(TmpImageRepo + videofileName));
 					message.Content = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 				}
 				else if (sendAsVideo)
 				{
@@ -1087,7 +1087,7 @@ namespace ZenneNia.XmlWebService
 
 					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					message.Content = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 				}
 				else
 				{
@@ -1133,7 +1133,7 @@ namespace ZenneNia.XmlWebService
 
 
 					var content = doc.ToSmil();
-					filePath = doc.ToAveaText();
+					aveaText = doc.ToAveaText();
 
 					GARMENIA.MMS.Mime.Multipart multipart = new GARMENIA.MMS.Mime.Multipart("smilDoc");
 					multipart.Parts.Add(new GARMENIA.MMS.Mime.ContentPart("application/smil; name=main.smil; charset=utf-8", "main.smil", ETransferEncodingTypes.EightBit, Encoding.UTF8.GetBytes(content)));
@@ -1151,7 +1151,7 @@ namespace ZenneNia.XmlWebService
 				var mmsPartText = new MmsTextParts();
 				mmsPartText.MmsSmilText = message.Content;
 				mmsPartText.MmsFilePathText = Path.Combine(TmpImageRepo, Path.GetFileName(videofileName));
-				mmsPartText.MmsAveaText = filePath;
+				mmsPartText.MmsAveaText = aveaText;
 
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
 				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
@@ -1878,7 +1878,7 @@ namespace ZenneNia.XmlWebService
 			bool is3GpVideo = false;
 			string videofileName = "";
 			string smilText = "";
-			string filePath = "";
+			string aveaText = "";
 
 			XmlAttribute sendAsVideoAttr = nodeContent.Attributes["SendAsVideo"];
 			bool sendAsVideo = sendAsVideoAttr != null ? bool.Parse(sendAsVideoAttr.InnerText) : true;
@@ -1915,7 +1915,7 @@ namespace ZenneNia.XmlWebService
 					var smildoc = new SmilDocument();
 					smildoc.AddVideoSlide(TmpImageRepo + videofileName, VideoSuresi(TmpImageRepo + videofileName));
 					smilText = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 
 				}
 				else if (sendAsVideo)
@@ -1928,7 +1928,7 @@ namespace ZenneNia.XmlWebService
 
 					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					smilText = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 
 				}
 				else
@@ -1969,7 +1969,7 @@ namespace ZenneNia.XmlWebService
 					}
 
 					var content = doc.ToSmil();
-					filePath = doc.ToAveaText();
+					aveaText = doc.ToAveaText();
 
 
 					GARMENIA.MMS.Mime.Multipart multipart = new GARMENIA.MMS.Mime.Multipart("smilDoc");
@@ -1987,7 +1987,7 @@ namespace ZenneNia.XmlWebService
 				var mmsPartText = new MmsTextParts();
 				mmsPartText.MmsSmilText = smilText;
 				mmsPartText.MmsFilePathText = Path.Combine(TmpImageRepo, Path.GetFileName(videofileName));
-				mmsPartText.MmsAveaText = filePath;
+				mmsPartText.MmsAveaText = aveaText;
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
 				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(destImageRepo)) { Directory.CreateDirectory(destImageRepo); }
