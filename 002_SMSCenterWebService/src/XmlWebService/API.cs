@@ -1,15 +1,11 @@
 using System;
 using System.IO;
 using System.Xml;
-using System.ServiceModel;
 using System.Drawing;
 using System.Web;
-using System.Web.Services;
 using System.Collections;
 using GARMENIA.MMS;
-using GARMENIA.MMS.Mime;
 using GARMENIA.MMS.Enums;
-using System.Data.SqlClient;
 using GARMENIA.MMS.Smil;
 using SMSCenter.Authorizes;
 using GARMENIA.App.Client.MMS.Web.UI;
@@ -22,7 +18,6 @@ using MessageStatus = ZenneNia.API.MessageStatus;
 using SMSCenterWebService.API;
 using System.Text;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 
 using SMSCenterWebService;
 
@@ -229,24 +224,24 @@ namespace ZenneNia.XmlWebService
 
 			var nodeDebug = xmlDocument.CreateElement("debug");
 
-			var e = nodeDebug;
+			var nodeCurrent = nodeDebug;
 			Exception debugException = exception;
 
 			while (true)
 			{
 				XmlElement nodeType = xmlDocument.CreateElement("type");
 				nodeType.InnerText = debugException.GetType().Name;
-				e.AppendChild(nodeType);
+				nodeCurrent.AppendChild(nodeType);
 
 				XmlElement nodeMessage = xmlDocument.CreateElement("message");
 				nodeMessage.InnerText = debugException.Message;
-				e.AppendChild(nodeMessage);
+				nodeCurrent.AppendChild(nodeMessage);
 
 				if (debugException.InnerException == null) break;
 
 				XmlElement nodeInnerException = xmlDocument.CreateElement("innerException");
-				e.AppendChild(nodeInnerException);
-				e = nodeInnerException;
+				nodeCurrent.AppendChild(nodeInnerException);
+				nodeCurrent = nodeInnerException;
 				debugException = debugException.InnerException;
 			}
 
@@ -325,9 +320,9 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected static XmlNode GetXmlNode(XmlNode source, IEnumerable<string> xpath, bool isMustExist)
 		{
-			foreach (string p in xpath)
+			foreach (string path in xpath)
 			{
-				XmlNode node = source.SelectSingleNode(p);
+				XmlNode node = source.SelectSingleNode(path);
 				if (node != null)
 					return node;
 			}
@@ -399,18 +394,18 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected XmlDocument XmlGetServerInfo(XmlNode nodeGetServerInfo)
 		{
-			XmlDocument xmlDocumentAccountInfo = GetResponsePacket();
+			XmlDocument xmlDocumentServerInfo = GetResponsePacket();
 
-			XmlElement nodeAccountInfo = xmlDocumentAccountInfo.CreateElement("serverInfo");
+			XmlElement nodeServerInfo = xmlDocumentServerInfo.CreateElement("serverInfo");
 			foreach (KeyValuePair<string, string> pair in GetServerInfo())
 			{
-				XmlElement nodePairKey = xmlDocumentAccountInfo.CreateElement(pair.Key);
+				XmlElement nodePairKey = xmlDocumentServerInfo.CreateElement(pair.Key);
 				nodePairKey.InnerText = pair.Value;
-				nodeAccountInfo.AppendChild(nodePairKey);
+				nodeServerInfo.AppendChild(nodePairKey);
 			}
-			xmlDocumentAccountInfo.DocumentElement.AppendChild(nodeAccountInfo);
+			xmlDocumentServerInfo.DocumentElement.AppendChild(nodeServerInfo);
 
-			return xmlDocumentAccountInfo;
+			return xmlDocumentServerInfo;
 		}
 
 		/// <summary>
@@ -558,8 +553,7 @@ namespace ZenneNia.XmlWebService
 			XmlNodeList nodeMimeParts = nodeContent.SelectNodes("mimepart");
 			if (nodeMimeParts.Count == 0)
 			{
-				string messageText = GetReplacedSmsText(messageType, nodeContent.InnerText.Trim());
-				message.Content = messageText;
+				message.Content = GetReplacedSmsText(messageType, nodeContent.InnerText.Trim());
 			}
 			else
 			{
@@ -569,9 +563,9 @@ namespace ZenneNia.XmlWebService
 				{
 					var mimeAttachment = new MimeAttachment();
 
-					XmlAttribute nodeMimePartType = nodeMimePart.Attributes["encoding"];
-					if (nodeMimePartType != null)
-						mimeAttachment.EncodingType = (MimeEncoding)Enum.Parse(typeof(MimeEncoding), nodeMimePartType.InnerText, true);
+					XmlAttribute nodeMimePartEncoding = nodeMimePart.Attributes["encoding"];
+					if (nodeMimePartEncoding != null)
+						mimeAttachment.EncodingType = (MimeEncoding)Enum.Parse(typeof(MimeEncoding), nodeMimePartEncoding.InnerText, true);
 
 					XmlAttribute nodeMimePartName = nodeMimePart.Attributes["filename"];
 					if (nodeMimePartName != null)
@@ -594,15 +588,15 @@ namespace ZenneNia.XmlWebService
 			return message;
 		}
 
-		private string GetReplacedSmsText(string messageType, string p)
+		private string GetReplacedSmsText(string messageType, string text)
 		{
 			if (messageType != "sms")
-				return p;
+				return text;
 
-			if (string.IsNullOrEmpty(p))
+			if (string.IsNullOrEmpty(text))
 				return "";
 
-			return p.Replace('ü', 'u')
+			return text.Replace('ü', 'u')
                 .Replace('Ü', 'U')
                 .Replace('ğ', 'g')
                 .Replace('Ğ', 'G')
@@ -635,15 +629,15 @@ namespace ZenneNia.XmlWebService
 		{
 			var messageList = new List<ZenneNia.API.Message>();
 
-			var nodeMessage = nodeSendMessage.SelectNodes("message");
+			var messageNodes = nodeSendMessage.SelectNodes("message");
 			var nodeUseGrouping = nodeSendMessage.Attributes["useGrouping"];
 
-			bool isMultipleSender = nodeMessage.Count > 0;
+			bool isMultipleSender = messageNodes.Count > 0;
 			bool useGrouping = nodeUseGrouping != null && nodeUseGrouping.InnerText == "1";
 
 			if (isMultipleSender)
 			{
-				foreach (XmlNode itemMessage in nodeMessage)
+				foreach (XmlNode itemMessage in messageNodes)
 					messageList.Add(XmlGetSendMessage(itemMessage));
 			}
 			else
@@ -660,24 +654,24 @@ namespace ZenneNia.XmlWebService
 				var nodeMessages = xmlDocumentResponse.CreateElement("messages");
 				foreach (var result in results)
 				{
-					var nodeMsgIdList = xmlDocumentResponse.CreateElement("message");
-					nodeMsgIdList.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
+					var nodeMessage = xmlDocumentResponse.CreateElement("message");
+					nodeMessage.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
 
 					if (result.Exception != null)
 					{
 						var nodeError = GetErrorNode(result.Exception, xmlDocumentResponse);
-						nodeMsgIdList.AppendChild(nodeError);
+						nodeMessage.AppendChild(nodeError);
 					}
 					else
 					{
-						var nodeMsgIdListSub = xmlDocumentResponse.CreateElement("msgIdList");
+						var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
 						if (useGrouping)
 						{
 							foreach (int messageId in result.MessageIds)
 							{
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText = messageId.ToString();
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
 						else
@@ -687,12 +681,12 @@ namespace ZenneNia.XmlWebService
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText =
 									string.Format("{0:0000000000}-{1:0000000000}", recipient.MessageId, recipient.RecipientId);
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
-						nodeMsgIdList.AppendChild(nodeMsgIdListSub);
+						nodeMessage.AppendChild(nodeMsgIdList);
 					}
-					nodeMessages.AppendChild(nodeMsgIdList);
+					nodeMessages.AppendChild(nodeMessage);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMessages);
 				return xmlDocumentResponse;
@@ -763,9 +757,9 @@ namespace ZenneNia.XmlWebService
 				{
 					int messageId;
 					int recipientId;
-					var messageIdInnerText = nodeMessageId.InnerText.Split('-');
-					if (messageIdInnerText.Length != 2 || !int.TryParse(messageIdInnerText[0], out messageId) ||
-						 !int.TryParse(messageIdInnerText[1], out recipientId))
+					var messageIdParts = nodeMessageId.InnerText.Split('-');
+					if (messageIdParts.Length != 2 || !int.TryParse(messageIdParts[0], out messageId) ||
+						 !int.TryParse(messageIdParts[1], out recipientId))
 						continue;
 
 					var recipient = new Recipient { MessageId = messageId, RecipientId = recipientId };
@@ -941,8 +935,7 @@ namespace ZenneNia.XmlWebService
 		/// </returns>
 		protected XmlDocument XmlSendMms(XmlNode nodeSendMessage, int userId, string clientIp)
 		{
-			var message = new ZenneNia.API.Message();
-			message = XmlGetSendMMS(nodeSendMessage, userId);
+			var message = XmlGetSendMMS(nodeSendMessage, userId);
 
 			var results = SendMessages(new List<ZenneNia.API.Message> { message }, false, userId, clientIp);
 
@@ -953,11 +946,10 @@ namespace ZenneNia.XmlWebService
 				if (result.Exception != null)
 					throw result.Exception;
 				var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
-				var messageId = result.MessageIds;
-				foreach (int item in messageId)
+				foreach (int messageId in result.MessageIds)
 				{
 					var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
-					nodeMsgId.InnerText = item.ToString();
+					nodeMsgId.InnerText = messageId.ToString();
 					nodeMsgIdList.AppendChild(nodeMsgId);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMsgIdList);
@@ -1046,7 +1038,7 @@ namespace ZenneNia.XmlWebService
 			int videoDuration = 0;
 			bool is3GpVideo = false;
 			string videofileName = "";
-			string filePath = "";
+			string aveaText = "";
 			XmlNode nodeContent = GetXmlNode(nodeSendMessage, new[] { "data", "content" }, true);
 			XmlAttribute sendAsVideoAttr = nodeContent.Attributes["SendAsVideo"];
 			bool sendAsVideo = sendAsVideoAttr != null ? bool.Parse(sendAsVideoAttr.InnerText) : true;
@@ -1082,7 +1074,7 @@ namespace ZenneNia.XmlWebService
 					var smildoc = new SmilDocument();
 					smildoc.AddVideoSlide(TmpImageRepo + videofileName, VideoSuresi(TmpImageRepo + videofileName));
 					message.Content = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 				}
 				else if (sendAsVideo)
 				{
@@ -1095,7 +1087,7 @@ namespace ZenneNia.XmlWebService
 
 					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					message.Content = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 				}
 				else
 				{
@@ -1119,10 +1111,10 @@ namespace ZenneNia.XmlWebService
 						Size size = image.Size;
 						image.Dispose();
 
-						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
-						byte[] buffer = new byte[_FS.Length];
-						_FS.Read(buffer, 0, Convert.ToInt32(_FS.Length));
-						_FS.Close();
+						var fileStream = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
+						byte[] buffer = new byte[fileStream.Length];
+						fileStream.Read(buffer, 0, Convert.ToInt32(fileStream.Length));
+						fileStream.Close();
 						var imageData = new MediaData();
 						imageData.Data = MMRules.ConvertImage(buffer, size, filetype);
 						imageData.MimeType = "image/" + filetype;
@@ -1141,7 +1133,7 @@ namespace ZenneNia.XmlWebService
 
 
 					var content = doc.ToSmil();
-					filePath = doc.ToAveaText();
+					aveaText = doc.ToAveaText();
 
 					GARMENIA.MMS.Mime.Multipart multipart = new GARMENIA.MMS.Mime.Multipart("smilDoc");
 					multipart.Parts.Add(new GARMENIA.MMS.Mime.ContentPart("application/smil; name=main.smil; charset=utf-8", "main.smil", ETransferEncodingTypes.EightBit, Encoding.UTF8.GetBytes(content)));
@@ -1159,7 +1151,7 @@ namespace ZenneNia.XmlWebService
 				var mmsPartText = new MmsTextParts();
 				mmsPartText.MmsSmilText = message.Content;
 				mmsPartText.MmsFilePathText = Path.Combine(TmpImageRepo, Path.GetFileName(videofileName));
-				mmsPartText.MmsAveaText = filePath;
+				mmsPartText.MmsAveaText = aveaText;
 
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
 				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
@@ -1175,35 +1167,35 @@ namespace ZenneNia.XmlWebService
 		{
 			var FFMPEG_EXE_SERVER_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			DirectoryInfo ffmpegdirectory = new DirectoryInfo(Path.GetDirectoryName(FFMPEG_EXE_SERVER_PATH));
-			System.Diagnostics.ProcessStartInfo setUpProcessInfo = new System.Diagnostics.ProcessStartInfo();
-			setUpProcessInfo.FileName = FFMPEG_EXE_SERVER_PATH;
-			setUpProcessInfo.Arguments = string.Format("-i \"" + VideoAdi + "\"");//file name
-			setUpProcessInfo.WorkingDirectory = ffmpegdirectory.FullName;
-			setUpProcessInfo.CreateNoWindow = true;
-			setUpProcessInfo.UseShellExecute = false;
-			setUpProcessInfo.RedirectStandardOutput = true;
-			setUpProcessInfo.RedirectStandardInput = true;
-			setUpProcessInfo.RedirectStandardError = true;
-			double videoURL = 121;
-			using (System.Diagnostics.Process drawSetupImage = new System.Diagnostics.Process())
+			System.Diagnostics.ProcessStartInfo ffmpegProcessInfo = new System.Diagnostics.ProcessStartInfo();
+			ffmpegProcessInfo.FileName = FFMPEG_EXE_SERVER_PATH;
+			ffmpegProcessInfo.Arguments = string.Format("-i \"" + VideoAdi + "\"");//file name
+			ffmpegProcessInfo.WorkingDirectory = ffmpegdirectory.FullName;
+			ffmpegProcessInfo.CreateNoWindow = true;
+			ffmpegProcessInfo.UseShellExecute = false;
+			ffmpegProcessInfo.RedirectStandardOutput = true;
+			ffmpegProcessInfo.RedirectStandardInput = true;
+			ffmpegProcessInfo.RedirectStandardError = true;
+			double videoDuration = 121;
+			using (System.Diagnostics.Process ffmpegProcess = new System.Diagnostics.Process())
 			{
-				drawSetupImage.StartInfo = setUpProcessInfo;
+				ffmpegProcess.StartInfo = ffmpegProcessInfo;
 				try
 				{
-					drawSetupImage.Start();
-					StreamReader output = drawSetupImage.StandardOutput;
-					StreamWriter input = drawSetupImage.StandardInput;
-					StreamReader error = drawSetupImage.StandardError;
+					ffmpegProcess.Start();
+					StreamReader output = ffmpegProcess.StandardOutput;
+					StreamWriter input = ffmpegProcess.StandardInput;
+					StreamReader error = ffmpegProcess.StandardError;
 					var outPut = output.ReadToEndAsync();
 					var outPutErr = error.ReadToEnd();
-					drawSetupImage.WaitForExit();
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.WaitForExit();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
 						{
-							videoURL = Convert.ToDouble(durationLine.Split(':')[1]) * Convert.ToDouble(1000);
+							videoDuration = Convert.ToDouble(durationLine.Split(':')[1]) * Convert.ToDouble(1000);
 						}
 					}
 				}
@@ -1212,15 +1204,15 @@ namespace ZenneNia.XmlWebService
 
 				}
 			}
-			return Convert.ToInt32(videoURL);
+			return Convert.ToInt32(videoDuration);
 		}
-		private string CreateVideo(List<ZenneNia.API.MimeAttachment> mmsImageFiles, string FFMPEG_EXE_SERVER_PATH, int userId)
+		private string CreateVideo(List<ZenneNia.API.MimeAttachment> mmsImageFiles, string imageFolder, int userId)
 		{
 			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
-			string FILE_EXTENSION = "";
+			string OUTPUT_FILE = "";
 			string dateString = System.DateTime.Now.ToString("dd-MM-yyyy-hh-mm-ss");
 			string FILENAME = "";
-			string localPath = FFMPEG_EXE_SERVER_PATH;
+			string localPath = imageFolder;
 			System.Diagnostics.ProcessStartInfo createMMSProcessInfo = new System.Diagnostics.ProcessStartInfo();
 			System.Text.StringBuilder command = new StringBuilder();
 			createMMSProcessInfo.UseShellExecute = false;
@@ -1230,7 +1222,7 @@ namespace ZenneNia.XmlWebService
 			{
 				foreach (ZenneNia.API.MimeAttachment mimeAttachment in mmsImageFiles)
 				{
-					ConvertImageSlideToVideoFile(mimeAttachment.Filename, mimeAttachment.Duration.ToString(), createMMSProcessInfo, FFMPEG_EXE_SERVER_PATH);
+					ConvertImageSlideToVideoFile(mimeAttachment.Filename, mimeAttachment.Duration.ToString(), createMMSProcessInfo, imageFolder);
 				}
 				var tmpinput = "\"" + localPath + userId.ToString() + dateString + "_tmp.mpg\"";
 				tmpinput = tmpinput.Replace('/', Path.DirectorySeparatorChar);
@@ -1243,8 +1235,8 @@ namespace ZenneNia.XmlWebService
 				int i = 0;
 				foreach (ZenneNia.API.MimeAttachment mimeAttachment in mmsImageFiles)
 				{
-					string file_Name = mimeAttachment.Filename.Substring(0, mimeAttachment.Filename.LastIndexOf('.'));
-					string file = localPath + file_Name + ".mpg";
+					string imageName = mimeAttachment.Filename.Substring(0, mimeAttachment.Filename.LastIndexOf('.'));
+					string file = localPath + imageName + ".mpg";
 					if (!string.IsNullOrEmpty(file))
 					{
 
@@ -1294,7 +1286,7 @@ namespace ZenneNia.XmlWebService
 
 
 
-						FILE_EXTENSION = "\"" + localPath + userId.ToString() + dateString + ".3gp\"";
+						OUTPUT_FILE = "\"" + localPath + userId.ToString() + dateString + ".3gp\"";
 
 						command.Remove(0, command.Length);
 						createMMSProcessInfo.FileName = FFMPEG_EXE_PATH;
@@ -1309,7 +1301,7 @@ namespace ZenneNia.XmlWebService
 						command.Append(" -ac 20");
 						command.Append(" -ar 8000");
 						command.Append(" -ab 12k");
-						command.Append(" " + FILE_EXTENSION.Replace('/', Path.DirectorySeparatorChar));
+						command.Append(" " + OUTPUT_FILE.Replace('/', Path.DirectorySeparatorChar));
 						createMMSProcessInfo.Arguments = command.ToString();
 						createTempVideos.StartInfo = createMMSProcessInfo;
 						createTempVideos.Start();
@@ -1332,7 +1324,7 @@ namespace ZenneNia.XmlWebService
 			return localPath + userId.ToString() + dateString + ".3gp";
 		}
 
-		private string ConvertToMpg(string _3gpFilePath)
+		private string ConvertToMp4(string _3gpFilePath)
 		{
 			var FFMPEG_EXE_PATH = System.Configuration.ConfigurationManager.AppSettings["FfmpegPath"] ?? "C:\\Program Files\\FFMPEG\\ffmpeg";
 			System.Diagnostics.ProcessStartInfo createMMSProcessInfo = new System.Diagnostics.ProcessStartInfo();
@@ -1379,7 +1371,7 @@ namespace ZenneNia.XmlWebService
 			return _3gpFilePath.Replace(".3gp", ".mp4");
 		}
 
-		private string ConvertImageSlideToVideoFile(string ResimAdi, string ResimSuresi, System.Diagnostics.ProcessStartInfo createMMSProcessInfo, string FFMPEG_EXE_SERVER_PATH)
+		private string ConvertImageSlideToVideoFile(string ResimAdi, string ResimSuresi, System.Diagnostics.ProcessStartInfo createMMSProcessInfo, string imageFolder)
 		{
 			string FIRST_FRAME_NAME = string.Empty;
 			string SECOND_FRAME_NAME = string.Empty;
@@ -1397,14 +1389,14 @@ namespace ZenneNia.XmlWebService
 				case "png":
 				case "gif":
 
-					string sourceFile = FFMPEG_EXE_SERVER_PATH + ImageName + "." + ImageType;
-					FIRST_FRAME_NAME = FFMPEG_EXE_SERVER_PATH + ImageName + "_0." + ImageType;
-					SECOND_FRAME_NAME = FFMPEG_EXE_SERVER_PATH + ImageName + "_1." + ImageType;
+					string sourceFile = imageFolder + ImageName + "." + ImageType;
+					FIRST_FRAME_NAME = imageFolder + ImageName + "_0." + ImageType;
+					SECOND_FRAME_NAME = imageFolder + ImageName + "_1." + ImageType;
 					System.IO.File.Copy(sourceFile, FIRST_FRAME_NAME, true);
 					System.IO.File.Copy(sourceFile, SECOND_FRAME_NAME, true);
 
-					OUTPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + ".mpg\"";
-					INPUT_FILE = "\"" + FFMPEG_EXE_SERVER_PATH + ImageName + "_%01d." + ImageType + "\"";
+					OUTPUT_FILE = "\"" + imageFolder + ImageName + ".mpg\"";
+					INPUT_FILE = "\"" + imageFolder + ImageName + "_%01d." + ImageType + "\"";
 					break;
 				default:
 					return null;
@@ -1426,20 +1418,20 @@ namespace ZenneNia.XmlWebService
 			createMMSProcessInfo.RedirectStandardInput = true;
 			createMMSProcessInfo.RedirectStandardError = true;
 
-			using (System.Diagnostics.Process drawSetupImage = new System.Diagnostics.Process())
+			using (System.Diagnostics.Process ffmpegProcess = new System.Diagnostics.Process())
 			{
-				drawSetupImage.StartInfo = createMMSProcessInfo;
+				ffmpegProcess.StartInfo = createMMSProcessInfo;
 				try
 				{
-					drawSetupImage.Start();
-					StreamReader output = drawSetupImage.StandardOutput;
-					StreamWriter input = drawSetupImage.StandardInput;
-					StreamReader error = drawSetupImage.StandardError;
+					ffmpegProcess.Start();
+					StreamReader output = ffmpegProcess.StandardOutput;
+					StreamWriter input = ffmpegProcess.StandardInput;
+					StreamReader error = ffmpegProcess.StandardError;
 					var outPut = output.ReadToEndAsync();
 					var outPutErr = error.ReadToEnd();
-					drawSetupImage.WaitForExit();
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.WaitForExit();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 					foreach (string durationLine in outPutErr.Split(new string[] { "Duration: 00:00", ", start:" }, StringSplitOptions.RemoveEmptyEntries))
 					{
 						if (durationLine.StartsWith(":"))
@@ -1448,13 +1440,13 @@ namespace ZenneNia.XmlWebService
 						}
 					}
 					command.Remove(0, command.Length);
-					System.IO.File.Delete(FFMPEG_EXE_SERVER_PATH + ImageName + "_0." + ImageType);
-					System.IO.File.Delete(FFMPEG_EXE_SERVER_PATH + ImageName + "_1." + ImageType);
+					System.IO.File.Delete(imageFolder + ImageName + "_0." + ImageType);
+					System.IO.File.Delete(imageFolder + ImageName + "_1." + ImageType);
 				}
 				catch
 				{
-					drawSetupImage.Close();
-					drawSetupImage.Dispose();
+					ffmpegProcess.Close();
+					ffmpegProcess.Dispose();
 				}
 			}
 			return OUTPUT_FILE;
@@ -1530,9 +1522,9 @@ namespace ZenneNia.XmlWebService
 				nodeAmount.InnerText = string.Format("{0:0.00}", messageStatus.Amount);
 				nodeRcpStatus.AppendChild(nodeAmount);
 
-				var nodeStatusId = xmlDocumentStatuses.CreateElement("status");
-				nodeStatusId.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
-				nodeRcpStatus.AppendChild(nodeStatusId);
+				var nodeStatusName = xmlDocumentStatuses.CreateElement("status");
+				nodeStatusName.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+				nodeRcpStatus.AppendChild(nodeStatusName);
 
 				var nodeStatusDate = xmlDocumentStatuses.CreateElement("statusDate");
 				nodeStatusDate.InnerText = messageStatus.StatusDate.ToString("yyyy-MM-dd HH:mm:ss");
@@ -1831,14 +1823,14 @@ namespace ZenneNia.XmlWebService
 			{
 				message.RecipientFromType = ProcessMesage.ERecipientFromType.RecipientFromNumberCustomized;
 				message.CustomizedRecipients = new CustomizedRecipientCollection();
-				foreach (XmlNode _node in nodeRecipientFromNumberCustomized.SelectNodes("recipient"))
+				foreach (XmlNode nodeRecipient in nodeRecipientFromNumberCustomized.SelectNodes("recipient"))
 				{
-					var cust = new CustomizedRecipient();
-					var node_please = GetXmlNode(_node, "address", true);
-					var node_please_second = GetXmlNode(_node, "content", true);
-					cust.Address = node_please.InnerText;
-					cust.Content = node_please_second.InnerText;
-					message.CustomizedRecipients.Add(cust);
+					var customizedRecipient = new CustomizedRecipient();
+					var nodeRecipientAddress = GetXmlNode(nodeRecipient, "address", true);
+					var nodeRecipientContent = GetXmlNode(nodeRecipient, "content", true);
+					customizedRecipient.Address = nodeRecipientAddress.InnerText;
+					customizedRecipient.Content = nodeRecipientContent.InnerText;
+					message.CustomizedRecipients.Add(customizedRecipient);
 				};
 			}
 			else if (nodeRecipientFromList != null && !string.IsNullOrEmpty(nodeRecipientFromList.InnerText))
@@ -1876,7 +1868,7 @@ namespace ZenneNia.XmlWebService
 			return message;
 		}
 
-		private string GetProcessMessageMMSContent(XmlNode _nodeContent, int userId, string clientIp)
+		private string GetProcessMessageMMSContent(XmlNode nodeContent, int userId, string clientIp)
 		{
 			DateTime dtime = DateTime.Now;
 			string MsgId = dtime.Year.ToString() + dtime.Month.ToString() + dtime.Day.ToString() + dtime.Hour.ToString() + dtime.Minute.ToString() + dtime.Second.ToString() + dtime.Millisecond.ToString();
@@ -1886,14 +1878,14 @@ namespace ZenneNia.XmlWebService
 			bool is3GpVideo = false;
 			string videofileName = "";
 			string smilText = "";
-			string filePath = "";
+			string aveaText = "";
 
-			XmlAttribute sendAsVideoAttr = _nodeContent.Attributes["SendAsVideo"];
+			XmlAttribute sendAsVideoAttr = nodeContent.Attributes["SendAsVideo"];
 			bool sendAsVideo = sendAsVideoAttr != null ? bool.Parse(sendAsVideoAttr.InnerText) : true;
 
-			XmlNodeList nodeMimeParts = _nodeContent.SelectNodes("mimepart");
+			XmlNodeList nodeMimeParts = nodeContent.SelectNodes("mimepart");
 			if (nodeMimeParts.Count == 0)
-				return _nodeContent.InnerText.Trim();
+				return nodeContent.InnerText.Trim();
 			else
 			{
 				List<ZenneNia.API.MimeAttachment> msgAttachments = new List<ZenneNia.API.MimeAttachment>();
@@ -1923,7 +1915,7 @@ namespace ZenneNia.XmlWebService
 					var smildoc = new SmilDocument();
 					smildoc.AddVideoSlide(TmpImageRepo + videofileName, VideoSuresi(TmpImageRepo + videofileName));
 					smilText = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 
 				}
 				else if (sendAsVideo)
@@ -1936,7 +1928,7 @@ namespace ZenneNia.XmlWebService
 
 					smildoc.AddVideoSlide(videofileName, videoDuration * 1000);
 					smilText = smildoc.BuildSmilText();
-					filePath = smildoc.BuildAveaMMSText();
+					aveaText = smildoc.BuildAveaMMSText();
 
 				}
 				else
@@ -1956,10 +1948,10 @@ namespace ZenneNia.XmlWebService
 						Size size = image.Size;
 						image.Dispose();
 
-						var _FS = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
-						byte[] buffer = new byte[_FS.Length];
-						_FS.Read(buffer, 0, Convert.ToInt32(_FS.Length));
-						_FS.Close();
+						var fileStream = System.IO.File.OpenRead(TmpImageRepo + mimeAttachment.Filename);
+						byte[] buffer = new byte[fileStream.Length];
+						fileStream.Read(buffer, 0, Convert.ToInt32(fileStream.Length));
+						fileStream.Close();
 						var imageData = new MediaData();
 						imageData.Data = MMRules.ConvertImage(buffer, size, filetype);
 						imageData.MimeType = "image/" + filetype;
@@ -1977,7 +1969,7 @@ namespace ZenneNia.XmlWebService
 					}
 
 					var content = doc.ToSmil();
-					filePath = doc.ToAveaText();
+					aveaText = doc.ToAveaText();
 
 
 					GARMENIA.MMS.Mime.Multipart multipart = new GARMENIA.MMS.Mime.Multipart("smilDoc");
@@ -1995,7 +1987,7 @@ namespace ZenneNia.XmlWebService
 				var mmsPartText = new MmsTextParts();
 				mmsPartText.MmsSmilText = smilText;
 				mmsPartText.MmsFilePathText = Path.Combine(TmpImageRepo, Path.GetFileName(videofileName));
-				mmsPartText.MmsAveaText = filePath;
+				mmsPartText.MmsAveaText = aveaText;
 				var root = System.IO.Path.GetPathRoot(Context.Paths.System);
 				var destImageRepo = System.IO.Path.Combine(root, "SMSCenter3", "UserPanel", "temp", userId.ToString(), "MMSFiles", MsgId) + Path.DirectorySeparatorChar;
 				if (!Directory.Exists(destImageRepo)) { Directory.CreateDirectory(destImageRepo); }
@@ -2009,21 +2001,21 @@ namespace ZenneNia.XmlWebService
 		/// </summary>
 		protected XmlDocument XmlGetProcessMessageStatus(XmlNode nodeGetProcessMessageStatus, int userId)
 		{
-			Hashtable htmessageIds = new Hashtable();
+			Hashtable pageByJobId = new Hashtable();
 			List<MessageDetailedStatus> statuses;
 
-			foreach (XmlNode nodeMessageId in nodeGetProcessMessageStatus.SelectNodes("message"))
+			foreach (XmlNode nodeMessage in nodeGetProcessMessageStatus.SelectNodes("message"))
 			{
-				var nodeMessage = GetXmlNode(nodeMessageId, "messageId", true);
-				var nodePage = GetXmlNode(nodeMessageId, "page", false);
-				string messageIdFull = nodeMessage.InnerText;
+				var nodeMessageId = GetXmlNode(nodeMessage, "messageId", true);
+				var nodePage = GetXmlNode(nodeMessage, "page", false);
+				string messageIdFull = nodeMessageId.InnerText;
 				if (messageIdFull.StartsWith("J"))
 				{
 					try
 					{
-						int partIndex = int.Parse(messageIdFull.Substring(1));
+						int jobId = int.Parse(messageIdFull.Substring(1));
 						int pageIndex = nodePage == null ? 1 : int.Parse(nodePage.InnerText);
-						htmessageIds.Add(partIndex, pageIndex);
+						pageByJobId.Add(jobId, pageIndex);
 					}
 					catch
 					{
@@ -2038,17 +2030,17 @@ namespace ZenneNia.XmlWebService
 
 			statuses = new List<MessageDetailedStatus>();
 			var totalRecipients = 0;
-			foreach (DictionaryEntry _htmsg in htmessageIds)
+			foreach (DictionaryEntry jobPage in pageByJobId)
 			{
-				var _messagestatus = GetProcessDetailedMessageStatuses((int)_htmsg.Key, (int)_htmsg.Value, userId);
-				if(_messagestatus != null && _messagestatus.DetailedRecipientStatus != null) {
-					totalRecipients += _messagestatus != null ? _messagestatus.DetailedRecipientStatus.Count : 0;
-					_messagestatus.Reference = "J" + _htmsg.Key.ToString();
+				var detailedStatus = GetProcessDetailedMessageStatuses((int)jobPage.Key, (int)jobPage.Value, userId);
+				if(detailedStatus != null && detailedStatus.DetailedRecipientStatus != null) {
+					totalRecipients += detailedStatus != null ? detailedStatus.DetailedRecipientStatus.Count : 0;
+					detailedStatus.Reference = "J" + jobPage.Key.ToString();
 				}
 				
 				if (totalRecipients >= 10000)
 					break;
-				statuses.Add(_messagestatus);
+				statuses.Add(detailedStatus);
 			}
 			XmlDocument xmlDocumentStatuses = GetResponsePacket();
 			var nodeStatusList = xmlDocumentStatuses.CreateElement("getprocessmessagestatus");
@@ -2057,61 +2049,61 @@ namespace ZenneNia.XmlWebService
 			{
 				if(status != null)
 				{
-					var node_getprocessmessagestatus = xmlDocumentStatuses.CreateElement("message");
-					nodeStatusList.AppendChild(node_getprocessmessagestatus);
-					var node_reference = xmlDocumentStatuses.CreateElement("reference");
-					node_reference.InnerText = status.Reference;
-					node_getprocessmessagestatus.AppendChild(node_reference);
+					var nodeMessage = xmlDocumentStatuses.CreateElement("message");
+					nodeStatusList.AppendChild(nodeMessage);
+					var nodeReference = xmlDocumentStatuses.CreateElement("reference");
+					nodeReference.InnerText = status.Reference;
+					nodeMessage.AppendChild(nodeReference);
 					var nodeMessageId = xmlDocumentStatuses.CreateElement("messageId");
 					nodeMessageId.InnerText = status.MessageId.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeMessageId);
+					nodeMessage.AppendChild(nodeMessageId);
 
 					var nodeMessageType = xmlDocumentStatuses.CreateElement("messageType");
 					nodeMessageType.InnerText = Context.Gateway.MessageTypes.GetMessageTypeById(status.MessageType).Description;
-					node_getprocessmessagestatus.AppendChild(nodeMessageType);
+					nodeMessage.AppendChild(nodeMessageType);
 
 					var nodeFromName = xmlDocumentStatuses.CreateElement("fromName");
 					nodeFromName.InnerText = status.FromName;
-					node_getprocessmessagestatus.AppendChild(nodeFromName);
+					nodeMessage.AppendChild(nodeFromName);
 
 					var nodeCreateDate = xmlDocumentStatuses.CreateElement("createDate");
 					nodeCreateDate.InnerText = status.CreateDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeCreateDate);
+					nodeMessage.AppendChild(nodeCreateDate);
 
 					var nodeSendDate = xmlDocumentStatuses.CreateElement("sendDate");
 					nodeSendDate.InnerText = status.SendDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeSendDate);
+					nodeMessage.AppendChild(nodeSendDate);
 
 					var nodeIsPersonalized = xmlDocumentStatuses.CreateElement("isPersonalized");
 					nodeIsPersonalized.InnerText = status.IsPersonalized.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeIsPersonalized);
+					nodeMessage.AppendChild(nodeIsPersonalized);
 
 					var nodeIysStatus = xmlDocumentStatuses.CreateElement("iysStatus");
 					nodeIysStatus.InnerText = status.IysStatus.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeIysStatus);
+					nodeMessage.AppendChild(nodeIysStatus);
 
 					var nodeKVKKStatus = xmlDocumentStatuses.CreateElement("kvkkStatus");
 					nodeKVKKStatus.InnerText = status.KVKKStatus.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeKVKKStatus);
+					nodeMessage.AppendChild(nodeKVKKStatus);
 
 					var nodeSubject = xmlDocumentStatuses.CreateElement("subject");
 					nodeSubject.InnerText = status.Subject;
-					node_getprocessmessagestatus.AppendChild(nodeSubject);
+					nodeMessage.AppendChild(nodeSubject);
 
 					var nodeExpireDate = xmlDocumentStatuses.CreateElement("expireDate");
 					nodeExpireDate.InnerText = status.ExpireDate.ToString("yyyy-MM-dd HH:mm:ss");
-					node_getprocessmessagestatus.AppendChild(nodeExpireDate);
+					nodeMessage.AppendChild(nodeExpireDate);
 
 					var nodeContent = xmlDocumentStatuses.CreateElement("content");
 					nodeContent.InnerText = status.Content;
-					node_getprocessmessagestatus.AppendChild(nodeContent);
+					nodeMessage.AppendChild(nodeContent);
 
 					var nodeRecipientCount = xmlDocumentStatuses.CreateElement("totalRecipientCount");
 					nodeRecipientCount.InnerText = status.TotalRecipientCount.ToString();
-					node_getprocessmessagestatus.AppendChild(nodeRecipientCount);
+					nodeMessage.AppendChild(nodeRecipientCount);
 
 					var nodeRcpStatusList = xmlDocumentStatuses.CreateElement("statusList");
-					node_getprocessmessagestatus.AppendChild(nodeRcpStatusList);
+					nodeMessage.AppendChild(nodeRcpStatusList);
 					if(status.DetailedRecipientStatus != null)
 						foreach (RecipientDetailedStatus messageStatus in status.DetailedRecipientStatus)
 						{
@@ -2133,17 +2125,17 @@ namespace ZenneNia.XmlWebService
 							nodeAmount.InnerText = string.Format("{0:0.00}", messageStatus.Amount);
 							nodeRcpStatus.AppendChild(nodeAmount);
 
-							var nodeStatusId = xmlDocumentStatuses.CreateElement("status");
-							nodeStatusId.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+							var nodeStatusName = xmlDocumentStatuses.CreateElement("status");
+							nodeStatusName.InnerText = MessageProvider.GetRecipientStatusGroupName(messageStatus.StatusId);
+							nodeRcpStatus.AppendChild(nodeStatusName);
+
+							var nodeStatusId = xmlDocumentStatuses.CreateElement("statusId");
+							nodeStatusId.InnerText = messageStatus.StatusId.ToString();
 							nodeRcpStatus.AppendChild(nodeStatusId);
 
-							var nodeStatusGroupId = xmlDocumentStatuses.CreateElement("statusId");
-							nodeStatusGroupId.InnerText = messageStatus.StatusId.ToString();
-							nodeRcpStatus.AppendChild(nodeStatusGroupId);
-
-							var nodeRemoteStatusId = xmlDocumentStatuses.CreateElement("remoteStatus");
-							nodeRemoteStatusId.InnerText = messageStatus.RemoteStatus;
-							nodeRcpStatus.AppendChild(nodeRemoteStatusId);
+							var nodeRemoteStatus = xmlDocumentStatuses.CreateElement("remoteStatus");
+							nodeRemoteStatus.InnerText = messageStatus.RemoteStatus;
+							nodeRcpStatus.AppendChild(nodeRemoteStatus);
 
 							var nodeStatusDate = xmlDocumentStatuses.CreateElement("statusDate");
 							nodeStatusDate.InnerText = messageStatus.StatusDate.ToString("yyyy-MM-dd HH:mm:ss");
@@ -2339,12 +2331,12 @@ namespace ZenneNia.XmlWebService
 			var recipientList = new CustomizedRecipientCollection();
 			foreach (XmlNode nodeRecipient in recipientNodeList)
 			{
-				var customerRecipient = new CustomizedRecipient();
+				var customizedRecipient = new CustomizedRecipient();
 				var nodeAddress = GetXmlNode(nodeRecipient, "address", true);
 				var nodeContent = GetXmlNode(nodeRecipient, "content", false);
-				customerRecipient.Address = nodeAddress.InnerText;
-				customerRecipient.Content = nodeContent != null ? nodeContent.InnerText : "";
-				recipientList.Add(customerRecipient);
+				customizedRecipient.Address = nodeAddress.InnerText;
+				customizedRecipient.Content = nodeContent != null ? nodeContent.InnerText : "";
+				recipientList.Add(customizedRecipient);
 			}
 
 			var result = ProcessLargeMessage_AddRecipient(messageId, recipientList, userId);
@@ -2353,9 +2345,9 @@ namespace ZenneNia.XmlWebService
 
 			var nodeProcessLargeMessage_AddRecipient = xmlDocumentResponse.CreateElement("processLargeMessage_AddRecipient");
 
-			var nodeMessageId2 = xmlDocumentResponse.CreateElement("message");
-			nodeMessageId2.InnerText = result.MessageId.ToString();
-			nodeProcessLargeMessage_AddRecipient.AppendChild(nodeMessageId2);
+			var nodeMessage = xmlDocumentResponse.CreateElement("message");
+			nodeMessage.InnerText = result.MessageId.ToString();
+			nodeProcessLargeMessage_AddRecipient.AppendChild(nodeMessage);
 
 			var nodeIsSuccessful = xmlDocumentResponse.CreateElement("isSuccessful");
 			nodeIsSuccessful.InnerText = result.IsSuccessful.ToString();
@@ -2381,9 +2373,9 @@ namespace ZenneNia.XmlWebService
 
 			var nodeProcessLargeMessage_Send = xmlDocumentResponse.CreateElement("processLargeMessage_Send");
 
-			var nodeMessageId2 = xmlDocumentResponse.CreateElement("message");
-			nodeMessageId2.InnerText = result.MessageId.ToString();
-			nodeProcessLargeMessage_Send.AppendChild(nodeMessageId2);
+			var nodeMessage = xmlDocumentResponse.CreateElement("message");
+			nodeMessage.InnerText = result.MessageId.ToString();
+			nodeProcessLargeMessage_Send.AppendChild(nodeMessage);
 
 			var nodeIsSuccessful = xmlDocumentResponse.CreateElement("isSuccessful");
 			nodeIsSuccessful.InnerText = result.IsSuccessful.ToString();
@@ -2401,15 +2393,15 @@ namespace ZenneNia.XmlWebService
 		{
 			var messageList = new List<ZenneNia.API.Message>();
 
-			var nodeMessage = nodeSendMessage.SelectNodes("message");
+			var messageNodes = nodeSendMessage.SelectNodes("message");
 			var nodeUseGrouping = nodeSendMessage.Attributes["useGrouping"];
 
-			bool isMultipleSender = nodeMessage.Count > 0;
+			bool isMultipleSender = messageNodes.Count > 0;
 			bool useGrouping = nodeUseGrouping != null && nodeUseGrouping.InnerText == "1";
 
 			if (isMultipleSender)
 			{
-				foreach (XmlNode itemMessage in nodeMessage)
+				foreach (XmlNode itemMessage in messageNodes)
 					messageList.Add(XmlGetSendMessage(itemMessage));
 			}
 			else
@@ -2426,24 +2418,24 @@ namespace ZenneNia.XmlWebService
 				var nodeMessages = xmlDocumentResponse.CreateElement("messages");
 				foreach (var result in results)
 				{
-					var nodeMsgIdList = xmlDocumentResponse.CreateElement("message");
-					nodeMsgIdList.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
+					var nodeMessage = xmlDocumentResponse.CreateElement("message");
+					nodeMessage.SetAttribute("isSuccessful", result.IsSuccessful ? "1" : "0");
 
 					if (result.Exception != null)
 					{
 						var nodeError = GetErrorNode(result.Exception, xmlDocumentResponse);
-						nodeMsgIdList.AppendChild(nodeError);
+						nodeMessage.AppendChild(nodeError);
 					}
 					else
 					{
-						var nodeMsgIdListSub = xmlDocumentResponse.CreateElement("msgIdList");
+						var nodeMsgIdList = xmlDocumentResponse.CreateElement("msgIdList");
 						if (useGrouping)
 						{
 							foreach (int messageId in result.MessageIds)
 							{
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText = messageId.ToString();
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
 						else
@@ -2453,12 +2445,12 @@ namespace ZenneNia.XmlWebService
 								var nodeMsgId = xmlDocumentResponse.CreateElement("msgId");
 								nodeMsgId.InnerText =
 									string.Format("{0:0000000000}-{1:0000000000}", recipient.MessageId, recipient.RecipientId);
-								nodeMsgIdListSub.AppendChild(nodeMsgId);
+								nodeMsgIdList.AppendChild(nodeMsgId);
 							}
 						}
-						nodeMsgIdList.AppendChild(nodeMsgIdListSub);
+						nodeMessage.AppendChild(nodeMsgIdList);
 					}
-					nodeMessages.AppendChild(nodeMsgIdList);
+					nodeMessages.AppendChild(nodeMessage);
 				}
 				xmlDocumentResponse.DocumentElement.AppendChild(nodeMessages);
 				return xmlDocumentResponse;
