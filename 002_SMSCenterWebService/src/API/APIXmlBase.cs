@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using SMSCenter.Gateway;
-using SMSCenter.Gateway.Incoming;
-using SMSCenter.Gateway.Messages;
-using static SMSCenter.MainSystem;
-using SMSCenter.DbJobCommander;
 using ZenneNia.API;
-using System.Data.SqlClient;
 
 namespace SMSCenterWebService.API
 {

@@ -1,5 +1,3 @@
-using SMSCenterWebService.AddressBook;
-using SMSCenterWebService.API.AddressBook;
 using System.Runtime.Serialization;
 
 namespace SMSCenterWebService.API.ProcessMesage

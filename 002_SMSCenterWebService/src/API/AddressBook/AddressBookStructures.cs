@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using System.Xml.Serialization;
 using SMSCenter.SystemClasses.Address;
 
 namespace SMSCenterWebService.API.AddressBook

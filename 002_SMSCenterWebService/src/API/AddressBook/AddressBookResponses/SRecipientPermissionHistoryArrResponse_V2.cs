@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Web;
 using System.Runtime.Serialization;
 
 namespace SMSCenterWebService.API.AddressBook.AddressBookResponses
