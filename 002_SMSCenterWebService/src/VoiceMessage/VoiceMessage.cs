@@ -41,10 +41,10 @@ namespace SMSCenterWebService.VoiceMessage
         /// <summary>
         /// Api Hata kodunda -1 çarpilarak Web Servis Hata koduna cevrilir
         /// </summary>
-        private int GetApiErrorCode(APIError ApiError)
+        private int GetApiErrorCode(APIError apiError)
         {
-            if (ApiError == APIError.UnexpectedError) return -3000; // Unexpected Error
-            return ((int)ApiError) * -1;
+            if (apiError == APIError.UnexpectedError) return -3000; // Unexpected Error
+            return ((int)apiError) * -1;
         }
 
         #endregion
@@ -345,8 +345,8 @@ namespace SMSCenterWebService.VoiceMessage
             try
             {
                 AuthResponse authRes = Api.ValidateAuthorization(sessionId);
-                var User = MainSystem.Context.Users.GetUser(authRes.UserId);
-                if (User.UserName == "5550000000" && User.ResellerId == 5010)
+                var user = MainSystem.Context.Users.GetUser(authRes.UserId);
+                if (user.UserName == "5550000000" && user.ResellerId == 5010)
                 {
                     return Api.CaldiSanirim(msisdn);
                 }

@@ -12,21 +12,21 @@ namespace SMSCenterWebService.VoiceMessage
         {
             base.OnLoad(e);
 
-            string s;
+            string xml;
             if (Request.Form["data"] != null)
             {
-                s = Request.Form["data"];
+                xml = Request.Form["data"];
             }
             else
             {
                 using (StreamReader reader = new StreamReader(Request.InputStream))
                 {
-                    s = reader.ReadToEnd();
+                    xml = reader.ReadToEnd();
                 }
             }
 
             VoiceMessageAPI api = new VoiceMessageAPI();
-            XmlDocument xmlDoc = api.ExecuteXmlRequest(s, Request.UserHostAddress);
+            XmlDocument xmlDoc = api.ExecuteXmlRequest(xml, Request.UserHostAddress);
             Response.ContentType = "text/xml";
             xmlDoc.Save(Response.OutputStream);
         }

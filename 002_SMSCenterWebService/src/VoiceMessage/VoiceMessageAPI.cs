@@ -63,24 +63,24 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "newproject";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("name", project.Name);
-            paramater.Add("method", project.Method.ToString());
-            paramater.Add("startdate", project.StartDate.ToString("yyyy-MM-dd"));
-            paramater.Add("enddate", project.EndDate.ToString("yyyy-MM-dd"));
-            paramater.Add("forbiddendays", project.ForbiddenDays);
-            paramater.Add("starthour", project.StartHour.ToString().Substring(0,5));
-            paramater.Add("endhour", project.EndHour.ToString().Substring(0,5));
-            paramater.Add("retry", project.RetryCount.ToString());
-            paramater.Add("retryminutes", project.RetryMinute.ToString());
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("name", project.Name);
+            parameters.Add("method", project.Method.ToString());
+            parameters.Add("startdate", project.StartDate.ToString("yyyy-MM-dd"));
+            parameters.Add("enddate", project.EndDate.ToString("yyyy-MM-dd"));
+            parameters.Add("forbiddendays", project.ForbiddenDays);
+            parameters.Add("starthour", project.StartHour.ToString().Substring(0,5));
+            parameters.Add("endhour", project.EndHour.ToString().Substring(0,5));
+            parameters.Add("retry", project.RetryCount.ToString());
+            parameters.Add("retryminutes", project.RetryMinute.ToString());
             
             var index = 0;
             foreach(var item in project.Msisdn)
             {
-                paramater.Add("msisdn[" + index + "]", item);                
+                parameters.Add("msisdn[" + index + "]", item);                
                 index++;
             }
 
@@ -92,8 +92,8 @@ namespace SMSCenterWebService.VoiceMessage
             File.WriteAllBytes(Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename)), project.VoiceFile.Data);
 
             UploadFile file = new UploadFile(Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename)), "file");
-            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, parameters);
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
             
@@ -150,23 +150,23 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "addmsisdn";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", projectId.ToString());
-            paramater.Add("testprod", isTest ? "T" : "P");
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", projectId.ToString());
+            parameters.Add("testprod", isTest ? "T" : "P");
 
             int count = 0;
             foreach (string _msisdn in msisdnList) {
-                paramater.Add("msisdn[" + count + "]", _msisdn);
+                parameters.Add("msisdn[" + count + "]", _msisdn);
                 count++;
             }
 
             WebClient client = new WebClient();
-            Byte[] response = client.UploadValues(HostAddress, paramater);
+            Byte[] response = client.UploadValues(HostAddress, parameters);
             String _retValue = Encoding.ASCII.GetString(response);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             VoiceMessageResult result = new VoiceMessageResult(_retValue, action);
 
@@ -196,27 +196,27 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "addtone";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", tone.ProjectId.ToString());
-            paramater.Add("toneid", tone.ToneId == 0 ? "" : tone.ToneId.ToString());
-            paramater.Add("tone", tone.Tone == 0 ? "" : tone.Tone.ToString());
-            paramater.Add("filemethod", tone.FileMethod == 0 ? "1" : tone.FileMethod.ToString());
-            paramater.Add("filedesc", tone.FileDescription);
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", tone.ProjectId.ToString());
+            parameters.Add("toneid", tone.ToneId == 0 ? "" : tone.ToneId.ToString());
+            parameters.Add("tone", tone.Tone == 0 ? "" : tone.Tone.ToString());
+            parameters.Add("filemethod", tone.FileMethod == 0 ? "1" : tone.FileMethod.ToString());
+            parameters.Add("filedesc", tone.FileDescription);
 
-            string lockPath = GetFileCreatePath(userId);
-            if (!Directory.Exists(lockPath))
+            string folderPath = GetFileCreatePath(userId);
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(lockPath);
+                Directory.CreateDirectory(folderPath);
             }            
 
-            File.WriteAllBytes(Path.Combine(lockPath, Path.GetFileName(tone.VoiceFile.Filename)), tone.VoiceFile.Data);
+            File.WriteAllBytes(Path.Combine(folderPath, Path.GetFileName(tone.VoiceFile.Filename)), tone.VoiceFile.Data);
 
-            UploadFile file = new UploadFile(Path.Combine(lockPath, Path.GetFileName(tone.VoiceFile.Filename)), "file");
-            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, paramater);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            UploadFile file = new UploadFile(Path.Combine(folderPath, Path.GetFileName(tone.VoiceFile.Filename)), "file");
+            string _retValue = HttpUploadHelper.Upload(HostAddress, new UploadFile[] { file }, parameters);
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
             
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
 
@@ -231,26 +231,26 @@ namespace SMSCenterWebService.VoiceMessage
             ClsCaldetixVoiceMessage voiceMessageDb = new ClsCaldetixVoiceMessage();
             voiceMessageDb.ReadByRalrovanId(tone.ProjectId);
 
-            ClsCaldetixVoiceMessageTone topVoiceMessageDb = null;
+            ClsCaldetixVoiceMessageTone parentToneDb = null;
 
             if (tone.ToneId != 0) {
-                topVoiceMessageDb = new ClsCaldetixVoiceMessageTone();
-                topVoiceMessageDb.ReadByRalrovanId(tone.ToneId);
+                parentToneDb = new ClsCaldetixVoiceMessageTone();
+                parentToneDb.ReadByRalrovanId(tone.ToneId);
             }
 
-            ClsCaldetixVoiceMessageTone tonVoiceMessageDb = new ClsCaldetixVoiceMessageTone
+            ClsCaldetixVoiceMessageTone toneDb = new ClsCaldetixVoiceMessageTone
             {
                 ContentPath = Path.Combine(GetFileCreatePath(userId), Path.GetFileName(tone.VoiceFile.Filename)),
                 Tone = tone.Tone,
                 FileMethod = tone.FileMethod,
                 FileDescription = tone.FileDescription,
-                ParentToneId = topVoiceMessageDb == null ? 0 : topVoiceMessageDb.ToneId,
+                ParentToneId = parentToneDb == null ? 0 : parentToneDb.ToneId,
                 ParentRalrovanToneId = tone.ToneId,
                 ProjectId = voiceMessageDb.ProjectId,
                 RalrovanToneId = result.ToneId
             };
 
-            tonVoiceMessageDb.Create();
+            toneDb.Create();
         }
 
         public VoiceMessageResult UpdateProject(UpdateVoiceProject project, int userId) {
@@ -259,48 +259,48 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "updateproject";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", project.ProjectId.ToString());
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", project.ProjectId.ToString());
 
             if (!string.IsNullOrEmpty(project.Name))
-                paramater.Add("name", project.Name);
+                parameters.Add("name", project.Name);
 
             if (project.StartDate != DateTime.MinValue)
-                paramater.Add("startdate", project.StartDate.ToString("yyyy-MM-dd"));
+                parameters.Add("startdate", project.StartDate.ToString("yyyy-MM-dd"));
 
             if (project.EndDate != DateTime.MinValue)
-                paramater.Add("enddate", project.EndDate.ToString("yyyy-MM-dd"));
+                parameters.Add("enddate", project.EndDate.ToString("yyyy-MM-dd"));
 
             if (!string.IsNullOrEmpty(project.ForbiddenDays))
-                paramater.Add("forbiddendays", project.ForbiddenDays);
+                parameters.Add("forbiddendays", project.ForbiddenDays);
 
             if (project.StartHour != TimeSpan.Zero)
-                paramater.Add("starthour", project.StartHour.ToString().Substring(0, 5));
+                parameters.Add("starthour", project.StartHour.ToString().Substring(0, 5));
 
             if (project.EndHour != TimeSpan.Zero)
-                paramater.Add("endhour", project.EndHour.ToString().Substring(0, 5));
+                parameters.Add("endhour", project.EndHour.ToString().Substring(0, 5));
 
             if (project.RetryCount != -1)
-                paramater.Add("retry", project.RetryCount.ToString());
+                parameters.Add("retry", project.RetryCount.ToString());
 
             if (project.RetryMinute != -1)
-                paramater.Add("retryminutes", project.RetryMinute.ToString());
+                parameters.Add("retryminutes", project.RetryMinute.ToString());
 
-            string lockPath = GetFileCreatePath(userId);
-            if (!Directory.Exists(lockPath))
+            string folderPath = GetFileCreatePath(userId);
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(lockPath);
+                Directory.CreateDirectory(folderPath);
             }            
 
             if (project.VoiceFile != null)
-                File.WriteAllBytes(Path.Combine(lockPath, Path.GetFileName(project.VoiceFile.Filename)), project.VoiceFile.Data);
+                File.WriteAllBytes(Path.Combine(folderPath, Path.GetFileName(project.VoiceFile.Filename)), project.VoiceFile.Data);
 
-            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(lockPath, Path.GetFileName(project.VoiceFile.Filename)), "file") };
-            string _retValue = HttpUploadHelper.Upload(HostAddress, files, paramater);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            UploadFile[] files = project.VoiceFile == null ? new UploadFile[0] : new UploadFile[] { new UploadFile(Path.Combine(folderPath, Path.GetFileName(project.VoiceFile.Filename)), "file") };
+            string _retValue = HttpUploadHelper.Upload(HostAddress, files, parameters);
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
 
@@ -348,16 +348,16 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "listproject";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", projectId.ToString());
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", projectId.ToString());
 
             WebClient client = new WebClient();
-            Byte[] response = client.UploadValues(HostAddress, paramater);
+            Byte[] response = client.UploadValues(HostAddress, parameters);
             String _retValue = Encoding.ASCII.GetString(response);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             return new VoiceMessageResult(_retValue, action);
         }
@@ -368,17 +368,17 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "report";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", projectId.ToString());
-            paramater.Add("msisdnstart", msisdnstart);
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", projectId.ToString());
+            parameters.Add("msisdnstart", msisdnstart);
 
             WebClient client = new WebClient();
-            Byte[] response = client.UploadValues(HostAddress, paramater);
+            Byte[] response = client.UploadValues(HostAddress, parameters);
             String _retValue = Encoding.ASCII.GetString(response);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
 
@@ -428,17 +428,17 @@ namespace SMSCenterWebService.VoiceMessage
 
                 string action = "cancelproject";
 
-                NameValueCollection paramater = new NameValueCollection();
-                paramater.Add("action", action);
-                paramater.Add("user", settings.VoiceMessage_UserName);
-                paramater.Add("pass", settings.VoiceMessage_Password);
-                paramater.Add("projectid", projectId.ToString());
-                paramater.Add("reson", reason);
+                NameValueCollection parameters = new NameValueCollection();
+                parameters.Add("action", action);
+                parameters.Add("user", settings.VoiceMessage_UserName);
+                parameters.Add("pass", settings.VoiceMessage_Password);
+                parameters.Add("projectid", projectId.ToString());
+                parameters.Add("reson", reason);
 
                 WebClient client = new WebClient();
-                Byte[] response = client.UploadValues(HostAddress, paramater);
+                Byte[] response = client.UploadValues(HostAddress, parameters);
                 String _retValue = Encoding.ASCII.GetString(response);
-                LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+                LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
                 VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
 
@@ -478,16 +478,16 @@ namespace SMSCenterWebService.VoiceMessage
 
                 string action = "commitproject";
 
-                NameValueCollection paramater = new NameValueCollection();
-                paramater.Add("action", action);
-                paramater.Add("user", settings.VoiceMessage_UserName);
-                paramater.Add("pass", settings.VoiceMessage_Password);
-                paramater.Add("projectid", projectId.ToString());
+                NameValueCollection parameters = new NameValueCollection();
+                parameters.Add("action", action);
+                parameters.Add("user", settings.VoiceMessage_UserName);
+                parameters.Add("pass", settings.VoiceMessage_Password);
+                parameters.Add("projectid", projectId.ToString());
 
                 WebClient client = new WebClient();
-                Byte[] response = client.UploadValues(HostAddress, paramater);
+                Byte[] response = client.UploadValues(HostAddress, parameters);
                 String _retValue = Encoding.ASCII.GetString(response);
-                LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+                LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
                 VoiceMessageResult voiceMessageResult = new VoiceMessageResult(_retValue, action);
 
@@ -521,20 +521,20 @@ namespace SMSCenterWebService.VoiceMessage
 
             string action = "getmsisdnlist";
 
-            NameValueCollection paramater = new NameValueCollection();
-            paramater.Add("action", action);
-            paramater.Add("user", settings.VoiceMessage_UserName);
-            paramater.Add("pass", settings.VoiceMessage_Password);
-            paramater.Add("projectid", projectId.ToString());
+            NameValueCollection parameters = new NameValueCollection();
+            parameters.Add("action", action);
+            parameters.Add("user", settings.VoiceMessage_UserName);
+            parameters.Add("pass", settings.VoiceMessage_Password);
+            parameters.Add("projectid", projectId.ToString());
 
             if (!string.IsNullOrEmpty(msisdnstart)) {
-                paramater.Add("msisdnstart", msisdnstart);
+                parameters.Add("msisdnstart", msisdnstart);
             }
 
             WebClient client = new WebClient();
-            Byte[] response = client.UploadValues(HostAddress, paramater);
+            Byte[] response = client.UploadValues(HostAddress, parameters);
             String _retValue = Encoding.ASCII.GetString(response);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
             return new VoiceMessageResult(_retValue, action);
         }
@@ -555,16 +555,16 @@ namespace SMSCenterWebService.VoiceMessage
                 VoiceMessageResult addMsisdnResult = AddMsisdn(true, testMsisdns, projectId, userId);
 
                 if (addMsisdnResult.Result == 0) {
-                    NameValueCollection paramater = new NameValueCollection();
-                    paramater.Add("action", action);
-                    paramater.Add("user", settings.VoiceMessage_UserName);
-                    paramater.Add("pass", settings.VoiceMessage_Password);
-                    paramater.Add("projectid", projectId.ToString());
+                    NameValueCollection parameters = new NameValueCollection();
+                    parameters.Add("action", action);
+                    parameters.Add("user", settings.VoiceMessage_UserName);
+                    parameters.Add("pass", settings.VoiceMessage_Password);
+                    parameters.Add("projectid", projectId.ToString());
 
                     WebClient client = new WebClient();
-                    Byte[] response = client.UploadValues(HostAddress, paramater);
+                    Byte[] response = client.UploadValues(HostAddress, parameters);
                     String _retValue = Encoding.ASCII.GetString(response);
-                    LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(paramater), _retValue));
+                    LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", action, GetParamString(parameters), _retValue));
 
                     return new VoiceMessageResult(_retValue, action);
                 } else {
@@ -590,16 +590,16 @@ namespace SMSCenterWebService.VoiceMessage
         }
 
         public VoiceMessageResult CaldiSanirim(string msisdn) {
-            WebClient wcl = new WebClient();
-            NameValueCollection col = new NameValueCollection();
+            WebClient client = new WebClient();
+            NameValueCollection parameters = new NameValueCollection();
 
-            col["user"] = "<IVR_USERNAME>";
-            col["pass"] = "<IVR_PASSWORD>";
-            col["msisdn"] = msisdn;
+            parameters["user"] = "<IVR_USERNAME>";
+            parameters["pass"] = "<IVR_PASSWORD>";
+            parameters["msisdn"] = msisdn;
 
-            Byte[] response = wcl.UploadValues(ConfigurationManager.AppSettings["CaldiSanirimAddress"] ?? "http://ivr-gateway.example/caldisanirim.php", "POST", col);
+            Byte[] response = client.UploadValues(ConfigurationManager.AppSettings["CaldiSanirimAddress"] ?? "http://ivr-gateway.example/caldisanirim.php", "POST", parameters);
             String _retValue = Encoding.Default.GetString(response);
-            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", "caldisanirim", GetParamString(col), _retValue));
+            LogInfo(string.Format("VOICE MESSAGE API, action:{0} postData:{1}, _retValue:{2}", "caldisanirim", GetParamString(parameters), _retValue));
             
             return new VoiceMessageResult(_retValue, "caldisanirim");
         }
@@ -608,7 +608,7 @@ namespace SMSCenterWebService.VoiceMessage
         #region Request / Response 
         public PacketAuthHeader RequestPacketAuthHeader { get; protected set; }
 
-        public XmlDocument ExecuteXmlRequest(string xml, string ClientIp) {
+        public XmlDocument ExecuteXmlRequest(string xml, string clientIp) {
             try { 
                 // İşlenecek temel kriterleri kontrol et.
                 if( string.IsNullOrEmpty( xml ) )
@@ -635,7 +635,7 @@ namespace SMSCenterWebService.VoiceMessage
                 AuthResponse authorization = null;
 
                 if( !string.IsNullOrEmpty(RequestPacketAuthHeader.Username))
-                    authorization = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, action == "opensession", ClientIp);
+                    authorization = ValidateAuthorization(RequestPacketAuthHeader.Username, RequestPacketAuthHeader.Password, action == "opensession", clientIp);
                 else
                     authorization = ValidateAuthorization(RequestPacketAuthHeader.SessionId);
 
@@ -898,9 +898,9 @@ namespace SMSCenterWebService.VoiceMessage
 
             int projectId = int.Parse(GetXmlNode(_xmlDocument, "/packet/body/cancelproject/projectid", true).InnerText);
 
-            XmlNode __reasonElement = GetXmlNode(_xmlDocument, "/packet/body/cancelproject/reason", false);
+            XmlNode reasonElement = GetXmlNode(_xmlDocument, "/packet/body/cancelproject/reason", false);
 
-            string _reason = __reasonElement == null ? "" : __reasonElement.InnerText;
+            string _reason = reasonElement == null ? "" : reasonElement.InnerText;
 
             VoiceMessageResult _result = CancelProject(projectId, _reason, userId);
 
@@ -983,11 +983,11 @@ namespace SMSCenterWebService.VoiceMessage
         }
 
 
-        private int GetApiErrorCode(APIError ApiError) {
-            if ((int)ApiError == 0)
+        private int GetApiErrorCode(APIError apiError) {
+            if ((int)apiError == 0)
                 return -3000;
             
-            int _returnValue = (int)ApiError;
+            int _returnValue = (int)apiError;
 
             return _returnValue * -1;
         }
