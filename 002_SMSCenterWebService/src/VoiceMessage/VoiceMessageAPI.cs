@@ -984,7 +984,7 @@ namespace SMSCenterWebService.VoiceMessage
 
 
         private int GetApiErrorCode(APIError apiError) {
-            if ((int)apiError == 0)
+            if (apiError == APIError.Unknown)
                 return -3000;
             
             int _returnValue = (int)apiError;
