@@ -124,7 +124,7 @@ namespace SMSCenterWebService.VoiceMessage
 
         private ClsCaldetixVoiceMessage GetVoiceMessage(VoiceProject project, int userId)
         {
-            ClsCaldetixVoiceMessage voiceMessage = new ClsCaldetixVoiceMessage
+            return new ClsCaldetixVoiceMessage
             {
                 Name = project.Name,
                 Method = project.Method,
@@ -141,7 +141,6 @@ namespace SMSCenterWebService.VoiceMessage
                 CreateDate = DateTime.Now,
                 ContentPath = Path.Combine(GetFileCreatePath(userId), Path.GetFileName(project.VoiceFile.Filename))
             };
-            return voiceMessage;
         }
         
         public VoiceMessageResult AddMsisdn(bool isTest, string[] msisdnList, int projectId, int userId) {
