@@ -1,8 +1,4 @@
 using System;
-using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using SMSCenter;
 using ZenneNia.API;
 using System.IO;
 namespace SMSCenterWebService.CaldetixSmart

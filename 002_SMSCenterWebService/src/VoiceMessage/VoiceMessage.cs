@@ -1,10 +1,6 @@
 using System;
 using SMSCenter;
-using SMSCenter.Users;
-using System.Net.Mail;
-using System.Data.SqlClient;
 using System.ServiceModel;
-using GARMENIA.CommonLibrary;
 using System.ServiceModel.Channels;
 using SMSCenter.Authorizes;
 using ZenneNia.API;

@@ -6,19 +6,15 @@ using System.Text;
 using System.Net;
 using System.Xml;
 using System.Configuration;
-using System.Linq;
 
 using Calsabex.UploadHelper;
 
 using ZenneNia.API;
-using ZenneNia.XmlWebService;
 using static ZenneNia.XmlWebService.API;
 using GARMENIA.RalrovanLibrary.VoiceMessage;
 using GARMENIA.CommonLibrary.Mime;
 using SMSCenter;
 using SMSCenter.Authorizes;
-
-using RestSharp;
 
 namespace SMSCenterWebService.VoiceMessage
 {
