@@ -115,22 +115,22 @@ namespace SMSCenterWebService.CaldetixSmart
 
                 CaldetixSmartSimCardChangeDateService.getSimCardChangeDate simCardChangeDateService = new CaldetixSmartSimCardChangeDateService.getSimCardChangeDate();
                 simCardChangeDateService.tokenValue = token;
-                CaldetixSmartSimCardChangeDateService.OTPImsiChangeDateList ImsiChangeDate = simCardChangeDateService.paymentOTPGetSimcardChangeDate(trustedDate.ToString("dd.MM.yyyy HH:mm:ss"), msisdn);
+                CaldetixSmartSimCardChangeDateService.OTPImsiChangeDateList imsiChangeDateList = simCardChangeDateService.paymentOTPGetSimcardChangeDate(trustedDate.ToString("dd.MM.yyyy HH:mm:ss"), msisdn);
 
 
                 List<SimCardChangeResult> simCardChangeResult = new List<SimCardChangeResult>();
-                foreach (CaldetixSmartSimCardChangeDateService.OTPImsiChangeDate spImsiChangeDate in ImsiChangeDate.otpList)
+                foreach (CaldetixSmartSimCardChangeDateService.OTPImsiChangeDate imsiChangeDate in imsiChangeDateList.otpList)
                 {
-                    SimCardChangeResult OTPImsiChangeDate = new SimCardChangeResult();
-                    OTPImsiChangeDate.acttype = spImsiChangeDate.acttype;
-                    OTPImsiChangeDate.coid = spImsiChangeDate.coid;
-                    OTPImsiChangeDate.lastactdate = spImsiChangeDate.lastactdate;
-                    OTPImsiChangeDate.lastimsichangedate = spImsiChangeDate.lastimsichangedate;
-                    OTPImsiChangeDate.msisdn = spImsiChangeDate.msisdn;
-                    OTPImsiChangeDate.oprid = spImsiChangeDate.oprid;
-                    OTPImsiChangeDate.retCode = spImsiChangeDate.retcode;
-                    OTPImsiChangeDate.retDesc = spImsiChangeDate.retdesc;
-                    simCardChangeResult.Add(OTPImsiChangeDate);
+                    SimCardChangeResult simCardChange = new SimCardChangeResult();
+                    simCardChange.acttype = imsiChangeDate.acttype;
+                    simCardChange.coid = imsiChangeDate.coid;
+                    simCardChange.lastactdate = imsiChangeDate.lastactdate;
+                    simCardChange.lastimsichangedate = imsiChangeDate.lastimsichangedate;
+                    simCardChange.msisdn = imsiChangeDate.msisdn;
+                    simCardChange.oprid = imsiChangeDate.oprid;
+                    simCardChange.retCode = imsiChangeDate.retcode;
+                    simCardChange.retDesc = imsiChangeDate.retdesc;
+                    simCardChangeResult.Add(simCardChange);
                 }
 
                 return simCardChangeResult.ToArray();
@@ -161,9 +161,9 @@ namespace SMSCenterWebService.CaldetixSmart
                 deviceChangeByDateInput.header.application = "OTAP";
                 deviceChangeByDateInput.time = trustedDate;
 
-                CaldetixSmartDeviceChangeService.udmServicePortClient deviceChageclient = new CaldetixSmartDeviceChangeService.udmServicePortClient();
-                CaldetixSmartDeviceChangeService.DeviceChangeByDateOutput deviceChangeByDateOutput = deviceChageclient.UDM_QuerywithMSISDN_DeviceChangebyDate(token, deviceChangeByDateInput);
-                deviceChageclient.Close();
+                CaldetixSmartDeviceChangeService.udmServicePortClient deviceChangeClient = new CaldetixSmartDeviceChangeService.udmServicePortClient();
+                CaldetixSmartDeviceChangeService.DeviceChangeByDateOutput deviceChangeByDateOutput = deviceChangeClient.UDM_QuerywithMSISDN_DeviceChangebyDate(token, deviceChangeByDateInput);
+                deviceChangeClient.Close();
 
                 DeviceChangeResult deviceChangeResult = new DeviceChangeResult();
                 List<DeviceChange> listOfDevicechanges = new List<DeviceChange>();
@@ -229,20 +229,20 @@ namespace SMSCenterWebService.CaldetixSmart
                 deviceQueryResult.operationalResult = new OperationalResult() { resultCode = udmQueryOutput.result.resultCode, resultDescription = udmQueryOutput.result.resultDescription };
                 List<DeviceQueryResultInfo> listOfDeviceQuery = new List<DeviceQueryResultInfo>();
 
-                foreach (CaldetixSmartUDMQueryService.DeviceQueryResult deviceQueruResult in udmQueryOutput.deviceQueryResult)
+                foreach (CaldetixSmartUDMQueryService.DeviceQueryResult udmDeviceResult in udmQueryOutput.deviceQueryResult)
                 {
                     DeviceQueryResultInfo devQryResInfo = new DeviceQueryResultInfo();
-                    devQryResInfo.msisdnField = deviceQueruResult.msisdn;
+                    devQryResInfo.msisdnField = udmDeviceResult.msisdn;
                     List<DeviceAttribute> listOfDeviceAttribute = new List<DeviceAttribute>();
                     List<DeviceInfo> listOfDeviceInfo = new List<DeviceInfo>();
 
-                    foreach (CaldetixSmartUDMQueryService.DeviceAttribute devAtrb in deviceQueruResult.deviceAttribute)
+                    foreach (CaldetixSmartUDMQueryService.DeviceAttribute devAtrb in udmDeviceResult.deviceAttribute)
                     {
-                        DeviceAttribute devqryResult = new DeviceAttribute() { deviceAttribute = devAtrb.deviceAttribute, deviceAttributeId = devAtrb.deviceAttributeId, deviceAttributeIdSpecified = devAtrb.deviceAttributeIdSpecified, deviceAttributeValue = devAtrb.deviceAttributeValue, deviceAttributeValueId = devAtrb.deviceAttributeValueId, deviceAttributeValueIdSpecified = devAtrb.deviceAttributeValueIdSpecified };
-                        listOfDeviceAttribute.Add(devqryResult);
+                        DeviceAttribute attribute = new DeviceAttribute() { deviceAttribute = devAtrb.deviceAttribute, deviceAttributeId = devAtrb.deviceAttributeId, deviceAttributeIdSpecified = devAtrb.deviceAttributeIdSpecified, deviceAttributeValue = devAtrb.deviceAttributeValue, deviceAttributeValueId = devAtrb.deviceAttributeValueId, deviceAttributeValueIdSpecified = devAtrb.deviceAttributeValueIdSpecified };
+                        listOfDeviceAttribute.Add(attribute);
                     }
 
-                    foreach (CaldetixSmartUDMQueryService.DeviceInfo devInfo in deviceQueruResult.deviceInfo)
+                    foreach (CaldetixSmartUDMQueryService.DeviceInfo devInfo in udmDeviceResult.deviceInfo)
                     {
                         DeviceInfo devqryInfo = new DeviceInfo() { deviceBrand = devInfo.deviceBrand, deviceModel = devInfo.deviceModel, imei = devInfo.imei, date = devInfo.date };
                         listOfDeviceInfo.Add(devqryInfo);
@@ -339,20 +339,20 @@ namespace SMSCenterWebService.CaldetixSmart
             }
             tckno = _nodeTarget.ChildNodes[0].InnerText;
 
-            TCKNResult getMsisdnListForTckn = GetMsisdnListForTCKN(long.Parse(tckno), userId);
+            TCKNResult tcknResult = GetMsisdnListForTCKN(long.Parse(tckno), userId);
 
             XmlDocument responseXmlDocument = GetResponsePacket();
             XmlElement getMsisdnListForTCKN = responseXmlDocument.CreateElement("getMsisdnListForTCKN");
             XmlElement errorCode = responseXmlDocument.CreateElement("errorCode");
-            errorCode.InnerText = getMsisdnListForTckn.errorCode.ToString("000");
+            errorCode.InnerText = tcknResult.errorCode.ToString("000");
             getMsisdnListForTCKN.AppendChild(errorCode);
             
             XmlElement errorDescription = responseXmlDocument.CreateElement("errorDescription");
-            errorDescription.InnerText = getMsisdnListForTckn.errorDescription;
+            errorDescription.InnerText = tcknResult.errorDescription;
             getMsisdnListForTCKN.AppendChild(errorDescription);
             
             XmlElement msisdnList = responseXmlDocument.CreateElement("msisdnList");
-            foreach (var msisdnFromService in getMsisdnListForTckn.resultCode ?? new object[0])
+            foreach (var msisdnFromService in tcknResult.resultCode ?? new object[0])
             {
                 XmlElement msisdn = responseXmlDocument.CreateElement("msisdn");
                 msisdn.InnerText = msisdnFromService.ToString();
@@ -383,10 +383,10 @@ namespace SMSCenterWebService.CaldetixSmart
         {
             foreach (var path in xpath)
             {
-                XmlNode findedNode = source.SelectSingleNode(path);
-                if (findedNode != null)
+                XmlNode foundNode = source.SelectSingleNode(path);
+                if (foundNode != null)
                 {
-                    return findedNode;
+                    return foundNode;
                 }
             }
             if (isMustExist)
@@ -406,9 +406,9 @@ namespace SMSCenterWebService.CaldetixSmart
             XmlAttribute version = responseXmlDocument.CreateAttribute("version");
             version.InnerText = "1.0";
             packet.Attributes.Append(version);
-            XmlAttribute urtype = responseXmlDocument.CreateAttribute("type");
-            urtype.InnerText = type;
-            packet.Attributes.Append(urtype);
+            XmlAttribute typeAttribute = responseXmlDocument.CreateAttribute("type");
+            typeAttribute.InnerText = type;
+            packet.Attributes.Append(typeAttribute);
             responseXmlDocument.AppendChild(packet);
             return responseXmlDocument;
         }
@@ -426,9 +426,9 @@ namespace SMSCenterWebService.CaldetixSmart
             XmlAttribute version = responseXmlDocument.CreateAttribute("version");
             version.InnerText = "1.0";
             packet.Attributes.Append(version);
-            XmlAttribute urtype = responseXmlDocument.CreateAttribute("type");
-            urtype.InnerText = type;
-            packet.Attributes.Append(urtype);
+            XmlAttribute typeAttribute = responseXmlDocument.CreateAttribute("type");
+            typeAttribute.InnerText = type;
+            packet.Attributes.Append(typeAttribute);
             responseXmlDocument.AppendChild(packet);
             return responseXmlDocument;
         }
@@ -460,17 +460,17 @@ namespace SMSCenterWebService.CaldetixSmart
             caldetixSmart.UserId = userId;
             caldetixSmart.Operation = operation;
             caldetixSmart.Parameter = parameter;
-            caldetixSmart.Result = GetTcknResultXMl(res);
+            caldetixSmart.Result = GetTcknResultXml(res);
             caldetixSmart.QueryDate = DateTime.Now;
             caldetixSmart.Create();
         }
-        private string GetTcknResultXMl(TCKNResult res)
+        private string GetTcknResultXml(TCKNResult res)
         {
             XmlDocument responseXmlDocument = new XmlDocument();
             XmlElement result = responseXmlDocument.CreateElement("result");
-            XmlElement message = responseXmlDocument.CreateElement("errorCode");
-            message.InnerText = res.errorCode.ToString("000");
-            result.AppendChild(message);
+            XmlElement errorCode = responseXmlDocument.CreateElement("errorCode");
+            errorCode.InnerText = res.errorCode.ToString("000");
+            result.AppendChild(errorCode);
 
             XmlElement errorDescription = responseXmlDocument.CreateElement("errorDescription");
             errorDescription.InnerText = res.errorDescription;
