@@ -73,19 +73,19 @@ namespace Calsabex.UploadHelper
                 req.ContentLength = contentLength;
 
                 byte[] buffer = new byte[8192];
-                using (Stream s = req.GetRequestStream())
+                using (Stream requestStream = req.GetRequestStream())
                 {
                     foreach (MimePart part in mimeParts)
                     {
-                        s.Write(part.Header, 0, part.Header.Length);
+                        requestStream.Write(part.Header, 0, part.Header.Length);
 
                         int read;
                         while ((read = part.Data.Read(buffer, 0, buffer.Length)) > 0)
-                            s.Write(buffer, 0, read);
+                            requestStream.Write(buffer, 0, read);
 
-                        s.Write(lineBreak, 0, lineBreak.Length);
+                        requestStream.Write(lineBreak, 0, lineBreak.Length);
                     }
-                    s.Write(footer, 0, footer.Length);
+                    requestStream.Write(footer, 0, footer.Length);
                 }
 
                 return (HttpWebResponse)req.GetResponse();
