@@ -3,11 +3,8 @@ using SMSCenter.Users;
 using SMSCenter.Users.PermissionDb;
 using SMSCenter.Gateway.Messages;
 using System;
-using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Configuration;
-using SMSCenter.SystemClasses.Address;
 
 namespace SMSCenterWebService.IncomingServices
 {

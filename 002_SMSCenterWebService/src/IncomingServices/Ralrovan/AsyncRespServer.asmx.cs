@@ -1,11 +1,6 @@
 using System;
-using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using static SMSCenter.MainSystem;
-using SMSCenter.DBJob.InteractiveMessage;
-using System.Xml;
-using SMSCenter;
 using System.Xml.Serialization;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan

@@ -2,10 +2,8 @@ using System;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
-using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.Users;
-using SMSCenter.Users.Configs;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan
 {

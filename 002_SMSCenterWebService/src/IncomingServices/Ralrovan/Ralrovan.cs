@@ -1,14 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Xml.Serialization;
-using System.Web;
-using System.Web.Services;
-using System.Web.Services.Protocols;
-using RestSharp;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-
 namespace SMSCenterWebService.IncomingServices.Ralrovan {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
     [System.SerializableAttribute()]
@@ -118,14 +107,9 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan {
 }
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan {
-    using System.Diagnostics;
     using System.Web.Services;
     using System.ComponentModel;
-    using System.Web.Services.Protocols;
     using System;
-    using System.Xml.Serialization;
-    
-    using SMSCenterWebService.IncomingServices;
 
 
 

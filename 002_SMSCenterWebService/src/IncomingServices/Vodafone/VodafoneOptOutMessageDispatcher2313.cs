@@ -1,20 +1,13 @@
 using System;
-using System.Timers;
 using System.Xml;
 using System.Net;
-using System.Linq;
 using System.Collections.Specialized;
 using static SMSCenter.MainSystem;
 using SMSCenter.Gateway.Incoming;
-using SMSCenterWebService.IncomingServices;
 using System.Globalization;
 using SMSCenter.Users;
-using SMSCenter.Users.Configs;
-using System.Dynamic;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
-using RestSharp.Authenticators;
 
 namespace SMSCenterWebService.IncomingServices.Vodafone
 {

@@ -1,14 +1,11 @@
 using System;
 using System.Web.Services;
 using SMSCenter.Gateway.Incoming;
-using static SMSCenter.MainSystem;
 using SMSCenter.Users;
 using System.Net;
-using SMSCenterWebService.IncomingServices.Ralrovan;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using RestSharp;
-using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 
 namespace SMSCenterWebService.IncomingServices.Avea._2313

@@ -1,12 +1,10 @@
 using SMSCenter;
 using SMSCenter.Gateway.Incoming;
 using SMSCenter.SystemClasses.Address;
-using SMSCenter.Users.PermissionDb;
 using System;
 using System.Net;
 using System.Web.Services;
 using RestSharp;
-using RestSharp.Authenticators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,22 +1,15 @@
 using System;
 using System.ComponentModel;
-using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml;
-using System.Xml.XPath;
 
 using SMSCenter;
-using SMSCenter.SystemClasses;
 using System.Net;
-using System.Net.Security;
 using RestSharp;
-using RestSharp.Authenticators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using System.Security.Authentication;
 using SMSCenter.Gateway.Incoming;
-using System.Drawing.Imaging;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
 {

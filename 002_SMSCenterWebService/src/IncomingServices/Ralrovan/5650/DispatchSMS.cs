@@ -1,12 +1,10 @@
 using RestSharp;
-using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 using MainSystem = SMSCenter.MainSystem;
 using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Net;
-using System.Web;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml;
-using System.Web;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
-using Newtonsoft.Json.Linq;
-using RestSharp;
 using MainSystem = SMSCenter.MainSystem;
 
 namespace SMSCenterWebService.IncomingServices.Ralrovan.Popup {
