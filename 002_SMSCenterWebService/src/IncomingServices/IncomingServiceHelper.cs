@@ -32,14 +32,14 @@ namespace SMSCenterWebService.IncomingServices
                         : ConfigurationManager.AppSettings["OptOutAutoReplyText"];
                     Context.LogWebServiceInfoFormat("SendOptOutReplyMessage OptOutText: {0}", optOutText);
 
-                    string orginator = GetOrginator(userId, senderAddress, user, userPermissionSettings);
-                    if (!string.IsNullOrEmpty(orginator) && !string.IsNullOrEmpty(optOutText))
+                    string originator = GetOriginator(userId, senderAddress, user, userPermissionSettings);
+                    if (!string.IsNullOrEmpty(originator) && !string.IsNullOrEmpty(optOutText))
                     {
                         Message message = new Message(user.UserId, "sms");
                         message.IsAutomated = true;
                         message.MessageCategory = SMSCenter.Gateway.Messages.MessageCategory.OptOut;
                         message.Priority = MessagePriority.Low;
-                        message.FromName = orginator;
+                        message.FromName = originator;
                         message.ExpireDate = DateTime.Now.AddHours(1);
                         message.Text = optOutText;
                         message.Header["CheckFromName"] = "false";
@@ -78,20 +78,20 @@ namespace SMSCenterWebService.IncomingServices
             }
         }
 
-        private static string GetOrginator(int userId,string senderAddress,User user ,UserPermissionSettings userPermissionSettings)
+        private static string GetOriginator(int userId,string senderAddress,User user ,UserPermissionSettings userPermissionSettings)
         {
-            string orginator = userPermissionSettings.Orginator;
-            if (string.IsNullOrEmpty(orginator))
+            string originator = userPermissionSettings.Orginator;
+            if (string.IsNullOrEmpty(originator))
             {
-                orginator = user.Originators.Originators.FirstOrDefault();
+                originator = user.Originators.Originators.FirstOrDefault();
             }
-            if (string.IsNullOrEmpty(orginator))
+            if (string.IsNullOrEmpty(originator))
             {
                 Context.LogWebServiceInfoFormat("Orginator is empty userId:{0} senderAddress: {1}", userId, senderAddress);
             }
-            Context.LogWebServiceInfoFormat("Orginator :{0}", orginator);
+            Context.LogWebServiceInfoFormat("Orginator :{0}", originator);
 
-            return orginator;
+            return originator;
 
         }
 
