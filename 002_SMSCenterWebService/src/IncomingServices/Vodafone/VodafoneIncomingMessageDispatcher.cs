@@ -51,10 +51,10 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                 WebClient wc = new WebClient();
                 try
                 {
-                    string useProxy = ConfigurationManager.AppSettings["VodafoneDispatcherProxy"];
-                    if (!String.IsNullOrEmpty(useProxy))
+                    string proxyAddress = ConfigurationManager.AppSettings["VodafoneDispatcherProxy"];
+                    if (!String.IsNullOrEmpty(proxyAddress))
                     {
-                        WebProxy proxy = new WebProxy(useProxy);
+                        WebProxy proxy = new WebProxy(proxyAddress);
                         wc.Proxy = proxy;
                     }
 
@@ -83,40 +83,40 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                 {
                     try
                 {
-                    DateTime _sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
+                    DateTime sendDate = ParseSendDate(messageNode.SelectSingleNode("message-date").InnerText);
 
-                    IncomingMessage incominMessage = new IncomingMessage();
-                    incominMessage.Channel = "vodafone";
-                    incominMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
-                    incominMessage.ReciveDate = DateTime.UtcNow;
-                    incominMessage.SendDate = _sendDate.ToUniversalTime();
-                    incominMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
-                    incominMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
-                    incominMessage.RecipientAddress = m_vodafoneConfig.ShortNumber;
-                    incominMessage.RouteKey = incominMessage.RecipientAddress;
+                    IncomingMessage incomingMessage = new IncomingMessage();
+                    incomingMessage.Channel = "vodafone";
+                    incomingMessage.RemoteMsgId = messageNode.SelectSingleNode("message-id").InnerText;
+                    incomingMessage.ReciveDate = DateTime.UtcNow;
+                    incomingMessage.SendDate = sendDate.ToUniversalTime();
+                    incomingMessage.Content = messageNode.SelectSingleNode("message-body").InnerText;
+                    incomingMessage.SenderAddress = messageNode.SelectSingleNode("sender-gsm").InnerText;
+                    incomingMessage.RecipientAddress = m_vodafoneConfig.ShortNumber;
+                    incomingMessage.RouteKey = incomingMessage.RecipientAddress;
 
-                    IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incominMessage.Channel, incominMessage.Content, incominMessage.RouteKey);
-                    if (incominMessage.UserId == 0)
+                    IncomingRouteResult routeResult = Context.Gateway.Incoming.GetMessageRouteResult(incomingMessage.Channel, incomingMessage.Content, incomingMessage.RouteKey);
+                    if (incomingMessage.UserId == 0)
                     {
-                        incominMessage.UserId = routeResult.UserId;
-                        incominMessage.RouteKey = routeResult.RouteKey;
+                        incomingMessage.UserId = routeResult.UserId;
+                        incomingMessage.RouteKey = routeResult.RouteKey;
                     }
 
-                    int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incominMessage);
-                    Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", incominMessage.UserId);
-                    if (incominMessage.UserId != 0)
+                    int messageId = Context.Gateway.Incoming.SaveIncomingMessage(incomingMessage);
+                    Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", incomingMessage.UserId);
+                    if (incomingMessage.UserId != 0)
                     {
-                        User user = Context.Users.GetUser(incominMessage.UserId);
+                        User user = Context.Users.GetUser(incomingMessage.UserId);
                         Context.LogWebServiceInfoFormat("VODAFONE_INCOMING : {0}", user.Settings.IncomingInfoMail);
                         if (!String.IsNullOrEmpty(user.Settings.IncomingInfoMail))
-                            Context.Gateway.Incoming.sendAlertMail(user.Settings.IncomingInfoMail, incominMessage);
+                            Context.Gateway.Incoming.sendAlertMail(user.Settings.IncomingInfoMail, incomingMessage);
 
-                        Context.Gateway.Incoming.SendAutoReplyMessage(user, incominMessage);
+                        Context.Gateway.Incoming.SendAutoReplyMessage(user, incomingMessage);
 
                         try
                         {
-                            incominMessage.MessageId = messageId;
-                            RedirectIncomingMessage(user, incominMessage);
+                            incomingMessage.MessageId = messageId;
+                            RedirectIncomingMessage(user, incomingMessage);
                         }
                         catch (Exception ex)
                         {
@@ -138,17 +138,17 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
             }
         }
 
-        private DateTime ParseSendDate(string _sendDate)
+        private DateTime ParseSendDate(string dateString)
         {
             return new DateTime(
 
-                        Int32.Parse(_sendDate.Substring(4, 4)),
-                        Int32.Parse(_sendDate.Substring(2, 2)),
-                        Int32.Parse(_sendDate.Substring(0, 2)),
+                        Int32.Parse(dateString.Substring(4, 4)),
+                        Int32.Parse(dateString.Substring(2, 2)),
+                        Int32.Parse(dateString.Substring(0, 2)),
 
-                        Int32.Parse(_sendDate.Substring(8, 2)),
-                        Int32.Parse(_sendDate.Substring(10, 2)),
-                        Int32.Parse(_sendDate.Substring(12, 2)),
+                        Int32.Parse(dateString.Substring(8, 2)),
+                        Int32.Parse(dateString.Substring(10, 2)),
+                        Int32.Parse(dateString.Substring(12, 2)),
 
                         DateTimeKind.Local
                         );

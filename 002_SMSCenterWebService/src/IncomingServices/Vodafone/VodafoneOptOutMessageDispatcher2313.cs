@@ -63,14 +63,14 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
             Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313 : {0}", _node.InnerXml);
 
             string _remoteMsgId = _node.SelectSingleNode("message-id").InnerText;
-            string _receiveDate = _node.SelectSingleNode("message-date").InnerText;
+            string _messageDate = _node.SelectSingleNode("message-date").InnerText;
             string _incomingNo = _node.SelectSingleNode("sender-gsm").InnerText;
             string _shortNumber = m_vodafoneConfig.ShortNumber;
             string _content = _node.SelectSingleNode("message-body").InnerText;
             string _censorMessageBody = _content;
 
             DateTime parsedSendDate = DateTime.MinValue;
-            DateTime.TryParseExact(_receiveDate, "ddMMyyyyHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedSendDate);
+            DateTime.TryParseExact(_messageDate, "ddMMyyyyHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedSendDate);
 
             var message = new IncomingMessageIYS()
             {
@@ -122,14 +122,14 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                 {
                     if (!String.IsNullOrEmpty(incomingReceiverServiceVersion) && incomingReceiverServiceVersion.Equals("2"))
                     {
-                        var asx = new ReceiverServiceV2(incomingReceiverServiceUrlShell);
-                        asx.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                        var receiverService = new ReceiverServiceV2(incomingReceiverServiceUrlShell);
+                        receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
                         Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313 : RedirectIncomingMessage V2");
                     }
                     else
                     {
-                        var asx = new ReceiverService(incomingReceiverServiceUrlShell);
-                        asx.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                        var receiverService = new ReceiverService(incomingReceiverServiceUrlShell);
+                        receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
                         Context.LogWebServiceInfoFormat("VODAFONE_INCOMING 2313 : RedirectIncomingMessage V1");
                     }
                 }
@@ -155,10 +155,10 @@ namespace SMSCenterWebService.IncomingServices.Vodafone
                             request.RequestFormat = DataFormat.Json;
                             request.AddParameter("application/json", json, ParameterType.RequestBody);
 
-                            var logResponse = client.Execute(request);
-                            if (logResponse.StatusCode != HttpStatusCode.OK)
+                            var response = client.Execute(request);
+                            if (response.StatusCode != HttpStatusCode.OK)
                             {
-                                Context.LogWebServiceInfoFormat("NewIncomingMessage rest Vodafon The User No error: " + user.UserId + ". Status : " + logResponse.StatusCode + "Message \r\n" + logResponse.ErrorException);
+                                Context.LogWebServiceInfoFormat("NewIncomingMessage rest Vodafon The User No error: " + user.UserId + ". Status : " + response.StatusCode + "Message \r\n" + response.ErrorException);
                             }
                         }
                     }
