@@ -94,13 +94,13 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
                     {
                         message.Channel = "ralrovan";
                     }
-                    var asx = new ReceiverServiceV2(incomingReceiverServiceUrl);
-                    asx.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                    var receiverService = new ReceiverServiceV2(incomingReceiverServiceUrl);
+                    receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
                 }
                 else
                 {
-                    var asx = new ReceiverService(incomingReceiverServiceUrl);
-                    asx.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                    var receiverService = new ReceiverService(incomingReceiverServiceUrl);
+                    receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
                 }
             }
         }

@@ -48,19 +48,19 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
 
         private void ProcessIncomingSms(XmlDocument xdoc)
         {
-            var myList = xdoc.SelectNodes("/PUSHSERVICE/ROUTE_OBJECT_LIST/SMS");
+            var smsNodes = xdoc.SelectNodes("/PUSHSERVICE/ROUTE_OBJECT_LIST/SMS");
 
-            foreach (XmlNode node in myList)
+            foreach (XmlNode node in smsNodes)
             {
                 var sessionId = node.SelectSingleNode("MSG_ID").InnerText; // remoteMsgId
-                var reciveDate = node.SelectSingleNode("MSG_DATE").InnerText;
+                var messageDate = node.SelectSingleNode("MSG_DATE").InnerText;
                 var sender = node.SelectSingleNode("SRC_MSISDN").InnerText;
                 var receiver = node.SelectSingleNode("DST_MSISDN").InnerText;
                 var message = node.SelectSingleNode("CONTENT").InnerText;
                 var messageCode = node.SelectSingleNode("MSG_CODE").InnerText;
                 string _message = message;
                 DateTime sendDate = DateTime.MinValue;
-                DateTime.TryParseExact(reciveDate, "ddMMyyHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out sendDate);
+                DateTime.TryParseExact(messageDate, "ddMMyyHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out sendDate);
 
                 var incomingMessage = new IncomingMessageIYS();
                 incomingMessage.RemoteMsgId = $"{messageCode}@{sessionId}";
@@ -86,11 +86,11 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
 
                 MainSystem.Context.LogWebServiceInfoFormat("RALROVAN_INCOMING 2313 : InsertPermissionDbIncomingMessage messageId : {0}, iysType : {1} ", _messageId, _iysType);
 
-                var userSettings = MainSystem.Context.Users.PermissionDb.UserPermissionSettings_Read_2313(_userId);
-                if (userSettings.ShortNumberKeyword != "*")
+                var userPermissionSettings = MainSystem.Context.Users.PermissionDb.UserPermissionSettings_Read_2313(_userId);
+                if (userPermissionSettings.ShortNumberKeyword != "*")
                 {
                     var user = MainSystem.Context.Users.GetUser(_userId);
-                    var userSettingsUserSettings = user.Settings;
+                    var userSettings = user.Settings;
                     RedirectIncomingMessage(user, incomingMessage);
                 }
             }
@@ -109,13 +109,13 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan._2313
                     {
                         if (!String.IsNullOrEmpty(receiverServiceVersion) && receiverServiceVersion.Equals("2"))
                         {
-                            var ReceiverServiceObj = new ReceiverServiceV2(url);
-                            ReceiverServiceObj.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                            var receiverService = new ReceiverServiceV2(url);
+                            receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
                         }
                         else
                         {
-                            var ReceiverServiceObj = new ReceiverService(url);
-                            ReceiverServiceObj.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                            var receiverService = new ReceiverService(url);
+                            receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
                         }
                     }
                     catch (Exception ex)
