@@ -147,7 +147,7 @@ namespace SMSCenterWebService.AveaService
             int partNo = NotifySmsReceptionRequest.PartNo;
             bool partNoSpecified = NotifySmsReceptionRequest.PartNoSpecified;
             int partTotal = NotifySmsReceptionRequest.PartTotal;
-            bool parTotalSpecified = NotifySmsReceptionRequest.PartTotalSpecified;
+            bool partTotalSpecified = NotifySmsReceptionRequest.PartTotalSpecified;
             Address address = NotifySmsReceptionRequest.SenderAddress;
             string senderAddress = string.IsNullOrEmpty(address.Asid) ? address.Msisdn : address.Asid;
             message.Channel = "avea";
@@ -179,13 +179,13 @@ namespace SMSCenterWebService.AveaService
             int partNo = NotifySmsReceptionRequest.PartNo;
             bool partNoSpecified = NotifySmsReceptionRequest.PartNoSpecified;
             int partTotal = NotifySmsReceptionRequest.PartTotal;
-            bool parTotalSpecified = NotifySmsReceptionRequest.PartTotalSpecified;
+            bool partTotalSpecified = NotifySmsReceptionRequest.PartTotalSpecified;
             Address address = NotifySmsReceptionRequest.SenderAddress;
             string senderAddress = string.IsNullOrEmpty(address.Asid) ? address.Msisdn : address.Asid;
             string sessionId = NotifySmsReceptionRequest.SessionId;
             string smsServiceActivationNumber = NotifySmsReceptionRequest.SmsServiceActivationNumber;
 
-            return "Message : " + content + " , MessageKey : " + messageKey + " , Params : " + namedParams + " , PartNoSpecified : " + partNoSpecified + " , PartNo : " + partNo + " , PartTotalSpecified : " + parTotalSpecified + " , PartTotal : " + partTotal + " , Address : " + senderAddress + " , SessionId : " + sessionId + " , SmsServiceActivationNumber : " + smsServiceActivationNumber;
+            return "Message : " + content + " , MessageKey : " + messageKey + " , Params : " + namedParams + " , PartNoSpecified : " + partNoSpecified + " , PartNo : " + partNo + " , PartTotalSpecified : " + partTotalSpecified + " , PartTotal : " + partTotal + " , Address : " + senderAddress + " , SessionId : " + sessionId + " , SmsServiceActivationNumber : " + smsServiceActivationNumber;
         }
         private void RedirectIncomingMessage(SMSCenter.Users.User user, SMSCenter.Gateway.Incoming.IncomingMessage message)
         {

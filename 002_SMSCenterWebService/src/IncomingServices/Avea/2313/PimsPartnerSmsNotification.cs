@@ -70,14 +70,14 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
         {
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
             var redirectUrl = user.Settings.IncomingReceiverServiceUrlShell2313;
-            var receiverserviceVersion = user.Settings.IncomingReceiverServiceVersion;
+            var receiverServiceVersion = user.Settings.IncomingReceiverServiceVersion;
             if (!string.IsNullOrEmpty(redirectUrl))
             {
                 if (redirectUrl.EndsWith(".asmx") || redirectUrl.EndsWith(".php"))
                 {
                     try
                     {
-                        if (!string.IsNullOrEmpty(receiverserviceVersion) && receiverserviceVersion.Equals("2"))
+                        if (!string.IsNullOrEmpty(receiverServiceVersion) && receiverServiceVersion.Equals("2"))
                         {
                             var service = new ReceiverServiceV2(redirectUrl);
                             service.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
@@ -144,7 +144,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
             var sAddress = NotifySmsReceptionRequest.SenderAddress;
             var senderAddress = string.IsNullOrEmpty(sAddress.Asid) ? sAddress.Msisdn : sAddress.Asid;
             var sessionId = NotifySmsReceptionRequest.SessionId;
-            var SmsServiceActivationNumber = NotifySmsReceptionRequest.SmsServiceActivationNumber;
+            var smsServiceActivationNumber = NotifySmsReceptionRequest.SmsServiceActivationNumber;
             return "Message : " + message + " , "
                 + "MessageKey : " + messageKey + " , "
                 + "Params : " + namedParam + " , "
@@ -154,7 +154,7 @@ namespace SMSCenterWebService.IncomingServices.Avea._2313
                 + "PartTotal : " + partTotal.ToString() + " , "
                 + "Address : " + senderAddress + " , "
                 + "SessionId : " + sessionId + " , "
-                + "SmsServiceActivationNumber : " + SmsServiceActivationNumber;
+                + "SmsServiceActivationNumber : " + smsServiceActivationNumber;
         }
 
 

@@ -65,31 +65,31 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
 
         public void DoOptInOutProcess(int _userId, int _messageId, IncomingMessageIYS message)
         {
-            var userSettings = MainSystem.Context.Users.PermissionDb.UserPermissionSettings_Read(_userId);
-            if (userSettings.ShortNumberKeyword != "*" && userSettings.IsPermissionManagementSystemActive && message.IYSType == IncomingMessageIYSType.OptOutFollow)
+            var userPermissionSettings = MainSystem.Context.Users.PermissionDb.UserPermissionSettings_Read(_userId);
+            if (userPermissionSettings.ShortNumberKeyword != "*" && userPermissionSettings.IsPermissionManagementSystemActive && message.IYSType == IncomingMessageIYSType.OptOutFollow)
             {
                 MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING 5650 : AddressListRecipient_OptOutByMobileNumber_LinkedServer Start messageId : {0}", _messageId);
-                MainSystem.Context.AddressListManager.AddressListRecipient_OptOutByMobileNumber_LinkedServer(userSettings.UserId, message.SenderAddress, EPermissionStatus.OptOut_WithSms, EPermissionSource.RecipientMessage, message.Content, _messageId, "IncomingMessages");
+                MainSystem.Context.AddressListManager.AddressListRecipient_OptOutByMobileNumber_LinkedServer(userPermissionSettings.UserId, message.SenderAddress, EPermissionStatus.OptOut_WithSms, EPermissionSource.RecipientMessage, message.Content, _messageId, "IncomingMessages");
                 MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING 5650 : SendOptOutReplyMessage Start messageId : {0}", _messageId);
-                IncomingServiceHelper.SendOptOutReplyMessage(userSettings.UserId, message.SenderAddress);
+                IncomingServiceHelper.SendOptOutReplyMessage(userPermissionSettings.UserId, message.SenderAddress);
                 MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING 5650 : SendOptOutReplyMessage End messageId : {0}", _messageId);
                 MainSystem.Context.LogWebServiceInfoFormat("AVEA_INCOMING 5650 : AddressListRecipient_OptOutByMobileNumber_LinkedServer End messageId : {0}", _messageId);
             }
 
-            if (userSettings.ShortNumberKeyword != "*")
+            if (userPermissionSettings.ShortNumberKeyword != "*")
             {
-                if (userSettings.IsPermissionManagementSystemActive || userSettings.PermissionTariffId == 7)
+                if (userPermissionSettings.IsPermissionManagementSystemActive || userPermissionSettings.PermissionTariffId == 7)
                 {
                     var user = MainSystem.Context.Users.GetUser(_userId);
-                    var userSettingsUserSettings = user.Settings;
-                    if (!String.IsNullOrEmpty(userSettingsUserSettings.IncomingInfoMail))
+                    var userSettings = user.Settings;
+                    if (!String.IsNullOrEmpty(userSettings.IncomingInfoMail))
                     {
-                        MainSystem.Context.Gateway.Incoming.sendAlertMail(userSettingsUserSettings.IncomingInfoMail, message);
+                        MainSystem.Context.Gateway.Incoming.sendAlertMail(userSettings.IncomingInfoMail, message);
                     }
                     if (message.IYSType == IncomingMessageIYSType.OptIn)
                     {
-                        var permissinUserSettings = user.SettingsPermissionDb;
-                        MainSystem.Context.Gateway.Incoming.SendAutoReplyMessageIYS(user, message, permissinUserSettings.OptInAutoReplyText, permissinUserSettings.Orginator, true);
+                        var permissionSettings = user.SettingsPermissionDb;
+                        MainSystem.Context.Gateway.Incoming.SendAutoReplyMessageIYS(user, message, permissionSettings.OptInAutoReplyText, permissionSettings.Orginator, true);
                     }
                     else
                     {
@@ -114,13 +114,13 @@ namespace SMSCenterWebService.IncomingServices.Avea._5650
                     {
                         if (!String.IsNullOrEmpty(receiverServiceVersion) && receiverServiceVersion.Equals("2"))
                         {
-                            var ReceiverServiceObj = new ReceiverServiceV2(url);
-                            ReceiverServiceObj.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
+                            var receiverService = new ReceiverServiceV2(url);
+                            receiverService.NewIncomingMessageV2(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content, message.MessageId.ToString(), message.Channel);
                         }
                         else
                         {
-                            var ReceiverServiceObj = new ReceiverService(url);
-                            ReceiverServiceObj.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
+                            var receiverService = new ReceiverService(url);
+                            receiverService.NewIncomingMessage(message.ReciveDate, message.SenderAddress, message.RecipientAddress, message.Content);
                         }
                     }
                     catch (Exception ex)
