@@ -122,8 +122,7 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan {
 
         [WebMethod]
         public int sendServiceBoosterAsyncResponse(String status, String transactionId, String MSISDN, String variantId) {
-            int returnValue = 0;
-            return returnValue;
+            return 0;
         }
         #endregion
 
