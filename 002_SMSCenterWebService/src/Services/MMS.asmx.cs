@@ -770,29 +770,29 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
             {
                 string query = @"Update Recipients SET StatusId=@StatusId, StatusDate=@DeliveryDate WHERE RemoteMsgId=@RemoteMsgId";
 
-                string id = DeliveryReportReq.MessageID;
-                RecipientStatus removeMsgStatusId = RecipientStatus.Unknown;
+                string remoteMsgId = DeliveryReportReq.MessageID;
+                RecipientStatus recipientStatus = RecipientStatus.Unknown;
 
                 switch (DeliveryReportReq.MMStatus)
                 {
                     case mmDeliveryStatusType.Expired:
-                        removeMsgStatusId = RecipientStatus.Expired;
+                        recipientStatus = RecipientStatus.Expired;
                         break;
 
                     case mmDeliveryStatusType.Forwarded:
-                        removeMsgStatusId = RecipientStatus.Forwarded;
+                        recipientStatus = RecipientStatus.Forwarded;
                         break;
 
                     case mmDeliveryStatusType.Indeterminate:
-                        removeMsgStatusId = RecipientStatus.Unsent;
+                        recipientStatus = RecipientStatus.Unsent;
                         break;
 
                     case mmDeliveryStatusType.Rejected:
-                        removeMsgStatusId = RecipientStatus.Rejected;
+                        recipientStatus = RecipientStatus.Rejected;
                         break;
 
                     case mmDeliveryStatusType.Retrieved:
-                        removeMsgStatusId = RecipientStatus.Received;
+                        recipientStatus = RecipientStatus.Received;
                         break;
                 }
 
@@ -805,9 +805,9 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
                         command.CommandText = query;
                         command.CommandType = CommandType.Text;
 
-                        command.Parameters.Add(new SqlParameter() { ParameterName = "@StatusId", Value = Convert.ToInt32(removeMsgStatusId) });
-                        command.Parameters.Add(new SqlParameter() { ParameterName = "@DeliveryDate", Value = removeMsgStatusId == RecipientStatus.Received ? DateTime.UtcNow :  (object)DBNull.Value });
-                        command.Parameters.Add(new SqlParameter() { ParameterName = "@RemoteMsgId", Value = id});
+                        command.Parameters.Add(new SqlParameter() { ParameterName = "@StatusId", Value = Convert.ToInt32(recipientStatus) });
+                        command.Parameters.Add(new SqlParameter() { ParameterName = "@DeliveryDate", Value = recipientStatus == RecipientStatus.Received ? DateTime.UtcNow :  (object)DBNull.Value });
+                        command.Parameters.Add(new SqlParameter() { ParameterName = "@RemoteMsgId", Value = remoteMsgId});
 
                         command.ExecuteNonQuery();
                     }
@@ -851,29 +851,29 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
             {
                 string query = @"Update Recipients SET StatusId=@StatusId, DeliveryDate=@DeliveryDate, StatusDate=@StatusDate WHERE RemoteMsgId=@RemoteMsgId";
 
-                string id = DeliveryReportReq.MessageID.Substring(6, DeliveryReportReq.MessageID.Length - 8) + "@mmx.ralrovan.com.tr";
-                RecipientStatus removeMsgStatusId;
+                string remoteMsgId = DeliveryReportReq.MessageID.Substring(6, DeliveryReportReq.MessageID.Length - 8) + "@mmx.ralrovan.com.tr";
+                RecipientStatus recipientStatus;
 
                 switch (DeliveryReportReq.MMStatus)
                 {
                     case mmDeliveryStatusType.Expired:
-                        removeMsgStatusId = RecipientStatus.Expired;
+                        recipientStatus = RecipientStatus.Expired;
                         break;
 
                     case mmDeliveryStatusType.Forwarded:
-                        removeMsgStatusId = RecipientStatus.Forwarded;
+                        recipientStatus = RecipientStatus.Forwarded;
                         break;
 
                     case mmDeliveryStatusType.Indeterminate:
-                        removeMsgStatusId = RecipientStatus.Unsent;
+                        recipientStatus = RecipientStatus.Unsent;
                         break;
 
                     case mmDeliveryStatusType.Rejected:
-                        removeMsgStatusId = RecipientStatus.Rejected;
+                        recipientStatus = RecipientStatus.Rejected;
                         break;
 
                     case mmDeliveryStatusType.Retrieved:
-                        removeMsgStatusId = RecipientStatus.Received;
+                        recipientStatus = RecipientStatus.Received;
                         break;
 
                     default:
@@ -889,10 +889,10 @@ namespace SMSCenterWebService.IncomingServices.Ralrovan
                         command.CommandText = query;
                         command.CommandType = CommandType.Text;
 
-                        command.Parameters.Add(new SqlParameter() { ParameterName = "@StatusId", Value = Convert.ToInt32(removeMsgStatusId) });
+                        command.Parameters.Add(new SqlParameter() { ParameterName = "@StatusId", Value = Convert.ToInt32(recipientStatus) });
                         command.Parameters.Add(new SqlParameter() { ParameterName = "@StatusDate", Value = DateTime.UtcNow });
                         command.Parameters.Add(new SqlParameter() { ParameterName = "@DeliveryDate", Value = DeliveryReportReq.Date == DateTime.MinValue ? (object)DBNull.Value : DeliveryReportReq.Date });
-                        command.Parameters.Add(new SqlParameter() { ParameterName = "@RemoteMsgId", Value = id});
+                        command.Parameters.Add(new SqlParameter() { ParameterName = "@RemoteMsgId", Value = remoteMsgId});
 
                         command.ExecuteNonQuery();
                     }
