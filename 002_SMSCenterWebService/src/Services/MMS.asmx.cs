@@ -1,9 +1,6 @@
 using System;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using System.CodeDom.Compiler;
-using System.Diagnostics;
-using System.Xml.Serialization;
 using SMSCenter.Gateway.Messages;
 using System.Data.SqlClient;
 using System.Data;
