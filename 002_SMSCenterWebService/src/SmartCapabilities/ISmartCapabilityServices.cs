@@ -1,8 +1,6 @@
 using System;
 using System.ServiceModel;
 
-using SMSCenter;
-
 namespace SMSCenterWebService.SmartCapabilities
 {
     [ServiceContract]
