@@ -1,6 +1,5 @@
-// The MM7 (3GPP TS 23.140, schema REL-5-MM7-1-5) types that the wsdl-generated code in MMS.asmx.cs and
-// Web_Service/IncomingServices/Ralrovan/Ralrovan.cs names but that are missing from the repository.
-// Written in the shape wsdl.exe gives the schema's types.
+// The MM7 (3GPP TS 23.140, schema REL-5-MM7-1-5) types used by the wsdl-generated code in MMS.asmx.cs and
+// IncomingServices/Ralrovan/Ralrovan.cs.
 namespace SMSCenterWebService.IncomingServices.Ralrovan
 {
     /// <remarks/>
