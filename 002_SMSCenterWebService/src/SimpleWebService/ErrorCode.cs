@@ -1,5 +1,3 @@
-using System.Xml.Serialization;
-
 namespace ZenneNia.SimpleWebService
 {
     public enum ErrorCode

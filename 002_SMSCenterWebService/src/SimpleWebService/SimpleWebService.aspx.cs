@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using static SMSCenter.MainSystem;
 namespace ZenneNia.SimpleWebService
 {
     public class SimpleWebService : System.Web.UI.Page

@@ -1,5 +1,4 @@
 using ZenneNia.API;
-using static SMSCenter.MainSystem;
 
 namespace ZenneNia.WebService
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.ServiceModel;
-using System.Web;
 using ZenneNia.API;
-using System.Xml.Serialization;
-using System.ServiceModel.Description;
 
 namespace ZenneNia.WebService
 {

@@ -1,6 +1,4 @@
 using SMSCenter.Authorizes;
-using SMSCenter.Gateway.Messages;
-using static SMSCenter.MainSystem;
 using System;
 using System.Text;
 using System.Web;

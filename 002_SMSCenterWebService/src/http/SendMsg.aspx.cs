@@ -1,7 +1,6 @@
 using SMSCenter.Authorizes;
 using SMSCenter.DbJobCommander;
 using SMSCenter.Gateway.Messages;
-using static SMSCenter.MainSystem;
 using SMSCenter.SystemClasses.Address;
 using SMSCenter.Users;
 using System;
