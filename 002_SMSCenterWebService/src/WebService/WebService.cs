@@ -32,8 +32,8 @@ namespace ZenneNia.WebService
 
         public AccountInfoCollection GetAccountInfo(Guid sessionId)
 		{
-		    var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetAccountInfo(a.UserId);
+		    var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetAccountInfo(authState.UserId);
 		}
 
         public ServerInfoCollection GetServerInfo(Guid sessionId)
@@ -44,41 +44,41 @@ namespace ZenneNia.WebService
 
         public IEnumerable<SendMessageResult> SendMessages(Guid sessionId, IEnumerable<Message> messages)
 		{
-		    var a = Api.ValidateAuthorization(sessionId);
-            return Api.SendMessages(messages, true, a.UserId, ClientIp);
+		    var authState = Api.ValidateAuthorization(sessionId);
+            return Api.SendMessages(messages, true, authState.UserId, ClientIp);
 		}
 
         public int SendLargeMessageBody(Guid webServiceSessionId, Message message)
         {
-            var a = Api.ValidateAuthorization(webServiceSessionId);
+            var authState = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.SendLargeMessageBody(message, a.UserId);
+            return Api.SendLargeMessageBody(message, authState.UserId);
         }
 
         public List<string> SendLargeMessageRecipients(Guid webServiceSessionId, Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart)
         {
-            var a = Api.ValidateAuthorization(webServiceSessionId);
+            var authState = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.SendLargeMessageRecipients(message, messageId, totalRecepientCount, totalPart, currentPart, a.UserId);
+            return Api.SendLargeMessageRecipients(message, messageId, totalRecepientCount, totalPart, currentPart, authState.UserId);
         }
 
         public void ConcatLargeMessageAndSave(Guid webServiceSessionId, int messageId)
         {
-            var a = Api.ValidateAuthorization(webServiceSessionId);
+            var authState = Api.ValidateAuthorization(webServiceSessionId);
 
-            Api.ConcatLargeMessageAndSave(messageId, a.UserId, ClientIp);
+            Api.ConcatLargeMessageAndSave(messageId, authState.UserId, ClientIp);
         }
 
         public int[] ReadLargeMessageCompleteStatus(Guid webServiceSessionId, int messageId)
         {
-            var a = Api.ValidateAuthorization(webServiceSessionId);
+            var authState = Api.ValidateAuthorization(webServiceSessionId);
 
-            return Api.ReadLargeMessageCompleteStatus(messageId, a.UserId);
+            return Api.ReadLargeMessageCompleteStatus(messageId, authState.UserId);
         }
 
         public IEnumerable<SendMessageResult> SendMessagesCompressed(Guid sessionId, byte[] compressedMessages)
         {
-            var a = Api.ValidateAuthorization(sessionId);
+            var authState = Api.ValidateAuthorization(sessionId);
             IEnumerable<Message> messages = null;
             using (var stream = new System.IO.Compression.GZipStream(new MemoryStream(compressedMessages, false), System.IO.Compression.CompressionMode.Decompress))
             using (var data = new MemoryStream())
@@ -95,103 +95,103 @@ namespace ZenneNia.WebService
                 messages = (IEnumerable<Message>)new System.Runtime.Serialization.DataContractSerializer(typeof(List<Message>)).ReadObject(data);
             }
             if (messages == null) return null;
-            return Api.SendMessages(messages, true, a.UserId, ClientIp);
+            return Api.SendMessages(messages, true, authState.UserId, ClientIp);
         }
 
         public IEnumerable<MessageStatus> GetMessageStatuses(Guid sessionId, IEnumerable<Recipient> recipients)
 		{
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessageStatuses(recipients, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(recipients, authState.UserId);
 		}
 
         public IEnumerable<MessageStatus> GetMessageStatusesById(Guid sessionId, IEnumerable<int> messageIds)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessageStatuses(messageIds, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(messageIds, authState.UserId);
         }
 
         public IEnumerable<MessageStatus> GetMessageStatusesBetweenDates(Guid sessionId, DateTime from, DateTime to)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessageStatuses(from, to, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(from, to, authState.UserId);
         }
 
         public IEnumerable<MessageStatus> GetMessageStatusesFromDate(Guid sessionId, DateTime from)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessageStatuses(from, null, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessageStatuses(from, null, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetMessages(Guid sessionId, int count)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessages(count, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(count, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetMessagesBetweenDates(Guid sessionId, DateTime from, DateTime to)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessages(from, to, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(from, to, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetMessagesFromDate(Guid sessionId, DateTime from)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetMessages(from, null, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetMessages(from, null, authState.UserId);
         }
 
         public int MarkMessagesAsRead(Guid sessionId, int count)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkMessagesAsRead(count, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(count, authState.UserId);
         }
 
         public int MarkMessagesAsReadBetweenDates(Guid sessionId, DateTime from, DateTime to)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkMessagesAsRead(from, to, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(from, to, authState.UserId);
         }
 
         public int MarkMessagesAsReadFromDate(Guid sessionId, DateTime from)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkMessagesAsRead(from, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkMessagesAsRead(from, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetOptOutMessages(Guid sessionId, int count)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetOptOutMessages(count, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(count, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetOptOutMessagesBetweenDates(Guid sessionId, DateTime from, DateTime to)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetOptOutMessages(from, to, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(from, to, authState.UserId);
         }
 
         public IEnumerable<IncomingMessage> GetOptOutMessagesFromDate(Guid sessionId, DateTime from)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.GetOptOutMessages(from, null, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.GetOptOutMessages(from, null, authState.UserId);
         }
 
         public int MarkOptOutMessagesAsRead(Guid sessionId, int count)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkOptOutMessagesAsRead(count, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(count, authState.UserId);
         }
 
         public int MarkOptOutMessagesAsReadBetweenDates(Guid sessionId, DateTime from, DateTime to)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkOptOutMessagesAsRead(from, to, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(from, to, authState.UserId);
         }
 
         public int MarkOptOutMessagesAsReadFromDate(Guid sessionId, DateTime from)
         {
-            var a = Api.ValidateAuthorization(sessionId);
-            return Api.MarkOptOutMessagesAsRead(from, a.UserId);
+            var authState = Api.ValidateAuthorization(sessionId);
+            return Api.MarkOptOutMessagesAsRead(from, authState.UserId);
         }
     }
 }
