@@ -74,13 +74,13 @@ namespace SMSCenterWebService.soap
                 AuthResponse authState = Api.ValidateAuthorization(sessionId);
                 List<MessageDetailedStatus> returnList = new List<MessageDetailedStatus>();
                 int addedRecordCount = 0;
-                foreach (var newMessageId in messageIds)
+                foreach (var messageIdAndPage in messageIds)
                 {
-                    var realMessageId = int.Parse(newMessageId.Key.Substring(1));
-                    MessageDetailedStatus processMessageStatus = Api.GetProcessDetailedMessageStatuses(realMessageId, newMessageId.Value, authState.UserId);
+                    var jobId = int.Parse(messageIdAndPage.Key.Substring(1));
+                    MessageDetailedStatus processMessageStatus = Api.GetProcessDetailedMessageStatuses(jobId, messageIdAndPage.Value, authState.UserId);
                     if (processMessageStatus !=null && processMessageStatus.DetailedRecipientStatus != null)
                     {
-                        processMessageStatus.Reference = newMessageId.Key;
+                        processMessageStatus.Reference = messageIdAndPage.Key;
                         addedRecordCount += processMessageStatus == null ? 0 : processMessageStatus.DetailedRecipientStatus.Count;
                     }
                     if (addedRecordCount >= 10000)
