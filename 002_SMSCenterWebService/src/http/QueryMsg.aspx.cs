@@ -10,14 +10,14 @@ namespace SMSCenterWebService.http
         protected void Page_Load(object sender, EventArgs e)
         {
             string result;
-            System.Diagnostics.Stopwatch stp = new System.Diagnostics.Stopwatch();
+            System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
             try
             {
-                stp.Start();
-                var _user = GetAuthenticate();
-                result = GetQueryMsgResponse(_user);
-                stp.Stop();
-                SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService Http QueryMsgRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'", stp.ElapsedMilliseconds, GetLogQuery(), DateTime.Now, result);
+                stopwatch.Start();
+                var user = GetAuthenticate();
+                result = GetQueryMsgResponse(user);
+                stopwatch.Stop();
+                SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService Http QueryMsgRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'", stopwatch.ElapsedMilliseconds, GetLogQuery(), DateTime.Now, result);
             }
             catch (Exception ex)
             {
@@ -36,7 +36,7 @@ namespace SMSCenterWebService.http
             return query.ToString();
         }
 
-        private string GetQueryMsgResponse(SMSCenter.Users.User _user)
+        private string GetQueryMsgResponse(SMSCenter.Users.User user)
         {
 
             StringBuilder response = new StringBuilder();
@@ -47,12 +47,12 @@ namespace SMSCenterWebService.http
                 throw new ApplicationException("ERR: 003, referenceId is not valid");
 
 
-            int jobid = 0;
-            if (!int.TryParse(referenceId.Substring(1), out jobid))
+            int jobId = 0;
+            if (!int.TryParse(referenceId.Substring(1), out jobId))
                 throw new ApplicationException("ERR: 003, referenceId is not valid");
 
             ZenneNia.XmlWebService.API api = new ZenneNia.XmlWebService.API();
-            MessageDetailedStatus messageDetailedStatus = api.GetProcessDetailedMessageStatuses(jobid, 1, _user.UserId);
+            MessageDetailedStatus messageDetailedStatus = api.GetProcessDetailedMessageStatuses(jobId, 1, user.UserId);
 
             response.Append("Reference :" + messageDetailedStatus.Reference + "<br/>");
             response.Append("MessageId :" + messageDetailedStatus.MessageId.ToString() + "<br/>");
@@ -66,18 +66,18 @@ namespace SMSCenterWebService.http
             response.Append("SendDate :" + messageDetailedStatus.SendDate.ToString() + "<br/>");
             response.Append("ExpireDate :" + messageDetailedStatus.ExpireDate.ToString() + "<br/>");
             response.Append(" Content :" + HttpUtility.HtmlEncode(messageDetailedStatus.Content) + "<br/>");
-            foreach (RecipientDetailedStatus rec in messageDetailedStatus.DetailedRecipientStatus)
+            foreach (RecipientDetailedStatus recipient in messageDetailedStatus.DetailedRecipientStatus)
             {
                 response.Append("--<br/>");
-                response.Append("Address :" + HttpUtility.HtmlEncode(rec.Address) + "<br/>");
-                response.Append("OrderId :" + rec.OrderId.ToString() + "<br/>");
-                response.Append("PartCount :" + rec.PartCount.ToString() + "<br/>");
-                response.Append("PartId :" + rec.PartId.ToString() + "<br/>");
-                response.Append("PartText :" + HttpUtility.HtmlEncode(rec.PartText) + "<br/>");
-                response.Append("StatusId :" + rec.StatusId.ToString() + "<br/>");
-                response.Append("StatusDate :" + rec.StatusDate.ToString() + "<br/>");
-                response.Append("Status :" + rec.Status + "<br/>");
-                response.Append("RemoteStatus :" + HttpUtility.HtmlEncode(rec.RemoteStatus) + "<br/>");
+                response.Append("Address :" + HttpUtility.HtmlEncode(recipient.Address) + "<br/>");
+                response.Append("OrderId :" + recipient.OrderId.ToString() + "<br/>");
+                response.Append("PartCount :" + recipient.PartCount.ToString() + "<br/>");
+                response.Append("PartId :" + recipient.PartId.ToString() + "<br/>");
+                response.Append("PartText :" + HttpUtility.HtmlEncode(recipient.PartText) + "<br/>");
+                response.Append("StatusId :" + recipient.StatusId.ToString() + "<br/>");
+                response.Append("StatusDate :" + recipient.StatusDate.ToString() + "<br/>");
+                response.Append("Status :" + recipient.Status + "<br/>");
+                response.Append("RemoteStatus :" + HttpUtility.HtmlEncode(recipient.RemoteStatus) + "<br/>");
             }
         
             return response.ToString();

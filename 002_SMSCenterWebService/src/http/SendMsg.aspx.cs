@@ -14,14 +14,14 @@ namespace SMSCenterWebService.http
         protected void Page_Load(object sender, EventArgs e)
         {
             string result;
-            System.Diagnostics.Stopwatch stp = new System.Diagnostics.Stopwatch();
+            System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
             try
             {
-                stp.Start();
-                var _user = GetAuthenticate();
-                result = GetSendMsgResponse(_user);
-                stp.Stop();
-                SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService Http SendMsgRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'", stp.ElapsedMilliseconds, GetLogQuery(), DateTime.Now,result);
+                stopwatch.Start();
+                var user = GetAuthenticate();
+                result = GetSendMsgResponse(user);
+                stopwatch.Stop();
+                SMSCenter.MainSystem.Context.LogWebServiceInfoFormat("WebService Http SendMsgRequest ResponseTime:'{0}' -req: '{1}'  resp:'{2}'-'{3}'", stopwatch.ElapsedMilliseconds, GetLogQuery(), DateTime.Now,result);
             }
             catch (Exception ex)
             {
@@ -40,19 +40,19 @@ namespace SMSCenterWebService.http
             return query.ToString();
         }
 
-        private string GetSendMsgResponse(User _user)
+        private string GetSendMsgResponse(User user)
         {
             string response = "";
             DBJob dbJob = new DBJob();
-            var job = new DBJobDetail();
-            dbJob.UserId = _user.UserId;
-            dbJob.Priority = (MessagePriority)Enum.Parse(typeof(MessagePriority), _user.Settings.ConfigDefaultMessagePriority);
+            var jobDetail = new DBJobDetail();
+            dbJob.UserId = user.UserId;
+            dbJob.Priority = (MessagePriority)Enum.Parse(typeof(MessagePriority), user.Settings.ConfigDefaultMessagePriority);
             dbJob.UserIp = Request.UserHostAddress;
             dbJob.JobStatus = DbJobEnums.EDbJobStatus.Hazır;
             dbJob.UtilName = "ProcessMessage HTTPService";
-            job.JobDetailStatus = DbJobEnums.EDbJobDetailStatus.OperatoraGonderime_Hazir;
-            var isPermissionManagement = _user.SettingsPermissionDb.IsPermissionManagementSystemActive;
-            var IsTurkceActive = _user.SettingsCaldetix.SMS_Turkce_IsActive;
+            jobDetail.JobDetailStatus = DbJobEnums.EDbJobDetailStatus.OperatoraGonderime_Hazir;
+            var isPermissionManagement = user.SettingsPermissionDb.IsPermissionManagementSystemActive;
+            var isTurkceActive = user.SettingsCaldetix.SMS_Turkce_IsActive;
             var messageType = Request["messageType"];
             messageType = string.IsNullOrEmpty(messageType) ? "sms" : messageType.ToLower();
             if (!(new List<string>() { "sms", "unicodesms", "tckimliksms", "tckimlikunicodesms","tckimlikturkcesms", "verginosms", "verginounicodesms" ,"verginoturkcesms", "turkcesms" }).Contains(messageType))
@@ -60,18 +60,18 @@ namespace SMSCenterWebService.http
             dbJob.JobType = messageType.Equals("sms") || messageType.Equals("unicodesms") || messageType.Equals("turkcesms") ? DbJobEnums.EDbJobType.Mesaj :
                 (messageType.Equals("tckimliksms") || messageType.Equals("tckimlikunicodesms") || messageType.Equals("tckimlikturkcesms") ? DbJobEnums.EDbJobType.TCKimlikMesaj :
                 (messageType.Equals("verginosms") || messageType.Equals("verginounicodesms") || messageType.Equals("verginoturkcesms") ? DbJobEnums.EDbJobType.VergiNosMesaj : DbJobEnums.EDbJobType.Mesaj));
-            job.JobDetailType = messageType.Equals("sms") ? DbJobEnums.EDbJobDetailType.Sms :
-                    (messageType.Equals("unicodesms") || messageType.Equals("turkcesms") ? (IsTurkceActive ? DbJobEnums.EDbJobDetailType.TurkceSms : DbJobEnums.EDbJobDetailType.UnicodeSms) :
+            jobDetail.JobDetailType = messageType.Equals("sms") ? DbJobEnums.EDbJobDetailType.Sms :
+                    (messageType.Equals("unicodesms") || messageType.Equals("turkcesms") ? (isTurkceActive ? DbJobEnums.EDbJobDetailType.TurkceSms : DbJobEnums.EDbJobDetailType.UnicodeSms) :
                     (messageType.Equals("tckimliksms") ? DbJobEnums.EDbJobDetailType.TCkimlikSms :
-                    (messageType.Equals("tckimlikunicodesms") || messageType.Equals("tckimlikturkcesms") ? (IsTurkceActive ? DbJobEnums.EDbJobDetailType.TCkimlikTurkceSms : DbJobEnums.EDbJobDetailType.TCkimlikUnicodeSms) :
+                    (messageType.Equals("tckimlikunicodesms") || messageType.Equals("tckimlikturkcesms") ? (isTurkceActive ? DbJobEnums.EDbJobDetailType.TCkimlikTurkceSms : DbJobEnums.EDbJobDetailType.TCkimlikUnicodeSms) :
                     (messageType.Equals("verginosms") ? DbJobEnums.EDbJobDetailType.VergiNoSms :
-                    (messageType.Equals("verginounicodesms") || messageType.Equals("verginoturkcesms") ? (IsTurkceActive ? DbJobEnums.EDbJobDetailType.VergiNoTurkceSms : DbJobEnums.EDbJobDetailType.VergiNoUnicodeSms) : DbJobEnums.EDbJobDetailType.Sms)))));
+                    (messageType.Equals("verginounicodesms") || messageType.Equals("verginoturkcesms") ? (isTurkceActive ? DbJobEnums.EDbJobDetailType.VergiNoTurkceSms : DbJobEnums.EDbJobDetailType.VergiNoUnicodeSms) : DbJobEnums.EDbJobDetailType.Sms)))));
             var iysStatus = Request["iysStatus"];
             if (!isPermissionManagement && !string.IsNullOrEmpty(iysStatus))
                 throw new ApplicationException("ERR: 002, permission management system is not active. check iysStatus");
             try
             {
-                job.PermissionStatus = string.IsNullOrEmpty(iysStatus) ? EPermissionStatus.IYSMesajGonderimizinedir : (EPermissionStatus)Enum.Parse(typeof(EPermissionStatus), iysStatus);
+                jobDetail.PermissionStatus = string.IsNullOrEmpty(iysStatus) ? EPermissionStatus.IYSMesajGonderimizinedir : (EPermissionStatus)Enum.Parse(typeof(EPermissionStatus), iysStatus);
             }
             catch
             {
@@ -82,43 +82,43 @@ namespace SMSCenterWebService.http
                 throw new ApplicationException("ERR: 002, permission management system is not active. check kvkkStatus");
             try
             {
-                job.KVKKPermissionStatus = string.IsNullOrEmpty(kvkkStatus) ? EKVKKPermissionStatus.IletisimBilgiKVKK : (EKVKKPermissionStatus)Enum.Parse(typeof(EKVKKPermissionStatus), kvkkStatus);
+                jobDetail.KVKKPermissionStatus = string.IsNullOrEmpty(kvkkStatus) ? EKVKKPermissionStatus.IletisimBilgiKVKK : (EKVKKPermissionStatus)Enum.Parse(typeof(EKVKKPermissionStatus), kvkkStatus);
                 if (!isPermissionManagement)
-                    job.KVKKPermissionStatus = EKVKKPermissionStatus.BelirtilmemisKVKKKapsaminda;
+                    jobDetail.KVKKPermissionStatus = EKVKKPermissionStatus.BelirtilmemisKVKKKapsaminda;
             }
             catch
             {
                 throw new ApplicationException("ERR: 002, kvkkStatus is not valid");
             }
             var from = Request["from"];
-            from = string.IsNullOrEmpty(from) ? _user.Originators.Originators.Count > 0 ? _user.Originators.Originators[0] : "" : from;
-            job.FromName = from;
+            from = string.IsNullOrEmpty(from) ? user.Originators.Originators.Count > 0 ? user.Originators.Originators[0] : "" : from;
+            jobDetail.FromName = from;
             var text = Request["text"];
             if (string.IsNullOrEmpty(text))
                 throw new ApplicationException("ERR: 002, text is not valid");
-            job.Text = text;
-            job.Subject = "";
-            job.IsPersonalized = false;
+            jobDetail.Text = text;
+            jobDetail.Subject = "";
+            jobDetail.IsPersonalized = false;
             var sendDate = Request["sendDate"];
             DateTime sendDateParsed = DateTime.UtcNow;
             if (!string.IsNullOrEmpty(sendDate) && !DateTime.TryParse(sendDate, out sendDateParsed))
                 throw new ApplicationException("ERR: 002, senddate parameter cannot be converted to date.");
-            job.SendDate = sendDateParsed;
+            jobDetail.SendDate = sendDateParsed;
             var expireDate = Request["expireDate"];
             DateTime expireDateParsed = DateTime.UtcNow.AddDays(1);
             if (!string.IsNullOrEmpty(expireDate) && !DateTime.TryParse(expireDate, out expireDateParsed))
                 throw new ApplicationException("ERR: 002, expiredate parameter cannot be converted to date.");
-            job.ExpireDate = expireDateParsed;
+            jobDetail.ExpireDate = expireDateParsed;
             var to = Request["to"];
             if (string.IsNullOrEmpty(to))
                 throw new ApplicationException("ERR: 002, to parameter must fill.");
-            job.RecipientType = DbJobEnums.EDbJobDetailRecipientType.TelefonNo;
-            job.RecipientFromInput = to;
-            var jobDuplicateId = SMSCenter.MainSystem.Context.DbJobCommander.DBJobProvider.CheckJobDuplicateId(job.FromName, job.Text, (byte)job.RecipientType, job.RecipientFromInput, job.RecipientFromListStr, job.RecipientFromListRecipientStr);
+            jobDetail.RecipientType = DbJobEnums.EDbJobDetailRecipientType.TelefonNo;
+            jobDetail.RecipientFromInput = to;
+            var jobDuplicateId = SMSCenter.MainSystem.Context.DbJobCommander.DBJobProvider.CheckJobDuplicateId(jobDetail.FromName, jobDetail.Text, (byte)jobDetail.RecipientType, jobDetail.RecipientFromInput, jobDetail.RecipientFromListStr, jobDetail.RecipientFromListRecipientStr);
             if (jobDuplicateId == 0)
             {
-                dbJob = SMSCenter.MainSystem.Context.DbJobCommander.DBJobProvider.AddJobToCommanderList(dbJob, job);
-                job.JobId = dbJob.JobId;
+                dbJob = SMSCenter.MainSystem.Context.DbJobCommander.DBJobProvider.AddJobToCommanderList(dbJob, jobDetail);
+                jobDetail.JobId = dbJob.JobId;
                 response = string.Format("ID: {0} To: {1}\r\n", "J" + dbJob.JobId.ToString(), HttpUtility.HtmlEncode(to));
             }
             else
@@ -150,10 +150,10 @@ namespace SMSCenterWebService.http
             AuthResponse authResponse = SMSCenter.MainSystem.Context.Authorize.GetAuthorize(authRequest);
             if (authResponse.Status != UserAuthorizeStatus.Authenticated)
                 throw new ApplicationException(string.Format("ERR: 001, {0}", authResponse.Description));
-            User _user = SMSCenter.MainSystem.Context.Users.GetUser(userName);
-            if (!_user.Settings.IsApiUsageEnabled)
+            User user = SMSCenter.MainSystem.Context.Users.GetUser(userName);
+            if (!user.Settings.IsApiUsageEnabled)
                 throw new ApplicationException("ERR: 003, API usage is currently disabled for your account.");
-            return _user;
+            return user;
         }
 
     }
