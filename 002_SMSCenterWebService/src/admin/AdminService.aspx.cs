@@ -57,32 +57,32 @@ namespace SMSCenterWebService.admin
 
         private string UpdatePassword()
         {
-            string newUserIdStr = Request["userId"];
-            if (string.IsNullOrWhiteSpace(newUserIdStr))
+            string userIdText = Request["userId"];
+            if (string.IsNullOrWhiteSpace(userIdText))
             {
                 throw new ApplicationException("ERR: 003, userId is not valid");
             }
-            int newUserId;
+            int userId;
             try
             {
-                newUserId = int.Parse(newUserIdStr);
+                userId = int.Parse(userIdText);
             }
             catch
             {
                 throw new ApplicationException("ERR: 003, userId is not number");
             }
-            string data = Request["newPassword"];
-            if (string.IsNullOrEmpty(data))
+            string newPassword = Request["newPassword"];
+            if (string.IsNullOrEmpty(newPassword))
             {
                 throw new ApplicationException("ERR: 003, newPassword is not valid");
             }
-            User user = SMSCenter.MainSystem.Context.Users.GetUser(Request["userName"]);
-            User _user = SMSCenter.MainSystem.Context.Users.GetUser(newUserId);
-            if (user.UserId != _user.UserId && _user.MainUserId != user.UserId && !user.Role.IsInRole(SMSCenter.Users.Roles.Role.System) && !user.Role.IsInRole(SMSCenter.Users.Roles.Role.Administrator))
+            User adminUser = SMSCenter.MainSystem.Context.Users.GetUser(Request["userName"]);
+            User user = SMSCenter.MainSystem.Context.Users.GetUser(userId);
+            if (adminUser.UserId != user.UserId && user.MainUserId != adminUser.UserId && !adminUser.Role.IsInRole(SMSCenter.Users.Roles.Role.System) && !adminUser.Role.IsInRole(SMSCenter.Users.Roles.Role.Administrator))
             {
                 throw new ApplicationException("ERR: 003, You are not the administrator of this user.");
             }
-            SMSCenter.MainSystem.Context.Authorize.ChangeUserPassword(_user.UserHint, data, true);
+            SMSCenter.MainSystem.Context.Authorize.ChangeUserPassword(user.UserHint, newPassword, true);
             return "ok";
         }
 
