@@ -196,19 +196,19 @@ namespace ZenneNia.SimpleWebService
             else
             {
                 var numbers = GetXmlNode(nodeSendMessage, "Numbers", true);
-                foreach (string numbr in numbers.InnerText.Split(";,".ToCharArray()))
+                foreach (string number in numbers.InnerText.Split(";,".ToCharArray()))
                 {
-                    message.Recipients.Add(new Recipient { Address = numbr });
+                    message.Recipients.Add(new Recipient { Address = number });
                 }
             }
 
-            var dateDoc = GetXmlNode(nodeSendMessage, "SDate");
-            if (dateDoc != null && !string.IsNullOrEmpty(dateDoc.InnerText))
+            var nodeSendDate = GetXmlNode(nodeSendMessage, "SDate");
+            if (nodeSendDate != null && !string.IsNullOrEmpty(nodeSendDate.InnerText))
             {
-                var dt = dateDoc.InnerText.Substring(0, 4) + "-" + dateDoc.InnerText.Substring(4, 2) + "-" +
-                         dateDoc.InnerText.Substring(6, 2) + " " + dateDoc.InnerText.Substring(8, 2) + ":" +
-                         dateDoc.InnerText.Substring(10, 2);
-                message.SendDate = DateTime.Parse(dt).ToUniversalTime();
+                var sendDateText = nodeSendDate.InnerText.Substring(0, 4) + "-" + nodeSendDate.InnerText.Substring(4, 2) + "-" +
+                                   nodeSendDate.InnerText.Substring(6, 2) + " " + nodeSendDate.InnerText.Substring(8, 2) + ":" +
+                                   nodeSendDate.InnerText.Substring(10, 2);
+                message.SendDate = DateTime.Parse(sendDateText).ToUniversalTime();
             }
             else
             {
@@ -222,8 +222,8 @@ namespace ZenneNia.SimpleWebService
         protected string SimpleSendMessage(XmlNode nodeSendMessage, int userId)
         {
             var result = new StringBuilder();
-            var messageToBeSend = new[]{SimpleGetSendMessage(nodeSendMessage)};
-            var requestResult = SendMessages(messageToBeSend, true, userId, ClientIp);
+            var messagesToSend = new[]{SimpleGetSendMessage(nodeSendMessage)};
+            var requestResult = SendMessages(messagesToSend, true, userId, ClientIp);
             var i = 0;
             foreach (var smsResponse in requestResult)
             {
