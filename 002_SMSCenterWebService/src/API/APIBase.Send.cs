@@ -161,14 +161,14 @@ namespace ZenneNia.API
         /// <summary>
         /// Keeps one part of the recipients of a large message; answers the addresses received in that part.
         /// </summary>
-        public List<string> SendLargeMessageRecipients(Message message, int messageId, int totalRecepientCount, int totalPart, int currentPart, int userId)
+        public List<string> SendLargeMessageRecipients(Message message, int messageId, int totalRecipientCount, int totalPart, int currentPart, int userId)
         {
             LargeMessage largeMessage = GetLargeMessage(messageId, userId);
             lock (largeMessage)
             {
                 if (largeMessage.Status != ELargeMessageStatus.Created)
                     throw new APIException(APIError.XmlNodeValue, string.Format("large message {0} is already {1}.", messageId, largeMessage.Status));
-                largeMessage.TotalRecipientCount = totalRecepientCount;
+                largeMessage.TotalRecipientCount = totalRecipientCount;
                 largeMessage.TotalPart = totalPart;
                 largeMessage.Parts[currentPart] = (message.Recipients ?? new List<Recipient>()).ToList();
                 return largeMessage.Parts[currentPart].Select(r => r.Address).ToList();
