@@ -37,8 +37,7 @@ namespace SMSCenterWebService.soap
 
         public Guid OpenSession(string username, string password)
         {
-            AuthResponse state = Api.ValidateAuthorization(username, password, true, this.ClientIp);
-            return state.SessionId;
+            return Api.ValidateAuthorization(username, password, true, this.ClientIp).SessionId;
         }
 
         public AccountInfoCollection GetAccountInfo(Guid sessionId)
@@ -53,7 +52,7 @@ namespace SMSCenterWebService.soap
 
         public ServerInfoCollection GetServerInfo(Guid sessionId)
         {
-            AuthResponse authState = Api.ValidateAuthorization(sessionId);
+            Api.ValidateAuthorization(sessionId);
             return Api.GetServerInfo();
         }
 
